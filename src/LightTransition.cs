@@ -1,0 +1,186 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades a Light toward one LerpTab entry. Type 0 cycles through all entries; types 1 to 3 pick the
+/// entry each frame from the synced properties of the player whose Photon ID equals photonOwner.
+/// </summary>
+public class LightTransition : MonoBehaviour {
+
+	GameManager gameManager;
+	public int type;
+    private Light l;
+    public Color[] LerpTab;
+    private int looper = 0;
+	public int photonOwner = -1;
+	int pNum = -1;
+	float ColorTrans = 0.3f;
+
+    void Start () {
+		gameManager = FindObjectOfType<GameManager> ();
+        l = GetComponent<Light>();
+		l.intensity = 0.8f;
+	}
+	
+	
+	void Update () {
+        if (LerpTab == null || LerpTab.Length == 0) return;
+        // A single entry is a fixed colour, so there is no fade and no player lookup.
+        if(LerpTab.Length == 1)
+        {
+            if(l.color != LerpTab[0])
+            {
+                l.color = LerpTab[0];
+            }
+        }else
+        {
+            float LerpTime = Time.deltaTime * ColorTrans;
+            float LT_React = l.color.r;
+            float LT_Green = l.color.g;
+            float LT_Blue = l.color.b;
+            // Each channel moves at most 0.3 per second and is clamped at the target, so black to
+            // white takes about 3.3 s.
+            if (LT_React < LerpTab[looper].r)
+            {
+                LT_React += Time.deltaTime* ColorTrans;
+                if(LT_React > LerpTab[looper].r)
+                {
+                    LT_React = LerpTab[looper].r;
+                }
+            }else
+            if (LT_React > LerpTab[looper].r)
+            {
+                LT_React -= Time.deltaTime * ColorTrans;
+                if (LT_React < LerpTab[looper].r)
+                {
+                    LT_React = LerpTab[looper].r;
+                }
+            }
+            if (LT_Green < LerpTab[looper].g)
+            {
+                LT_Green += Time.deltaTime * ColorTrans;
+                if (LT_Green > LerpTab[looper].g)
+                {
+                    LT_Green = LerpTab[looper].g;
+                }
+            }
+            else
+            if (LT_Green > LerpTab[looper].g)
+            {
+                LT_Green -= Time.deltaTime * ColorTrans;
+                if (LT_Green < LerpTab[looper].g)
+                {
+                    LT_Green = LerpTab[looper].g;
+                }
+            }
+            if (LT_Blue < LerpTab[looper].b)
+            {
+                LT_Blue += Time.deltaTime * ColorTrans;
+                if (LT_Blue > LerpTab[looper].b)
+                {
+                    LT_Blue = LerpTab[looper].b;
+                }
+            }
+            else
+            if (LT_Blue > LerpTab[looper].b)
+            {
+                LT_Blue -= Time.deltaTime * ColorTrans;
+                if (LT_Blue < LerpTab[looper].b)
+                {
+                    LT_Blue = LerpTab[looper].b;
+                }
+            }
+            // Alpha is kept; only RGB fades.
+            l.color = new Color(LT_React,LT_Green,LT_Blue,l.color.a);
+            if (type == 0)
+            {
+                // Exact float equality holds because the clamps assign the target value itself.
+                // The index then wraps back to 0.
+                if (l.color.r == LerpTab[looper].r && l.color.b == LerpTab[looper].b && l.color.g == LerpTab[looper].g)
+                {
+                    looper++;
+                    looper %= LerpTab.Length;
+                }
+            }else
+            {
+				// pNum is the owner's index in playerList. It is searched every frame until found,
+				// then kept. On the first match the colour snaps to the full-health or unflagged
+				// entry, so it does not fade from the old colour.
+				if(pNum ==-1){
+					for (int p = 0; p < PhotonNetwork.playerList.Length; p++) {
+						if (photonOwner == PhotonNetwork.playerList [p].ID) {
+							pNum = p;
+
+							if (type == 1) {
+								l.color = LerpTab [4];
+								l.intensity = 0.8f;
+							} else if (type == 2) {
+								l.color = LerpTab [1];
+								l.intensity = 0.8f;
+							} else if (type == 3) {
+								l.color = LerpTab [1];
+								l.intensity = 0.8f;
+							}
+							break;
+						}
+					}
+				}
+				if(pNum == -1)return;
+                if (type == 1)
+                {
+					if (LerpTab == null) return;
+					if (LerpTab.Length < 5)
+						return;
+					// Poison overrides health. A ratio of 0.4 (40 of 100) gives entry 2; 0.75 and
+					// above gives entry 4.
+					int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
+					int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+
+                    // With MaxHealth 0 the float division gives infinity or NaN instead of
+                    // throwing. Every comparison then fails, so entry 4 is used.
+                    float percent = (((float)health / (float)maxHealth));
+					int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+
+					if (isP == 1) {
+						looper = 0;
+					} else if (percent < 0.3f) {
+						looper = 1;
+					} else if (percent < 0.5f) {
+						looper = 2;
+					} else if (percent < 0.75f) {
+						looper = 3;
+					} else {
+						looper = 4;
+					}
+
+                }else
+					if (type == 2) {
+					if (LerpTab == null) return;
+					if (LerpTab.Length < 2)
+						return;
+					// A value of 1 selects entry 0; any other value selects entry 1.
+					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+
+
+					if (isDC == 1) {
+						looper = 0;
+					} else {
+						looper = 1;
+					}
+                } else
+					if (type == 3) {
+					if (LerpTab == null) return;
+					if (LerpTab.Length < 2)
+						return;
+					int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+
+
+					if (LT == 1) {
+						looper = 0;
+					} else {
+						looper = 1;
+					}
+                }
+            }
+        }
+	}
+}

@@ -1,0 +1,213 @@
+using UnityEngine;
+
+/// <summary>
+/// The same fade as the light version, applied to the LineRenderer's start colour. Alpha is fixed
+/// at 0.8 while fading and at 1 for a single entry.
+/// </summary>
+public class LineTransition : MonoBehaviour {
+
+	GameManager gameManager;
+    public Color[] LerpTab;
+	public int type;
+    private int looper = 0;
+    private LineRenderer l;
+	private GameObject laserDot;
+	private SpriteRenderer sr;
+	private Player player;
+
+	float ColorTrans = 0.3f;
+	public int photonOwner = -1;
+	int pNum = -1;
+
+    void Start () {
+		gameManager = FindObjectOfType<GameManager> ();
+        l = GetComponent<LineRenderer>();
+		laserDot = FindObject (gameObject, "LaserDot");
+		if (laserDot != null) {
+			sr = laserDot.GetComponent<SpriteRenderer> ();
+		}
+		player = GetComponent<Player> ();
+	}
+
+	/// <summary>
+	/// Searches the parent itself and all descendants, inactive ones included. Returns the first
+	/// exact name match, or null if there is none or the parent is null.
+	/// </summary>
+	public GameObject FindObject(GameObject parent, string name)
+	{
+		if (parent == null ) return null;
+		Transform[] trs= parent.GetComponentsInChildren<Transform>(true);
+		foreach(Transform t in trs){
+			if(t.name == name){
+				return t.gameObject;
+			}
+		}
+		return null;
+	}
+
+    void Update () {
+		if (LerpTab == null || LerpTab.Length == 0) return;
+		if (l == null) return;
+        if(LerpTab.Length == 1)
+        {
+            if(l.startColor != LerpTab[0])
+            {
+                // The entry's own alpha is ignored.
+                l.startColor = new Color(LerpTab[0].r,LerpTab[0].g,LerpTab[0].b,1);
+            }
+			return;
+        }
+		// While the local main player's laser dot is active, the line copies the dot's colour and
+		// the fade pauses. looper keeps its value.
+		if (sr != null && laserDot != null && laserDot.GetActive () && player != null && player.player.mainPlayer) {
+			if (l.startColor != sr.color) {
+				l.startColor = sr.color;
+			}
+			return;
+		}
+        float LerpTime = Time.deltaTime * ColorTrans;
+        float LT_React = l.startColor.r;
+        float LT_Green = l.startColor.g;
+        float LT_Blue = l.startColor.b;
+        // Each channel moves up to 0.3 per second, clamped at the target, so 0 to 1 takes about
+        // 3.3 s.
+        if (LT_React < LerpTab[looper].r)
+        {
+            LT_React += Time.deltaTime* ColorTrans;
+            if(LT_React > LerpTab[looper].r)
+            {
+                LT_React = LerpTab[looper].r;
+            }
+        }else
+        if (LT_React > LerpTab[looper].r)
+        {
+            LT_React -= Time.deltaTime * ColorTrans;
+            if (LT_React < LerpTab[looper].r)
+            {
+                LT_React = LerpTab[looper].r;
+            }
+        }
+        if (LT_Green < LerpTab[looper].g)
+        {
+            LT_Green += Time.deltaTime * ColorTrans;
+            if (LT_Green > LerpTab[looper].g)
+            {
+                LT_Green = LerpTab[looper].g;
+            }
+        }
+        else
+        if (LT_Green > LerpTab[looper].g)
+        {
+            LT_Green -= Time.deltaTime * ColorTrans;
+            if (LT_Green < LerpTab[looper].g)
+            {
+                LT_Green = LerpTab[looper].g;
+            }
+        }
+        if (LT_Blue < LerpTab[looper].b)
+        {
+            LT_Blue += Time.deltaTime * ColorTrans;
+            if (LT_Blue > LerpTab[looper].b)
+            {
+                LT_Blue = LerpTab[looper].b;
+            }
+        }
+        else
+        if (LT_Blue > LerpTab[looper].b)
+        {
+            LT_Blue -= Time.deltaTime * ColorTrans;
+            if (LT_Blue < LerpTab[looper].b)
+            {
+                LT_Blue = LerpTab[looper].b;
+            }
+        }
+        // Only startColor changes; the end colour stays as set on the renderer.
+        l.startColor = new Color(LT_React,LT_Green,LT_Blue,0.8f);
+
+        if (type == 0)
+        {
+            // Exact comparison works because the clamps copy the target value.
+            if (l.startColor.r == LerpTab[looper].r && l.startColor.b == LerpTab[looper].b && l.startColor.g == LerpTab[looper].g)
+            {
+                looper++;
+                looper %= LerpTab.Length;
+            }
+        }else
+        {
+			// Looks up the owner's playerList index until found, then keeps it. On the first match
+			// the colour snaps to the full-health or unflagged entry.
+			if(pNum ==-1){
+				for (int p = 0; p < PhotonNetwork.playerList.Length; p++) {
+					if (photonOwner == PhotonNetwork.playerList [p].ID) {
+						pNum = p;
+
+						if (type == 1) {
+							l.startColor = LerpTab [4];
+						} else if (type == 2) {
+							l.startColor = LerpTab [1];
+						} else if (type == 3) {
+							l.startColor = LerpTab [1];
+						}
+						break;
+					}
+				}
+			}
+			if(pNum == -1)return;
+
+
+            if (type == 1)
+            {
+				if (LerpTab == null) return;
+				if (LerpTab.Length < 5)
+					return;
+				// Poison overrides health; 0.4 gives entry 2. If MaxHealth is 0, the NaN or
+				// infinity result falls through to entry 4.
+				int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
+				int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+
+                float percent = (((float)health / (float)maxHealth));
+				int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+
+				if (isP == 1) {
+					looper = 0;
+				} else if (percent < 0.3f) {
+					looper = 1;
+				} else if (percent < 0.5f) {
+					looper = 2;
+				} else if (percent < 0.75f) {
+					looper = 3;
+				} else {
+					looper = 4;
+				}
+
+            }else
+				if (type == 2) {
+					if (LerpTab == null) return;
+					if (LerpTab.Length < 2)
+						return;
+					// A value of 1 selects entry 0; anything else selects entry 1.
+					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+
+
+					if (isDC == 1) {
+						looper = 0;
+					} else {
+						looper = 1;
+					}
+                } else
+					if (type == 3) {
+						if (LerpTab == null) return;
+						if (LerpTab.Length < 2)
+							return;
+						int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+
+
+						if (LT == 1) {
+							looper = 0;
+						} else {
+							looper = 1;
+						}
+                }
+        }
+    }
+}

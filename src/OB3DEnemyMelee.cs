@@ -1,0 +1,60 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class OB3DEnemyMelee : MonoBehaviour
+{
+	/// <summary>
+	/// Per-player cooldown in seconds, keyed by PhotonView viewID.
+	/// </summary>
+	private Dictionary<int, float> pIdSet = new Dictionary<int, float>();
+
+	void Start ()
+	{
+
+    }
+
+    void Update ()
+	{
+		// The keys are copied so values can be changed during the loop.
+		foreach(int key in new List<int>(pIdSet.Keys))
+		{
+			if(pIdSet[key] > 0 )
+				{ pIdSet[key] -= Time.deltaTime; }
+		}
+	}
+
+	void OnEnable()
+	{
+		// Re-enabling clears all cooldowns.
+		pIdSet = new Dictionary<int, float>();
+	}
+
+	void OnDisable()
+	{
+			
+	}
+
+	void OnCollisionEnter(Collision collision)
+    {
+        Debug.Log("<color=red>Melee Collision</color>");
+        if(collision.gameObject.tag == "Player")
+		{
+            // Anything tagged "Player" must have a PhotonView and a Player component.
+            int pId = collision.gameObject.GetPhotonView().viewID;
+
+			if(pIdSet.ContainsKey(pId))
+			{
+                // Each player takes at most one 25-damage hit per second.
+                if (pIdSet[pId] > 0) { return; }
+                pIdSet[pId] = 1;
+            }
+			else
+			{
+                pIdSet.Add(pId, 1);
+            }
+			
+			collision.gameObject.GetComponent<Player>().TakeDamage(25, false);
+			Debug.Log("<color=red>Zombie hit!</color>");
+		}
+    }
+}
