@@ -25,6 +25,7 @@ public class GameManager : MonoBehaviour
     private SteamInventoryService steamInventory;
 
     private float vibrateTimer = 0f;                    // How long until controller should stop vibrating.
+    public static int maxInventory = 8;                 // Number of inventory slots.
 
     [Header("Required Setup Items")]
     public PhotonView photonView;                       // Reference to the current PhotonView component.
@@ -3896,7 +3897,7 @@ public class GameManager : MonoBehaviour
     }
 
     // Determines the state of the controller depending on the platform.
-    public void VibrateController(float time, float leftForce, float rightForce)
+    public void VibrateController(float time = 0.15f, float leftForce = 0.5f, float rightForce = 0.5f)
     {
         // If vibration is disabled, don't vibrate the controller.
         if (PlayerPrefs.HasKey("vibration.txt") && PlayerPrefs.GetInt("vibration.txt") != 1)

@@ -1144,7 +1144,7 @@ public class InventoryController : MonoBehaviour {
 								gameManager.EarnedXP(xp);
 							}
 							if (gameManager.GetSteamStats() != null) {
-								gameManager.GetSteamStats().IncrementStat((int)OB3DSteamTracking.Stat.ALL_PUZZLE_SOLVED, 1);
+								gameManager.GetSteamStats().IncrementStat(Stat.PUZZLE_USED, 1);
 							}
                             gameManager.inspectionController.Enable("You used the <color=yellow>" + gameManager.NameToName(item.name) + "</color>.", 3f);
                             // The item object is blanked in place, and ExitButton then packs the
@@ -1244,7 +1244,7 @@ public class InventoryController : MonoBehaviour {
             return;
         }
 		if (gameManager.GetSteamStats() != null) {
-			gameManager.GetSteamStats().IncrementStat((int)OB3DSteamTracking.Stat.HERBS_AND_MEDS_USED, 1);
+			gameManager.GetSteamStats().IncrementStat(Stat.HEAL_USED, 1);
 		}
         // The spent item is the one in the selected slot, so the selection must still be set here.
         ThrowAwayItem(curPlayer.inventory.selectedItem);

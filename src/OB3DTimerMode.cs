@@ -113,7 +113,7 @@ public class OB3DTimerMode : MonoBehaviour
 
         // Each pass waits one second. While paused, the timer does not go down. The loop ends at
         // zero or once the victory controller leaves Inactive.
-        while (timer > 0f && gameManager.victoryController.state == VictoryController.ControllerState.Inactive)
+        while (timer > 0f && gameManager.victoryController.state == VictoryController.EndState.NONE)
         {
             if (gameManager.IsPaused())
             {
@@ -128,7 +128,7 @@ public class OB3DTimerMode : MonoBehaviour
 
         // Only an unfinished round is lost at zero. Each client applies the 9999 damage to its own
         // player.
-        if (gameManager.victoryController.state == VictoryController.ControllerState.Inactive)
+        if (gameManager.victoryController.state == VictoryController.EndState.NONE)
         {
             if (gameManager.curPlayer != null)
             {

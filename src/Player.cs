@@ -1574,7 +1574,7 @@ public class Player : Photon.MonoBehaviour
         bool impact = false;
         if (gameManager.GetSteamStats() != null)
         {
-            gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.SHOTSFIRED, 1, true);
+            gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_FIRE, 1, true);
         }
         player.shotsFired++;
         SetPlayerProperty("sfire", player.shotsFired);
@@ -1954,22 +1954,22 @@ public class Player : Photon.MonoBehaviour
                 {
                     player.kills++;
                     SetPlayerProperty("kills", player.kills);
-                    gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.ZOMBIESKILLED, 1, true);
+                    gameManager.GetSteamStats().IncrementStat((int)Stat.ALL_KILLS, 1, true);
                     if (health.gameObject.name.Contains("Brute"))
                     {
-                        gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.BRUTESKILLED, 1, true);
+                        gameManager.GetSteamStats().IncrementStat((int)Stat.BRUTE_KILLS, 1, true);
                         PhotonNetwork.player.AddScore(20);
                     }
                     else
                     {
-                        gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.ZOMBIETYPESKILLED, 1, true);
+                        gameManager.GetSteamStats().IncrementStat((int)Stat.ZOMBIE_KILLS, 1, true);
                         PhotonNetwork.player.AddScore(5);
                     }
                 }
-                gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.SHOTSHITONVALID, 1, true);
+                gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_FIRE_HIT, 1, true);
                 if (critical)
                 {
-                    gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.CRITICALHITS, 1, true);
+                    gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_CRITICAL, 1, true);
                 }
             }
         }
@@ -2518,7 +2518,7 @@ public class Player : Photon.MonoBehaviour
         player.shotsFired++;
         if (gameManager.GetSteamStats() != null)
         {
-            gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.SHOTSFIRED, 1, true);
+            gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_FIRE, 1, true);
         }
 
         if (hits != null && hits.Length > 0)
@@ -2560,10 +2560,10 @@ public class Player : Photon.MonoBehaviour
                         validHitThisProjectile = true;
                         if (gameManager.GetSteamStats() != null)
                         {
-                            gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.SHOTSHITONVALID, 1, true);
+                            gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_FIRE_HIT, 1, true);
                             if (critical)
                             {
-                                gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.CRITICALHITS, 1, true);
+                                gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_CRITICAL, 1, true);
                             }
                         }
                     }
@@ -3789,7 +3789,7 @@ public class Player : Photon.MonoBehaviour
                 {
                     if (gameManager.GetSteamStats() != null)
                     {
-                        gameManager.GetSteamStats().IncrementStat((int)SteamStats.STATS.DEATHS, 1, true);
+                        gameManager.GetSteamStats().IncrementStat((int)Stat.TOTAL_DEATHS, 1, true);
                     }
                     DropPlayerInventory();
                 }

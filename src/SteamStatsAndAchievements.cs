@@ -535,6 +535,10 @@ public class SteamStatsAndAchievements : MonoBehaviour
         if(!m_bStoreStats)
             m_bStoreStats = pushUpdate;
     }
+    public void IncrementStat(Stat stat, int inc, bool pushUpdate = true)
+    {
+        IncrementStat((int)stat, inc, pushUpdate);
+    }
     /// <summary>
     /// A wrapper function that unlocks an achievement. Uses the AchievementID enum to select the desired achievement.
     /// </summary>

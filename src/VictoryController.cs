@@ -24,6 +24,7 @@ public class VictoryController : Photon.PunBehaviour
         public const int TEAMWIPE = 1;
         public const int VICTORY = 2;
         public const int BOTDEATH = 3;
+        public const int NONE = -1;     // No end state yet: the round is still on.
     }
 
     private Camera cam;
@@ -80,7 +81,7 @@ public class VictoryController : Photon.PunBehaviour
     public Sprite hostImage;
     public Sprite transparentImage;
 
-    public int state = EndState.DEAD;
+    public int state = EndState.NONE;
     string playerSelectedInBrowser = String.Empty;
     public bool showScores = false;
     public int whoSpectate = 0;

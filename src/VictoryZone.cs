@@ -93,7 +93,7 @@ public class VictoryZone : MonoBehaviour
 
     private void UpdatePlayerText()
     {
-        if ((gameManager.victoryController != null) && (gameManager.victoryController.state == VictoryController.VictoryState.New))
+        if ((gameManager.victoryController != null) && (gameManager.victoryController.state != VictoryController.EndState.NONE))
         {
             return;
         }
@@ -125,7 +125,7 @@ public class VictoryZone : MonoBehaviour
             return;
         }
 
-        if ((gameManager.victoryController != null) && (gameManager.victoryController.state == VictoryController.VictoryState.New))
+        if ((gameManager.victoryController != null) && (gameManager.victoryController.state != VictoryController.EndState.NONE))
         {
             return;
         }

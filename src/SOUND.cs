@@ -1,0 +1,30 @@
+/// <summary>
+/// The sound ids Player.PlaySound takes, the numbers of Game.cs Sounds. FOOTSTEPS is the player hit
+/// sound (Zombie sends 12 to the player it hurts) and KICK the enemy hit.
+/// </summary>
+public enum SOUND
+{
+	PUNCH = Sounds.PUNCH,
+	KNIFE = Sounds.KNIFE,
+	HANDGUN = Sounds.HANDGUNFIRE,
+	PISTOL = Sounds.PISTOLFIRE,
+	MAGNUM = Sounds.MAGNUMFIRE,
+	SHOTGUN = Sounds.SHOTGUNFIRE,
+	AR = Sounds.ARFIRE,
+	RELOADHANDGUN = Sounds.HANDGUNRELOAD,
+	RELOADPISTOL = Sounds.PISTOLRELOAD,
+	RELOADMAGNUM = Sounds.MAGNUMRELOAD,
+	RELOADSHOTGUN = Sounds.SHOTGUNRELOAD,
+	RELOADAR = Sounds.ARRELOAD,
+	FOOTSTEPS = Sounds.PLAYERHIT,
+	KICK = Sounds.ZOMBIEHIT,
+	EMPTYGUN = Sounds.EMPTYGUN,
+	AIM = Sounds.AIMGUN,
+	CRITICALHIT = Sounds.CRITICAL,
+	GRENADEFIRE = Sounds.GRENADEFIRE,
+	RELOADGRENADE = Sounds.GRRELOAD,
+	POWERUPDAMAGESOUND = Sounds.POWERUPDAMAGE,
+	POWERUPSOUND = Sounds.POWERUPCREDITS,
+	BARRICADEBUILT = Sounds.BARRICADE,
+	BROKENWEAPONSFX = Sounds.BROKENWEAPON
+}
