@@ -1,0 +1,5 @@
+// Stand-in for Unity's UnityEngine.Space (engine not available here).
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+}
