@@ -3885,7 +3885,7 @@ public class GameManager : MonoBehaviour
 
         // Play menu music on any valid scene.
         if (level == 24 || level == 25 || level == 26 || level == 27 || level == 28 ||
-            level == 29 || level == 30 || level == 31 || level == 34 || level == 35 ||
+            level == 29 || level == 30 || level == 31 || level == 32 || level == 33 || level == 34 || level == 35 ||
             level == 36 || level == 37 || level == 38 || level == 39 || level == 40 ||
             level == 41 || level == 42)
         {
@@ -4005,7 +4005,7 @@ public class GameManager : MonoBehaviour
         }
 
         // If the item is not under contention, or contention was owned by the user trying to fetch it, or the owner has left or is dead...
-        if (!item.underContention || item.underContentionOwner == info.sender.ID || !contended || ((int)(PhotonView.Find(item.underContentionOwner).owner).customProperties["Health"]) <= 0)
+        if (!item.underContention || item.underContentionOwner == info.sender.ID || !contended || ((int)PhotonPlayer.Find(item.underContentionOwner).customProperties["Health"]) <= 0)
         {
             // Allow the client to interact with this item now.
             item.SetContention(true, info.sender.ID, false);
@@ -4090,7 +4090,7 @@ public class GameManager : MonoBehaviour
         }
 
         // If the item is not under contention, or contention was owned by the user trying to fetch it, or the owner has left or is dead...
-        if (!locked.underContention || locked.underContentionOwner == info.sender.ID || !contended || ((int)(PhotonView.Find(locked.underContentionOwner).owner).customProperties["Health"]) <= 0)
+        if (!locked.underContention || locked.underContentionOwner == info.sender.ID || !contended || ((int)PhotonPlayer.Find(locked.underContentionOwner).customProperties["Health"]) <= 0)
         {
             // Allow the client to interact with this item now.
             locked.SetContention(true, info.sender.ID);

@@ -1096,7 +1096,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         gameManager.xpSystem.playerTraits.CalculateTraits(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter), false);
 
-        int[] perkIDList = gameManager.xpSystem.GetPerkList(character);
+        int[] perkIDList = gameManager.xpSystem.GetPerkList(character) ?? new int[0];
         int nextLevelXP;
 
         int remainXP = 0;
@@ -1122,7 +1122,7 @@ public class NetworkManager : Photon.PunBehaviour
         Color greyedOut = new Color(0.6f, 0.6f, 0.6f, 1);
         Color darkBG = new Color(0.1f, 0.1f, 0.1f, 1);
 
-        int[] equippedPerks = gameManager.xpSystem.playerStats.GetEquippedPerks(character);
+        int[] equippedPerks = gameManager.xpSystem.playerStats.GetEquippedPerks(character) ?? new int[] { -1, -1, -1, -1, -1 };
         int availableAttachments = Mathf.FloorToInt(gameManager.xpSystem.GetLevel(selectedXPCharacter) / 5);
 
         if (equippedPerks[0] == -1)
@@ -1218,7 +1218,7 @@ public class NetworkManager : Photon.PunBehaviour
         int currentChrLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter);
         int skillPoints = gameManager.xpSystem.GetAvailableSkillPoints(selectedXPCharacter);
 
-        for (int i = 0; i < 15; ++i)
+        for (int i = 0; i < perkIDList.Length; ++i)
         {
             int currentPKIndex = perkIDList[i];
 
@@ -1241,6 +1241,7 @@ public class NetworkManager : Photon.PunBehaviour
     public void RemoveXPPerk(int id)
     {
         Debug.Log("Removing Perk: " + id);
+        if (gameManager.xpSystem.GetPerkList(selectedXPCharacter) == null) return;
         gameManager.xpSystem.playerStats.RemovePerkFromEquip(selectedXPCharacter, gameManager.xpSystem.playerStats.GetEquippedPerks(selectedXPCharacter)[id]);
         ChangeXPCharacter(selectedXPCharacter);
     }
@@ -1248,6 +1249,7 @@ public class NetworkManager : Photon.PunBehaviour
     public void AddXPPerk(int id)
     {
         Debug.Log("Trying to Add Perk " + id);
+        if (gameManager.xpSystem.GetPerkList(selectedXPCharacter) == null) return;
         gameManager.xpSystem.playerStats.AddPerkToOpenSlot(selectedXPCharacter, gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id],
                                                             gameManager.xpSystem.GetLevel(selectedXPCharacter), gameManager.xpSystem.perk[gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id]].level,
                                                             gameManager.xpSystem.GetAvailableSkillPoints(selectedXPCharacter), gameManager.xpSystem.perk[gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id]].cost);
@@ -1707,7 +1709,7 @@ public class NetworkManager : Photon.PunBehaviour
     {
 		int levelIndex = scene.buildIndex;
         Debug.Log("<color=orange>NetworkManager : OnLevelWasLoaded() - Level loaded: </color>" + levelIndex.ToString());
-        if (levelIndex == 24 || levelIndex == 25 || levelIndex == 26 || levelIndex == 27 || levelIndex == 28 || levelIndex == 29 || levelIndex == 30 || levelIndex == 31 || levelIndex == 34 || levelIndex == 35 || levelIndex == 36 || levelIndex == 37 || levelIndex == 38 || levelIndex == 39 || levelIndex == 40 || levelIndex == 41 || levelIndex == 42)
+        if (levelIndex == 24 || levelIndex == 25 || levelIndex == 26 || levelIndex == 27 || levelIndex == 28 || levelIndex == 29 || levelIndex == 30 || levelIndex == 31 || levelIndex == 32 || levelIndex == 33 || levelIndex == 34 || levelIndex == 35 || levelIndex == 36 || levelIndex == 37 || levelIndex == 38 || levelIndex == 39 || levelIndex == 40 || levelIndex == 41 || levelIndex == 42)
         {
             Debug.Log("<color=yellow>NetworkManager : OnLevelWasLoaded() - Destroying NetworkManager game object.</color>");
             Destroy(this.gameObject);

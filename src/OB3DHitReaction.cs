@@ -22,7 +22,7 @@ public class OB3DHitReaction : MonoBehaviour {
 
     private void Awake() {
         gameManager = GameObject.FindObjectOfType<GameManager>();
-        lastRot = new Vector3(this.transform.localRotation.x, this.transform.localRotation.y, this.transform.localRotation.z);
+        lastRot = new Vector3(this.transform.localEulerAngles.x, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
     }
 
     [PunRPC]
@@ -51,16 +51,16 @@ public class OB3DHitReaction : MonoBehaviour {
         forwards = (UnityEngine.Random.Range(0, 100) >= 55);
 
         if (player) {
-            Vector3 desiredRot = new Vector3(this.transform.localRotation.x, this.transform.localRotation.y, this.transform.localRotation.z);
+            Vector3 desiredRot = new Vector3(this.transform.localEulerAngles.x, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
             this.transform.localRotation = Quaternion.Euler(desiredRot);
 
             // Players start the swing with x at 0, others with z at 0.
-            lastRot = new Vector3(0, this.transform.localRotation.y, this.transform.localRotation.z);
+            lastRot = new Vector3(0, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
         } else {
-            Vector3 desiredRot = new Vector3(this.transform.localRotation.x, this.transform.localRotation.y, this.transform.localRotation.z);
+            Vector3 desiredRot = new Vector3(this.transform.localEulerAngles.x, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
             this.transform.localRotation = Quaternion.Euler(desiredRot);
 
-            lastRot = new Vector3(this.transform.localRotation.x, this.transform.localRotation.y, 0);
+            lastRot = new Vector3(this.transform.localEulerAngles.x, this.transform.localEulerAngles.y, 0);
         }
 
         // Non-players get 40.5 plus a damage band bonus, e.g. damage 150 gives 42.5 to 45.5
@@ -205,7 +205,7 @@ public class OB3DHitReaction : MonoBehaviour {
         // Once health is missing or zero, any swing is cut off mid-way and the component turns
         // itself off.
         if (health == null || (health != null && health.CurrentHealth <= 0)) {
-            Vector3 desiredRot = new Vector3(this.transform.localRotation.x, this.transform.localRotation.y, this.transform.localRotation.z);
+            Vector3 desiredRot = new Vector3(this.transform.localEulerAngles.x, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
             this.transform.localRotation = Quaternion.Euler(desiredRot);
             StopAllCoroutines();
             this.enabled = false;

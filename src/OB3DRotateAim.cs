@@ -22,7 +22,7 @@ public class OB3DRotateAim : MonoBehaviour {
 		photonView = GetComponent<PhotonView> ();
 		rbcc = transform.root.GetComponent<RigidbodyCharacterController> ();
 		health = transform.root.GetComponent<CharacterHealth> ();
-		lastRot = new Vector3 (transform.localRotation.x, transform.localRotation.y, transform.localRotation.z);
+		lastRot = new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z);
 		owner = photonView.owner;
 	}
 
@@ -46,7 +46,7 @@ public class OB3DRotateAim : MonoBehaviour {
 
 		// Don't update position if we're dead.
 		if (health.CurrentHealth <= 0f) {
-			Vector3 euler = new Vector3 (0f, transform.localRotation.y, transform.localRotation.z);
+			Vector3 euler = new Vector3 (0f, transform.localEulerAngles.y, transform.localEulerAngles.z);
 			transform.localRotation = Quaternion.Euler (euler);
 			// This stops all further tilting, and nothing here re-enables it.
 			enabled = false;

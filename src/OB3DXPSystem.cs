@@ -67,23 +67,23 @@ public class OB3DXPSystem : MonoBehaviour
 	public class PlayerTraits
 	{
 		// int prevLevelCalc
-		private int[] previouslyCalculatedLevel = { -1, -1, -1, -1, -1, -1 };
+		private int[] previouslyCalculatedLevel = { -1, -1, -1, -1, -1, -1, -1 };
 		
-		public float[] maxHealthBonus = new float[6];
+		public float[] maxHealthBonus = new float[7];
 		
-		public float[] firearmDmgBonus = new float[6];
-		public float[] handgunDmgBonus = new float[6];
-		public float[] shotgunDmgBonus = new float[6]; 
-		public float[] assaultRifleDmgBonus = new float[6];
-		public float[] grenadeLauncherDmgBonus = new float[6];
-		public float[] magnumDmgBonus = new float[6];
+		public float[] firearmDmgBonus = new float[7];
+		public float[] handgunDmgBonus = new float[7];
+		public float[] shotgunDmgBonus = new float[7]; 
+		public float[] assaultRifleDmgBonus = new float[7];
+		public float[] grenadeLauncherDmgBonus = new float[7];
+		public float[] magnumDmgBonus = new float[7];
 		
-		public float[] meleeBonus = new float[6];
+		public float[] meleeBonus = new float[7];
 		
-		public float[] damageResistanceBonus = new float[6]; 
-		public float[] poisonResistanceBonus = new float[6];
+		public float[] damageResistanceBonus = new float[7]; 
+		public float[] poisonResistanceBonus = new float[7];
 		
-		public float[] criticalHitBonus = new float[6];
+		public float[] criticalHitBonus = new float[7];
 		
 		// resets traits
 		public void ResetTraits(int character, bool all=false)
@@ -556,7 +556,7 @@ else if(character == 5)
 return elenaPerksEquipped;
 }
 
-// Callers index the result without a null check, so character must be 0 through 5.
+// Other characters (6) have no perks: callers treat null as none.
 return null;
 }
 
@@ -1222,7 +1222,7 @@ else if(character == 5)
 return elenaPerks;
 }
 
-// A null return here means an unknown character, so callers must pass an id from 0 through 5.
+// Other characters (6) have no perks: callers treat null as none.
 return null;
 }
 
@@ -1234,6 +1234,7 @@ int skillpoints = GetMaxSkillPoints(character);
 // calculate spent
 int[] equipped = playerStats.GetEquippedPerks(character);
 int spent = 0;
+if(equipped == null) return skillpoints;
 
 for(int i=0; i < equipped.Length; i++)
 {

@@ -1825,7 +1825,7 @@ public class Player : Photon.MonoBehaviour
                 damage = 0;
                 knockbackBoost = 0f;
             }
-            if (distanceToBadGuy > 3f)
+            else if (distanceToBadGuy > 3f)
             {
                 damage -= (damage / 2);
                 knockbackBoost = 50f;

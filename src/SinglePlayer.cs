@@ -585,7 +585,7 @@ public class SinglePlayer : MonoBehaviour {
         int previousCharacter = selectedXPCharacter;
         selectedXPCharacter = character;
         gameManager.xpSystem.playerTraits.CalculateTraits(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter), false);
-        int[] localPlayerPerklist = gameManager.xpSystem.GetPerkList(character);
+        int[] localPlayerPerklist = gameManager.xpSystem.GetPerkList(character) ?? new int[0];
         int playerLevel = 0;
         int playerXP = gameManager.xpSystem.GetXP(selectedXPCharacter);
         int currentLevelXP;
@@ -610,7 +610,7 @@ public class SinglePlayer : MonoBehaviour {
         }
 
         var levelUnavailableColor = new Color(0.10f, 0.10f, 0.10f, 1.0f);
-        int[] equippedPerks = gameManager.xpSystem.playerStats.GetEquippedPerks(character);
+        int[] equippedPerks = gameManager.xpSystem.playerStats.GetEquippedPerks(character) ?? new int[] { -1, -1, -1, -1, -1 };
         // One equip slot opens for every five levels. The division is already integer, so
         // FloorToInt changes nothing. Example: level 12 gives 12 / 5 = 2, so slots one and two are
         // lit and three to five are dimmed.
@@ -675,7 +675,7 @@ public class SinglePlayer : MonoBehaviour {
 
         int mainPlayerLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter);
         int localPlayerAvailableSkillPoints = gameManager.xpSystem.GetAvailableSkillPoints(selectedXPCharacter);
-        for (int i = 0; i < 15; i++) {
+        for (int i = 0; i < localPlayerPerklist.Length; i++) {
             int perkID = localPlayerPerklist[i];
             xpPKImages[i].sprite = gameManager.xpSystem.perkSprites[perkID];
             // A perk is greyed out if its level requirement is above the character's level, or if
@@ -697,6 +697,7 @@ public class SinglePlayer : MonoBehaviour {
         Debug.Log("Removing Perk: " + id);
         // The slot index is turned into the perk id held in that slot. RemovePerkFromEquip takes
         // the perk id, not the slot position.
+        if (gameManager.xpSystem.GetPerkList(selectedXPCharacter) == null) return;
         gameManager.xpSystem.playerStats.RemovePerkFromEquip(selectedXPCharacter, gameManager.xpSystem.playerStats.GetEquippedPerks(selectedXPCharacter)[id]);
         ChangeXPCharacter(selectedXPCharacter);
     }
@@ -706,6 +707,7 @@ public class SinglePlayer : MonoBehaviour {
         // The perk id, its level requirement and its cost are all looked up through the same list
         // entry, so the checks refer to the button that was pressed. The panel is then rebuilt
         // whether or not the perk was added.
+        if (gameManager.xpSystem.GetPerkList(selectedXPCharacter) == null) return;
         gameManager.xpSystem.playerStats.AddPerkToOpenSlot(selectedXPCharacter, gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id], gameManager.xpSystem.GetLevel(selectedXPCharacter), gameManager.xpSystem.perk[gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id]].level, gameManager.xpSystem.GetAvailableSkillPoints(selectedXPCharacter), gameManager.xpSystem.perk[gameManager.xpSystem.GetPerkList(selectedXPCharacter)[id]].cost);
 
         //Update the sprites on equipped side
@@ -849,8 +851,7 @@ public class SinglePlayer : MonoBehaviour {
         characterName.text = "<color=yellow>Character:</color> " + gameManager.CharacterName(change);
         characterDescription.text = gameManager.CharacterDescription(change, true);
         UpdateInventoryIcons();
-        // Picking a character also moves the XP panel to the same index. That only lines up for
-        // indices 0 to 5, which are the ones with XP buttons.
+        // Picking a character also moves the XP panel to the same index.
         ChangeXPCharacter(change);
     }
 

@@ -21,6 +21,7 @@ public class StoryMenu : MonoBehaviour {
             // Nothing happens while the event system has navigation events turned off.
             if ( EventSystem.current.sendNavigationEvents) {
                 gameManager.PlayClickSound();
+                PlayerPrefs.SetInt("story.txt", 1);
                 gameManager.LoadLevel( "MainMenu");
             }
         }

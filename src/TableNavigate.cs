@@ -265,18 +265,18 @@ public class TableNavigate : MonoBehaviour, ISelectHandler, IDeselectHandler {
 				table.cellSelectColor = deFocusColor;
 				table.rowSelectColor = deFocusColor;			
 				
-				if (table.bodyScroller.verticalScrollbar.value >= 0.5f) {
+				if (table.data.Count > 0 && table.bodyScroller.verticalScrollbar.value >= 0.5f) {
 					table.data[table.data.Count-1] = table.data[table.data.Count-1];
-				} else {
+				} else if (table.data.Count > 0) {
 					table.data[0] = table.data[0];
 				}
 			} else {
 				table.cellSelectColor = focusColor;
 				table.rowSelectColor = focusColor;			
 				
-				if (table.bodyScroller.verticalScrollbar.value >= 0.5f) {
+				if (table.data.Count > 0 && table.bodyScroller.verticalScrollbar.value >= 0.5f) {
 					table.data[table.data.Count-1] = table.data[table.data.Count-1];
-				} else {
+				} else if (table.data.Count > 0) {
 					table.data[0] = table.data[0];
 				}
 			}

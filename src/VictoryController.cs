@@ -250,7 +250,7 @@ public class VictoryController : Photon.PunBehaviour
 
             string s = gameManager.GetPlayerProperty<string>(p, "cpos");
 
-            if (s != null && s != fixedCamera.locationObj.name || fixedCamera.faceObj != players[whoSpectate].gameObject)
+            if (s != null && (s != fixedCamera.locationObj.name || fixedCamera.faceObj != players[whoSpectate].gameObject))
             {
                 GameObject f;
                 if ((f = GameObject.Find(s)) != null)
