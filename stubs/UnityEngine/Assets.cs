@@ -30,6 +30,13 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			renderQueue = source.renderQueue;
+			foreach (var p in source.properties) properties[p.Key] = p.Value;
+		}
 
 		public void SetFloat(string name, float value) { properties[name] = value; }
 		public void SetInt(string name, int value) { properties[name] = (float)value; }
