@@ -145,7 +145,20 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+		Vector2 sizeDeltaValue = new Vector2(100f, 100f);
+		// A change of size sends OnRectTransformDimensionsChange to the object's behaviours, as in Unity.
+		public Vector2 sizeDelta
+		{
+			get { return sizeDeltaValue; }
+			set
+			{
+				if (value.x == sizeDeltaValue.x && value.y == sizeDeltaValue.y) return;
+				sizeDeltaValue = value;
+				if (gameObject == null) return;
+				foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+					if (mb.onEnabled) Host.Call(mb, "OnRectTransformDimensionsChange");
+			}
+		}
 		public Vector2 anchoredPosition
 		{
 			get { return localPosition; }
