@@ -42,14 +42,6 @@ namespace UnityEngine
 			if (components != null)
 				foreach (Type t in components) AddComponent(t);
 		}
-		internal GameObject(string name, bool rectTransform)
-		{
-			this.name = name;
-			transform = new RectTransform();
-			Attach(transform);
-			Host.Register(this);
-		}
-
 		void Attach(Component c)
 		{
 			c.gameObject = this;

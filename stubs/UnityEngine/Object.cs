@@ -112,7 +112,7 @@ namespace UnityEngine
 			go.transform.localPosition = source.transform.localPosition;
 			go.transform.localRotation = source.transform.localRotation;
 			go.transform.localScale = source.transform.localScale;
-			if (source.transform is RectTransform srt && go.transform is RectTransform drt) srt.CopyTo(drt);
+			if (source.transform is RectTransform srt) srt.CopyTo(go.AddComponent<RectTransform>());
 			foreach (Component c in source.components)
 			{
 				if (c is Transform) continue;
