@@ -138,9 +138,10 @@ public static class PhotonNetwork
 	{
 		if (offline)
 		{
-			offline = false;
+			// At once; offline mode ends after the callback, whose handlers tell an offline end by offlineMode.
 			offlineRoom = null;
 			Host.SendToAll("OnDisconnectedFromPhoton");
+			offline = false;
 			return;
 		}
 		if (state == State.Disconnected)

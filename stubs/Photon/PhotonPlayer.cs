@@ -23,7 +23,7 @@ public class PhotonPlayer
 
 	public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
 	{
-		if (!Properties.Merge(customProperties, propertiesToSet, expectedValues)) return;
+		if (!PhotonProperties.Merge(customProperties, propertiesToSet, expectedValues)) return;
 		Host.SendToAll("OnPhotonPlayerPropertiesChanged", (object)new object[] { this, propertiesToSet });
 	}
 }
@@ -35,7 +35,7 @@ public class RoomInfo
 		this.name = name;
 		customProperties = new Hashtable();
 		if (options == null) return;
-		Properties.Merge(customProperties, options.customRoomProperties, null);
+		PhotonProperties.Merge(customProperties, options.customRoomProperties, null);
 		maxPlayers = options.maxPlayers;
 	}
 
@@ -59,7 +59,7 @@ public class Room : RoomInfo
 
 	public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
 	{
-		if (!Properties.Merge(customProperties, propertiesToSet, expectedValues)) return;
+		if (!PhotonProperties.Merge(customProperties, propertiesToSet, expectedValues)) return;
 		Host.SendToAll("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
 	}
 }
@@ -73,7 +73,7 @@ public class RoomOptions
 	public string[] customRoomPropertiesForLobby;
 }
 
-static class Properties
+static class PhotonProperties
 {
 	// Merges the changes (a null value removes its key) if every expected value is the current one.
 	public static bool Merge(Hashtable target, Hashtable changes, Hashtable expected)

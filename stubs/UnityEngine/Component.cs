@@ -57,6 +57,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { Host.AddTimer(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddTimer(this, methodName, time, repeatRate); }
+		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
