@@ -112,7 +112,7 @@ public class OB3DTimerMode : MonoBehaviour
             playerHordeText.enabled = true;
 
         // Each pass waits one second. While paused, the timer does not go down. The loop ends at
-        // zero or once the victory controller leaves Inactive.
+        // zero or once the victory controller has an end state.
         while (timer > 0f && gameManager.victoryController.state == VictoryController.EndState.NONE)
         {
             if (gameManager.IsPaused())
