@@ -1065,6 +1065,7 @@ public class GameManager : MonoBehaviour
 
             // Get character from custom player properties.
             gameCharacter = GetPlayerProperty<int>("chr");
+            xpSystem.playerTraits.CalculateTraits(gameCharacter, xpSystem.GetLevel(gameCharacter), false);
             float div = 1;
             if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Sunken")
             {
