@@ -17,8 +17,8 @@ public class LevelStartTests : WorldTest
 		Assert.Equal("Quies3D(Clone)", p.name);
 		Assert.Equal(GameObject.Find("Spawn 0").transform.position, p.transform.position);
 		Assert.Same(p.gameObject, Object.FindObjectOfType<OB3DFixedCamera>().faceObj);
-		Assert.Equal(155, p.player.health);
-		Assert.Equal(155, PhotonNetwork.player.customProperties["MaxHealth"]);
+		Assert.Equal(156, p.player.health);
+		Assert.Equal(156, PhotonNetwork.player.customProperties["MaxHealth"]);
 		Assert.Equal(4, p.player.inventory.items[0].name);
 		Assert.Equal(4, PhotonNetwork.player.customProperties["Slot0Name"]);
 		Assert.Equal("Kraus Shipping Industries", Text("PlayerMiddleAlertText"));
