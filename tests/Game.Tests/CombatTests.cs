@@ -175,4 +175,120 @@ public class CombatTests : WorldTest
 		Assert.Equal(0, data[3]);
 		Assert.Equal(5, p.player.inventory.items[1].count);
 	}
+
+	// An enemy's striking arm (OB3DEnemyMelee on a moving body).
+	public static GameObject Arm(Vector3 position)
+	{
+		var arm = new GameObject("Zombie Arm");
+		arm.transform.position = position;
+		arm.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
+		arm.AddComponent<Rigidbody>();
+		arm.AddComponent<OB3DEnemyMelee>();
+		return arm;
+	}
+
+	// The character's body that swings on a hit, wired to Player.hitReaction as the prefab wires it.
+	public static OB3DHitReaction Swinging(Player p)
+	{
+		var body = new GameObject("Body");
+		body.transform.SetParent(p.transform, false);
+		p.hitReaction = body.AddComponent<OB3DHitReaction>();
+		p.hitReaction.player = true;
+		p.hitReaction.health = p.GetComponent<CharacterHealth>();
+		return p.hitReaction;
+	}
+
+	// Kass on normal: the arm's 25 gains a quarter (31) and her -10% resistance trait (34); the body swings.
+	// One blow a second: touching again within it does nothing.
+	[Fact]
+	public void AnEnemyBlowHurtsByDifficultyAndCharacterAndSwingsThePlayer()
+	{
+		GameObject arm = null;
+		Vector3 away = new Vector3(0f, 1f, 3f), touching = new Vector3(0f, 1f, 0.3f);
+		Level.Start("Outbreak", 1, 5, () => arm = Arm(away));
+		Player p = Level.Player;
+		OB3DHitReaction body = Swinging(p);
+		int health = p.player.health;
+		arm.transform.position = touching;
+		Host.Step(2);
+		Assert.Equal(health - 34, p.player.health);
+		Assert.Equal(health - 34, Prop("Health"));
+		Host.StepSeconds(0.1f);
+		Assert.NotEqual(0f, body.transform.localEulerAngles.x);
+
+		arm.transform.position = away;
+		Host.Step();
+		arm.transform.position = touching;
+		Host.Step(2);
+		Assert.Equal(health - 34, p.player.health);
+		Host.StepSeconds(1f);
+		arm.transform.position = away;
+		Host.Step();
+		arm.transform.position = touching;
+		Host.Step(2);
+		Assert.Equal(health - 68, p.player.health);
+	}
+
+	// A poisoning blow poisons one time in five (Mason's blows of 1 are halved to nothing on offline easy). The
+	// poison bites 5 (halved: 2) at once and every 15 s after, but never takes the last 10.
+	[Fact]
+	public void PoisonBitesEveryFifteenSecondsButSparesTheLastTen()
+	{
+		Level.Start("Outbreak", 0, 0);
+		Player p = Level.Player;
+		int health = p.player.health;
+		for (int i = 0; i < 200 && !p.player.poisoned; i++) p.TakeDamage(1, true);
+		Assert.True(p.player.poisoned);
+		Assert.Equal(1, Prop("Poison"));
+		Assert.Equal(health, p.player.health);
+		Host.Step();
+		Assert.Equal(health - 2, p.player.health);
+		Host.StepSeconds(14.5f);
+		Assert.Equal(health - 2, p.player.health);
+		Host.StepSeconds(1f);
+		Assert.Equal(health - 4, p.player.health);
+
+		p.player.health = 10;
+		Host.StepSeconds(15.5f);
+		Assert.Equal(10, p.player.health);
+	}
+
+	// Ethan heals 40 on offline normal: +50% offline (60), a quarter off on normal (45), his healing bonus +1/3
+	// (60); never past full, and refused at full.
+	[Fact]
+	public void HealingIsBoostedOfflineTrimmedByDifficultyAndCappedAtFull()
+	{
+		Level.Start("Outbreak", 1, 2);
+		Player p = Level.Player;
+		p.player.health = 50;
+		Assert.True(p.RestoreHealth(40));
+		Assert.Equal(110, p.player.health);
+		Assert.Equal(110, Prop("Health"));
+		Assert.True(p.RestoreHealth(100));
+		Assert.Equal(p.player.maxHealth, p.player.health);
+		Assert.False(p.RestoreHealth(40));
+		Assert.Equal(p.player.maxHealth, p.player.health);
+	}
+
+	// A blow past zero: the death is counted, the carried handgun drops as a pickup where the player fell, the
+	// slots empty, input stops, the character dies and the game-over view (DEAD) shows.
+	[Fact]
+	public void DeathDropsTheInventoryAndShowsTheGameOverView()
+	{
+		Level.Start("Outbreak", 0, 5);
+		Player p = Level.Player;
+		p.TakeDamage(9999);
+		Host.Step();
+		Assert.Equal(1, Stat(global::Stat.TOTAL_DEATHS));
+		Item gun = GameObject.Find("Handgun(Clone)").GetComponent<Item>();
+		Assert.Equal(15, gun.item.count);
+		Assert.Equal(p.transform.position, gun.transform.position);
+		Assert.Equal(0, p.player.inventory.items[0].name);
+		Assert.Equal(0, Prop("Slot0Name"));
+		Assert.True(p.player.blockPlayerAction);
+		Assert.Equal(0f, p.GetComponent<CharacterHealth>().CurrentHealth);
+		Assert.Equal(VictoryController.EndState.DEAD, Level.Game.victoryController.state);
+		Assert.True(Level.Game.victoryController.inUse);
+		Assert.True(GameObject.Find("VictoryView").activeSelf);
+	}
 }
