@@ -70,20 +70,20 @@ public class CombatTests : WorldTest
 		Host.Step();
 	}
 
-	// Kass starts with a handgun (15 rounds): 100 damage, doubled on a critical roll.
+	// Mason starts with an HP handgun (9 rounds): 135 damage, doubled on a critical roll.
 	[Fact]
 	public void AimingAndAttackingFiresTheEquippedHandgunIntoTheEnemyAhead()
 	{
 		CharacterHealth enemy = null;
 		Prefabs(Blood);
-		Level.Start("Outbreak", 0, 5, () => enemy = Enemy("Zombie Male A", new Vector3(0f, 0f, 4f), 1000f));
+		Level.Start("Outbreak", 0, 0, () => enemy = Enemy("Zombie Male A", new Vector3(0f, 0f, 4f), 1000f));
 		Player p = Armed(0);
 		Fire();
-		Assert.Equal(14, p.player.inventory.items[0].count);
-		Assert.Equal(14, Prop("Slot0Count"));
+		Assert.Equal(8, p.player.inventory.items[0].count);
+		Assert.Equal(8, Prop("Slot0Count"));
 		int crit = Stat(global::Stat.TOTAL_CRITICAL);
-		Assert.Equal(1000f - 100f * (1 + crit), enemy.CurrentHealth);
-		Assert.Equal(1, Count(crit == 1 ? "BloodBallCrit" : "BloodBallMinor"));
+		Assert.Equal(1000f - 135f * (1 + crit), enemy.CurrentHealth);
+		Assert.Equal(1, Count(crit == 1 ? "BloodBallCrit" : "BloodBall"));
 		Assert.Equal(1, Prop("sfire"));
 		Assert.Equal(1, Prop("svalid"));
 		Assert.Equal(1, Stat(global::Stat.TOTAL_FIRE));
@@ -115,25 +115,25 @@ public class CombatTests : WorldTest
 		Assert.Equal(1, Stat(global::Stat.TOTAL_CRITICAL));
 	}
 
-	// Stan's shotgun (400, +0.5% at level 1: 402) falls off with distance: at 2.5 m a third off (two blood
-	// bursts), beyond 4 m nothing at all (one burst, no knockback branch).
+	// A shotgun in Mason's hands (400, his +0.5% firearm trait at level 1: 402) falls off with distance: at
+	// 2.5 m a third off (two blood bursts), beyond 4 m nothing at all (one burst, no knockback branch).
 	[Fact]
 	public void TheShotgunDoesLessDamageFartherOutAndNoneBeyondFourMetres()
 	{
 		CharacterHealth near = null, far = null;
 		Prefabs(Blood);
-		Level.Start("Outbreak", 0, 4, () =>
+		Level.Start("Outbreak", 0, 0, () =>
 		{
 			near = Enemy("Zombie Male A", new Vector3(0f, 0f, 2.5f), 1000f);
 			far = Enemy("Zombie Male B", new Vector3(0f, 0f, 5f), 1000f);
 		});
-		Armed(0);
+		Armed(1, new InventoryItem(8, 5));
 		Fire();
 		int crit = Stat(global::Stat.TOTAL_CRITICAL);
 		Assert.Equal(1000f - 268f * (1 + crit), near.CurrentHealth);
 		Assert.Equal(1000f, far.CurrentHealth);
 		Assert.Equal(3, Blood.Sum(Count));
-		Assert.Equal(4, Level.Player.player.inventory.items[0].count);
+		Assert.Equal(4, Level.Player.player.inventory.items[1].count);
 	}
 
 	// Behind a wall the enemy is safe: the shot counts as fired, not as a hit, and marks the wall.
