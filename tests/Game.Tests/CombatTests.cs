@@ -158,6 +158,29 @@ public class CombatTests : WorldTest
 		Assert.Equal(1, Count("BulletImpactMetal"));
 	}
 
+	// Aiming up leans the spine back to -10 degrees about x, keeping its own turn (read as degrees), and tells
+	// the other clients through "obaim"; letting go of the aim straightens it.
+	[Fact]
+	public void AimingUpLeansTheSpineAndLettingGoStraightensIt()
+	{
+		Level.Start("Outbreak", 0, 0);
+		var spine = new GameObject("Spine");
+		spine.transform.SetParent(Level.Player.transform, false);
+		spine.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
+		spine.AddComponent<PhotonView>();
+		spine.AddComponent<OB3DRotateAim>();
+		Host.SetAction("Aim", true);
+		Host.SetActionAxis("Move Vertical", 1f);
+		Host.StepSeconds(0.5f);
+		Assert.Equal(1, Prop("obaim"));
+		Assert.Equal(new Vector3(350f, 90f, 0f).ToString(), spine.transform.localEulerAngles.ToString());
+		Host.SetAction("Aim", false);
+		Host.SetActionAxis("Move Vertical", 0f);
+		Host.StepSeconds(0.5f);
+		Assert.Equal(0, Prop("obaim"));
+		Assert.Equal(new Vector3(0f, 90f, 0f).ToString(), spine.transform.localEulerAngles.ToString());
+	}
+
 	// The grenade launcher hurts nobody itself: it launches a "Grenade Bullet" carrying direction, damage,
 	// force and aim.
 	[Fact]
