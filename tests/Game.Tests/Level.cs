@@ -19,7 +19,7 @@ using UnityEngine.UI;
 //     the menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
 //   Host.RegisterScene(name, Level.Build) / Host.BuildScene(name, Level.Build): the level's objects only (add content after it).
 //   Level.AddItem / AddNote / AddLock / AddDoor / AddInterest / AddEnemy: scene objects, inside a content action or later.
-//   Level.Click(name): a click on the named button (its onClick).
+//   Level.Click(name): a click on the named button (its onClick); Level.Press(action): a Rewired action pressed for a frame.
 public static class Level
 {
 	// The level scenes in scenario order: scenario n is build index 24 + n (ProjectSettings/Scenes.txt).
@@ -356,7 +356,22 @@ public static class Level
 
 	// ---- helpers ----
 
-	public static void Click(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
+	// A click reaches the button only while it is shown, enabled and interactable.
+	public static void Click(string button)
+	{
+		GameObject go = GameObject.Find(button);
+		Button b = go != null ? go.GetComponent<Button>() : null;
+		if (b != null && b.enabled && b.interactable) b.onClick.Invoke();
+	}
+
+	// A Rewired action pressed for one frame, then released.
+	public static void Press(string action)
+	{
+		Host.SetAction(action, true);
+		Host.Step();
+		Host.SetAction(action, false);
+		Host.Step();
+	}
 
 	static T Controller<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 

@@ -38,3 +38,148 @@ public class LevelStartTests : WorldTest
 
 	public static TheoryData<string> Scenes() { var d = new TheoryData<string>(); foreach (string s in Level.Scenes) d.Add(s); return d; }
 }
+
+public class InteractTests : WorldTest
+{
+	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+	[Fact]
+	public void AnItemInFrontIsPickedUpThroughThePrompt()
+	{
+		Item item = null;
+		Level.Start(content: () => item = Level.AddItem(2, 10, Level.InFront));
+		Level.Press("Interact");
+		InventoryController inventory = Level.Game.inventoryController;
+		Assert.Equal(2, inventory.mode);
+		Assert.Equal("Will you pick up the <color=yellow>Handgun Bullets</color>?", Text("Choice Text"));
+		Host.StepSeconds(0.2f);
+		Level.Click("Yes Choice");
+		Host.Step();
+		foreach (var l in Host.Log.Where(l => l.StartsWith("E"))) System.Console.WriteLine(l);
+		Assert.False(item);
+		Assert.False(inventory.inUse);
+		Assert.Equal(2, Level.Player.player.inventory.items[1].name);
+		Assert.Equal(10, Level.Player.player.inventory.items[1].count);
+		Assert.False(Level.Player.player.blockPlayerAction);
+	}
+}
+
+public class InteractRuleTests : WorldTest
+{
+	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+	static string Inspection() { return Text("Inspection Text"); }
+
+	[Fact]
+	public void NoReleasesTheItemAndAFullInventoryRefusesIt()
+	{
+		Item item = null;
+		Level.Start(content: () => item = Level.AddItem(13, 1, Level.InFront));
+		Level.Press("Interact");
+		Host.StepSeconds(0.2f);
+		Level.Click("No Choice");
+		Assert.False(item.underContention);
+		Assert.False(Level.Game.inventoryController.inUse);
+		Assert.Equal(0, Level.Player.player.inventory.items[1].name);
+
+		for (int i = 1; i < 4; i++) Level.Player.player.inventory.items[i] = new InventoryItem(20 + i, 1);
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.False(Level.Game.inventoryController.inUse);
+		Assert.Equal("Not enough inventory space to pick\nup the <color=yellow>Silver Key</color>.", Inspection());
+	}
+
+	[Fact]
+	public void ANoteOpensItsPages()
+	{
+		Level.Start(content: () => Level.AddNote(Level.InFront, "Day one", "Day two"));
+		Level.Press("Interact");
+		Assert.True(Level.Game.noteController.inUse);
+		Assert.Equal("Day one", Text("Note Content"));
+		Assert.True(Level.Player.player.blockPlayerAction);
+	}
+
+	[Fact]
+	public void ALockOpensTheKeypadAndALockpickOpensAPickableLockAtOnce()
+	{
+		Lock locked = null;
+		Level.Start(content: () => locked = Level.AddLock("123", Level.InFront));
+		Level.Press("Interact");
+		Assert.True(Level.Game.lockController.inUse);
+		Assert.True(locked.underContention);
+		Level.Click("Exit Lock");
+		Assert.False(locked.underContention);
+
+		locked.lockPickable = true;
+		Level.Player.player.lockpick = true;
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.True(locked.alreadyUnlocked);
+		Assert.False(Level.Game.lockController.inUse);
+		Assert.Equal("You released the lock.", Inspection());
+	}
+
+	[Fact]
+	public void ADoorListsWhatItStillNeedsAndOpensWhenAllIsUsedOnIt()
+	{
+		Door door = null;
+		Level.Start(content: () => door = Level.AddDoor(Level.InFront, 13, 14));
+		DoorScript frame = door.GetComponentInParent<DoorScript>();
+		Level.Press("Interact");
+		Assert.Equal("I'll need the <color=yellow>Silver Key</color> and <color=yellow>Gold Key</color> to use it.", Inspection());
+
+		Level.Player.player.inventory.items[1] = new InventoryItem(13, 1);
+		Level.Player.player.inventory.items[2] = new InventoryItem(14, 1);
+		Host.StepSeconds(1f);
+		Level.Press("Inventory");
+		Level.Click("Slot2Button");
+		Level.Click("Use");
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.Equal("I'll need the <color=yellow>Gold Key</color> to use it.", Inspection());
+		Assert.False(frame.open);
+
+		Host.StepSeconds(1f);
+		Level.Press("Inventory");
+		Level.Click("Slot2Button");
+		Level.Click("Use");
+		Host.Step();
+		Assert.True(frame.open);
+		Assert.False(door);
+		Assert.Equal(0, Level.Player.player.inventory.items[1].name);
+	}
+
+	[Fact]
+	public void AnInterestShowsItsTextSellsItsItemForScoreOrWinsTheRound()
+	{
+		Interest shop = null;
+		Level.Start(content: () =>
+		{
+			shop = Level.AddInterest("A vending machine.", Level.InFront);
+			shop.purchasable = true;
+			shop.itemToPurchase = 2;
+			shop.itemToPurchaseCount = 15;
+			shop.itemToPurchaseCost = 100;
+		});
+		Level.Press("Interact");
+		Assert.Equal("Not enough points to purchase the <color=yellow>Handgun Bullets</color>.", Inspection());
+
+		PhotonNetwork.player.SetScore(150);
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.Equal(50, PhotonNetwork.player.GetScore());
+		Assert.Equal(200, shop.itemToPurchaseCost);
+		Assert.Equal(2, Level.Player.player.inventory.items[1].name);
+
+		shop.purchasable = false;
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.Equal("A vending machine.", Inspection());
+		Assert.True(shop.viewed);
+
+		shop.victory = true;
+		Host.StepSeconds(1f);
+		Level.Press("Interact");
+		Assert.True(Level.Game.victoryController.inUse);
+		Assert.Equal(VictoryController.EndState.VICTORY, Level.Game.victoryController.state);
+	}
+}
