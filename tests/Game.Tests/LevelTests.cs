@@ -183,3 +183,129 @@ public class InteractRuleTests : WorldTest
 		Assert.Equal(VictoryController.EndState.VICTORY, Level.Game.victoryController.state);
 	}
 }
+
+public class InventoryTests : WorldTest
+{
+	static InventorySystem Bag { get { return Level.Player.player.inventory; } }
+	static string Items() { return string.Join(" ", Bag.items.Select(i => i.name + "x" + i.count)); }
+	static object Prop(string key) { return PhotonNetwork.player.customProperties[key]; }
+
+	// Opens the inventory on its action with the given items in slots 1.. (slot 0 holds the character's own).
+	static void Open(params int[] nameCount)
+	{
+		for (int i = 0; i < nameCount.Length; i += 2) Bag.items[1 + i / 2] = new InventoryItem(nameCount[i], nameCount[i + 1]);
+		Host.StepSeconds(0.6f);
+		Level.Press("Inventory");
+	}
+
+	static void Combine(int first, int second)
+	{
+		Level.Click("Slot" + first + "Button");
+		Level.Click("Combine");
+		Level.Click("Slot" + second + "Button");
+	}
+
+	[Fact]
+	public void TheInventoryOpensOnItsActionAndEquipsTheGunOnTheController()
+	{
+		Level.Start(character: 5);
+		Open();
+		Assert.True(GameObject.Find("InventoryView"));
+		Assert.True(Level.Player.player.blockPlayerAction);
+		Level.Click("Slot1Button");
+		Level.Click("Equip Weapon");
+		Assert.Equal("E", GameObject.Find("Slot1Name").GetComponent<Text>().text);
+		Level.Press("Cancel");
+		var tpc = Level.Player.GetComponent<Opsive.ThirdPersonController.Inventory>();
+		Assert.False(Level.Game.inventoryController.inUse);
+		Assert.Same(tpc.itemTypes[0], tpc.CurrentItemType);
+		Assert.Equal(15, tpc.GetItemCount(tpc.CurrentItemType, true));
+
+		Open();
+		Level.Click("Slot1Button");
+		Level.Click("Equip Weapon");
+		Level.Press("Cancel");
+		Assert.Null(tpc.CurrentItemType);
+		Assert.Equal(-1, Bag.equippedItem);
+	}
+
+	[Fact]
+	public void HealingRestoresOrCuresAndIsKeptWhenItWouldDoNothing()
+	{
+		Level.Start(character: 2);
+		Open(6, 1);
+		Level.Click("Slot1Button");
+		Level.Click("Use");
+		Assert.Equal("You're in perfect health.<BR>There is no reason to use the <color=yellow>Painkillers</color>.".Replace("<BR>", "\n"), GameObject.Find("Inspection Text").GetComponent<Text>().text);
+		Assert.Equal(4, Bag.items[0].name);
+
+		Level.Player.player.health = 50;
+		Level.Click("Slot1Button");
+		Level.Click("Use");
+		Assert.Equal(130, Level.Player.player.health);
+		Assert.Equal(130, Prop("Health"));
+		Assert.Equal("6x1 0x0", Items().Substring(0, 7));
+		Assert.Equal(6, Prop("Slot0Name"));
+
+		Level.Player.player.poisoned = true;
+		Level.Click("Slot1Button");
+		Level.Click("Use");
+		Assert.False(Level.Player.player.poisoned);
+		Assert.Equal(0, Prop("Poison"));
+		Assert.Equal(0, Bag.items[0].name);
+	}
+
+	[Fact]
+	public void CombiningMergesAmmoReloadsAndUnloads()
+	{
+		Level.Start(character: 5);
+		Bag.items[0].count = 10;
+		Open(2, 3, 2, 40);
+		Combine(2, 3);
+		Assert.Equal("1x10 2x43 0x0", Items().Substring(0, 13));
+		Assert.Equal(0, Prop("Slot2Name"));
+
+		Combine(2, 1);
+		Assert.Equal("1x15 2x38 0x0", Items().Substring(0, 13));
+		Assert.Equal(15, Prop("Slot0Count"));
+		Assert.Equal(38, Prop("Slot1Count"));
+
+		Combine(1, 3);
+		Assert.Equal("1x0 2x50 2x3 0x0", Items().Substring(0, 16));
+		Assert.Equal(3, Prop("Slot2Count"));
+	}
+
+	[Fact]
+	public void HerbsCombineIntoARemedyAndTheRemedyWithMedicineIntoAnAidKit()
+	{
+		Level.Start(character: 2);
+		Open(5, 1, 6, 1);
+		Combine(2, 1);
+		Assert.Equal("7x1 6x1 0x0", Items().Substring(0, 11));
+		Combine(2, 1);
+		Assert.Equal("10x1 0x0", Items().Substring(0, 8));
+		Assert.Equal(10, Prop("Slot0Name"));
+		Assert.Equal(0, Prop("Slot1Name"));
+	}
+
+	[Fact]
+	public void DiscardDropsThePickupButNotTheEquippedWeapon()
+	{
+		Level.Start(character: 5);
+		Open(2, 7);
+		Level.Click("Slot2Button");
+		Level.Click("Discard");
+		Item dropped = Object.FindObjectsOfType<Item>().Single();
+		Assert.Equal(2, dropped.item.name);
+		Assert.Equal(7, dropped.item.count);
+		Assert.Equal(0, Bag.items[1].name);
+		Assert.Equal(0, Prop("Slot1Name"));
+
+		Level.Click("Slot1Button");
+		Level.Click("Equip Weapon");
+		Level.Click("Slot1Button");
+		Level.Click("Discard");
+		Assert.Equal(1, Bag.items[0].name);
+		Assert.Single(Object.FindObjectsOfType<Item>());
+	}
+}
