@@ -44,9 +44,16 @@ public static class Level
 		menu.GetLevelAndTileLevel(scenario, out level, out tile);
 		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "scn", scenario }, { "Level", level }, { "TileLevel", tile }, { "dif", difficulty }, { "chr", character } });
 		menu.LoadLevel(scene);
-		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && Game.firstTimeSetupDone); i++) Host.Step();
+		for (int i = 0; i < 200 && Host.UnbuiltScene == null && !Started(scene); i++) Host.Step();
 		Host.Step(frames);
-		return Game;
+		GameObject scripts = GameObject.Find("GameScripts");
+		return scripts != null ? scripts.GetComponent<GameManager>() : null;
+	}
+
+	static bool Started(string scene)
+	{
+		GameObject scripts = GameObject.Find("GameScripts");
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && scripts != null && scripts.GetComponent<GameManager>().firstTimeSetupDone;
 	}
 
 	// The single-player menu's part that leaves for a level: its GameScripts, the event system and the Steam objects.

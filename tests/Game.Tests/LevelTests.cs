@@ -1,4 +1,5 @@
 using System.Linq;
+using DMM;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -25,6 +26,55 @@ public class LevelStartTests : WorldTest
 		Assert.Equal("Find an escape route that avoids the city streets.", Text("Inspection Text"));
 		Assert.Contains("Search the Central Hub", Text("PlayerObjectiveText"));
 		Assert.Equal("Kraus Shipping", Text("Map Location"));
+	}
+
+	[Fact]
+	public void ObjectsAboveTheDifficultyGoAndConsumablesAndEnemiesAreThinned()
+	{
+		Level.Start("Outbreak", 1, 0, () =>
+		{
+			for (int i = 0; i < 10; i++) Level.AddItem(2, 5, new Vector3(i, 0f, 5f));
+			Level.AddItem(2, 5, new Vector3(0f, 0f, 6f)).cullExempt = true;
+			Level.AddItem(13, 1, new Vector3(1f, 0f, 6f));
+			Level.AddItem(12, 5, new Vector3(2f, 0f, 6f));
+			Level.AddItem(13, 1, new Vector3(3f, 0f, 6f), 2);
+			Level.AddNote(new Vector3(4f, 0f, 6f), "Hard mode only").GetComponent<Note>().difficulty = 2;
+			Level.AddLock("1", new Vector3(5f, 0f, 6f), 2);
+			for (int i = 0; i < 10; i++) Level.AddEnemy(new Vector3(i, 0f, 20f));
+			Level.AddEnemy(new Vector3(0f, 0f, 22f), 2);
+		});
+		Item[] items = Object.FindObjectsOfType<Item>();
+		Assert.Equal(7, items.Count(i => i.item.name == 2 && !i.cullExempt));
+		Assert.Single(items, i => i.cullExempt);
+		Assert.Single(items, i => i.item.name == 13);
+		Assert.DoesNotContain(items, i => i.item.name == 12);
+		Assert.Empty(Object.FindObjectsOfType<Note>());
+		Assert.Empty(Object.FindObjectsOfType<Lock>());
+		Assert.Equal(8, Object.FindObjectsOfType<Zombie>().Length);
+	}
+
+	[Fact]
+	public void EquippedPerksAddTheirGearAfterTheCharactersOwn()
+	{
+		PlayerPrefs.SetInt("l0", OB3DXPSystem.Perks.KNIFE);
+		PlayerPrefs.SetInt("l1", OB3DXPSystem.Perks.INVENTORY);
+		PlayerPrefs.SetInt("l2", OB3DXPSystem.Perks.LOCKPICK);
+		Level.Start("Outbreak", 0, 0);
+		GamePlayer p = Level.Player.player;
+		Assert.Equal(28, p.inventory.items[0].name);
+		Assert.Equal(17, p.inventory.items[1].name);
+		Assert.Equal(20, p.inventory.items[1].count);
+		Assert.Equal(6, p.inventory.inventorySize);
+		Assert.True(p.lockpick);
+		Assert.Equal(1, PhotonNetwork.player.customProperties["invplus"]);
+	}
+
+	[Fact]
+	public void ALevelWithoutSpawnPointsReturnsToTheMainMenu()
+	{
+		Level.Start("Outbreak", content: () => { foreach (GameObject s in GameObject.FindGameObjectsWithTag("Spawn")) Object.DestroyImmediate(s); });
+		Assert.Equal("MainMenu", Host.UnbuiltScene);
+		Assert.False(PhotonNetwork.offlineMode);
 	}
 
 	[Theory]
@@ -307,5 +357,126 @@ public class InventoryTests : WorldTest
 		Level.Click("Discard");
 		Assert.Equal(1, Bag.items[0].name);
 		Assert.Single(Object.FindObjectsOfType<Item>());
+	}
+}
+
+public class NoteTests : WorldTest
+{
+	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+	[Fact]
+	public void ANotePagesForwardAndBackAndItsLastNextExits()
+	{
+		Level.Start(content: () => Level.AddNote(Level.InFront, "One", "Two", "Three"));
+		Level.Press("Interact");
+		Level.Click("Next Page");
+		Assert.Equal("One", Text("Note Content"));
+		Host.StepSeconds(0.2f);
+		Level.Click("Previous Page");
+		Assert.Equal("One", Text("Note Content"));
+		Level.Click("Next Page");
+		Level.Click("Next Page");
+		Assert.Equal("Three", Text("Note Content"));
+		Assert.Equal("Exit", Text("Next Page Text"));
+		Level.Click("Previous Page");
+		Assert.Equal("Two", Text("Note Content"));
+		Assert.Equal("Next", Text("Next Page Text"));
+		Level.Click("Next Page");
+		Level.Click("Next Page");
+		Assert.False(Level.Game.noteController.inUse);
+		Assert.Null(GameObject.Find("NoteView"));
+		Assert.False(Level.Player.player.blockPlayerAction);
+	}
+}
+
+public class KeypadTests : WorldTest
+{
+	static string Header() { return GameObject.Find("Lock Header").GetComponent<Text>().text; }
+
+	[Fact]
+	public void TheRightCodeUnlocksWithItsRewards()
+	{
+		Lock locked = null;
+		GameObject gate = null, wall = null;
+		Level.Start(content: () =>
+		{
+			locked = Level.AddLock("4721", Level.InFront);
+			gate = new GameObject("Gate");
+			gate.SetActive(false);
+			wall = new GameObject("Wall");
+			wall.AddComponent<PhotonView>();
+			locked.activateOnSuccess = new[] { gate };
+			locked.destroyOnSuccess = new[] { wall };
+			locked.itemsOnSuccess = new[] { new InventoryItem(13, 1) };
+			locked.objectiveOnUnlock = "Open the gate";
+		});
+		Level.Press("Interact");
+		Host.StepSeconds(0.2f);
+		Level.Click("4 Digit");
+		Level.Click("8 Digit");
+		Level.Click("Backspace");
+		Assert.Equal("4", Header());
+		Level.Click("7 Digit");
+		Host.SetKey(KeyCode.Alpha2, true);
+		Host.Step();
+		Host.SetKey(KeyCode.Alpha2, false);
+		Level.Click("1 Digit");
+		Host.Step();
+		Assert.True(locked.alreadyUnlocked);
+		Assert.False(Level.Game.lockController.inUse);
+		Assert.True(gate.activeSelf);
+		Assert.False(wall);
+		Assert.Equal(13, Object.FindObjectsOfType<Item>().Single().item.name);
+		Assert.Contains("Open the gate", GameObject.Find("PlayerObjectiveText").GetComponent<Text>().text);
+		Assert.False(Level.Player.player.blockPlayerAction);
+	}
+
+	[Fact]
+	public void AWrongCodeKeepsTheLockAndEntryStopsAtEightDigits()
+	{
+		Lock locked = null;
+		Level.Start(content: () => locked = Level.AddLock("123", Level.InFront));
+		Level.Press("Interact");
+		Level.Click("1 Digit");
+		Assert.Equal("", Header());
+		Host.StepSeconds(0.2f);
+		for (int i = 0; i < 10; i++) Level.Click("9 Digit");
+		Assert.Equal("99999999", Header());
+		Assert.False(locked.alreadyUnlocked);
+		Assert.True(Level.Game.lockController.inUse);
+	}
+}
+
+public class MapTests : WorldTest
+{
+	[Fact]
+	public void TheMapFadesOpenPansAndZoomsThenFadesClosed()
+	{
+		Level.Start();
+		DMMap map = DMMap.instance;
+		Level.Press("Map");
+		Assert.False(map.gameObject.activeSelf);
+		Assert.True(Level.Player.player.blockPlayerAction);
+		Host.StepSeconds(1f);
+		Assert.True(map.gameObject.activeSelf);
+		Assert.True(GameObject.Find("Map Fader").GetComponent<Image>().color.a <= 0f);
+
+		Host.SetActionAxis("Horizontal", -1f);
+		Host.SetActionAxis("Fire1", 1f);
+		Host.StepSeconds(4.5f);
+		Host.SetActionAxis("Horizontal", 0f);
+		Host.SetActionAxis("Fire1", 0f);
+		Assert.Equal(-100f, map.scrollOffset.x);
+		Assert.Equal(34f, map.configs[map.loadedConfig].zoom);
+		Host.SetActionAxis("Fire2", 1f);
+		Host.StepSeconds(1f);
+		Host.SetActionAxis("Fire2", 0f);
+		Assert.Equal(59f, map.configs[map.loadedConfig].zoom, 0);
+
+		Level.Press("Map");
+		Host.StepSeconds(1f);
+		Assert.False(map.gameObject.activeSelf);
+		Assert.False(Level.Player.player.blockPlayerAction);
+		Assert.False(Level.Game.mapController.IsMapEnabled());
 	}
 }
