@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using DMM;
 using ExitGames.Client.Photon;
 using Opsive.ThirdPersonController;
@@ -19,20 +18,21 @@ using UnityEngine.UI;
 //     the menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
 //   Host.RegisterScene(name, Level.Build) / Host.BuildScene(name, Level.Build): the level's objects only (add content after it).
 //   Level.AddItem / AddNote / AddLock / AddDoor / AddInterest / AddEnemy: scene objects, inside a content action or later.
-//   Level.Click(name): a click on the named button (its onClick); Level.Press(action): a Rewired action pressed for a frame.
+//   Level.Click(name): a click on the named button (its onClick); Level.Press(action): a Rewired action pressed for a frame;
+//   Level.Text(name): the text of the named Text.
 public static class Level
 {
 	// The level scenes in scenario order: scenario n is build index 24 + n (ProjectSettings/Scenes.txt).
 	public static readonly string[] Scenes = { "Tutorial", "Outbreak", "Chasmal", "Miasma", "Enkindle", "Lab", "Lyceum", "Sunken", "Torrid",
 		"Inferno", "Depths", "Garage", "Triage", "Captive", "Care", "Clear", "Prison1", "Prison2", "Prison3" };
-	public static readonly string[] Characters = { "Alendra3D", "Mason3D", "Quies3D", "Ethan3D", "Stan3D", "Kass3D" };
+	static readonly string[] Characters = { "Alendra3D", "Mason3D", "Quies3D", "Ethan3D", "Stan3D", "Kass3D" };
 	// Spawn 0 is at the origin; the character stands there facing +z.
 	public static readonly Vector3 InFront = new Vector3(0f, 1f, 0.3f);
 
 	public static GameManager Game { get { return GameObject.Find("GameScripts").GetComponent<GameManager>(); } }
 	public static Player Player { get { return Game.curPlayer; } }
 
-	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null, int frames = 1)
+	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null)
 	{
 		SteamManager.SetInitializedForTest(true);
 		Host.RegisterScene(scene, () => { Build(); if (content != null) content(); });
@@ -45,7 +45,7 @@ public static class Level
 		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "scn", scenario }, { "Level", level }, { "TileLevel", tile }, { "dif", difficulty }, { "chr", character } });
 		menu.LoadLevel(scene);
 		for (int i = 0; i < 200 && Host.UnbuiltScene == null && !Started(scene); i++) Host.Step();
-		Host.Step(frames);
+		Host.Step();
 		GameObject scripts = GameObject.Find("GameScripts");
 		return scripts != null ? scripts.GetComponent<GameManager>() : null;
 	}
@@ -340,7 +340,7 @@ public static class Level
 		return interest;
 	}
 
-	public static Zombie AddEnemy(Vector3 position, int difficulty = 99, int type = 0)
+	public static Zombie AddEnemy(Vector3 position, int difficulty = 99)
 	{
 		var go = new GameObject("Zombie");
 		go.tag = "Zombie";
@@ -357,7 +357,6 @@ public static class Level
 		var zombie = go.AddComponent<Zombie>();
 		zombie.photonView = view;
 		zombie.difficulty = difficulty;
-		zombie.startupType = type;
 		return zombie;
 	}
 
@@ -370,6 +369,8 @@ public static class Level
 		Button b = go != null ? go.GetComponent<Button>() : null;
 		if (b != null && b.enabled && b.interactable) b.onClick.Invoke();
 	}
+
+	public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 
 	// A Rewired action pressed for one frame, then released.
 	public static void Press(string action)

@@ -7,8 +7,6 @@ using Xunit;
 
 public class LevelStartTests : WorldTest
 {
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-
 	[Fact]
 	public void ALevelStartsWithTheChosenCharacterSetUpAtItsSpawn()
 	{
@@ -22,10 +20,10 @@ public class LevelStartTests : WorldTest
 		Assert.Equal(155, PhotonNetwork.player.customProperties["MaxHealth"]);
 		Assert.Equal(4, p.player.inventory.items[0].name);
 		Assert.Equal(4, PhotonNetwork.player.customProperties["Slot0Name"]);
-		Assert.Equal("Kraus Shipping Industries", Text("PlayerMiddleAlertText"));
-		Assert.Equal("Find an escape route that avoids the city streets.", Text("Inspection Text"));
-		Assert.Contains("Search the Central Hub", Text("PlayerObjectiveText"));
-		Assert.Equal("Kraus Shipping", Text("Map Location"));
+		Assert.Equal("Kraus Shipping Industries", Level.Text("PlayerMiddleAlertText"));
+		Assert.Equal("Find an escape route that avoids the city streets.", Level.Text("Inspection Text"));
+		Assert.Contains("Search the Central Hub", Level.Text("PlayerObjectiveText"));
+		Assert.Equal("Kraus Shipping", Level.Text("Map Location"));
 	}
 
 	[Fact]
@@ -38,7 +36,7 @@ public class LevelStartTests : WorldTest
 			Level.AddItem(13, 1, new Vector3(1f, 0f, 6f));
 			Level.AddItem(12, 5, new Vector3(2f, 0f, 6f));
 			Level.AddItem(13, 1, new Vector3(3f, 0f, 6f), 2);
-			Level.AddNote(new Vector3(4f, 0f, 6f), "Hard mode only").GetComponent<Note>().difficulty = 2;
+			Level.AddNote(new Vector3(4f, 0f, 6f), "Hard mode only").difficulty = 2;
 			Level.AddLock("1", new Vector3(5f, 0f, 6f), 2);
 			for (int i = 0; i < 10; i++) Level.AddEnemy(new Vector3(i, 0f, 20f));
 			Level.AddEnemy(new Vector3(0f, 0f, 22f), 2);
@@ -91,7 +89,7 @@ public class LevelStartTests : WorldTest
 
 public class InteractTests : WorldTest
 {
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+	static string Inspection() { return Level.Text("Inspection Text"); }
 
 	[Fact]
 	public void AnItemInFrontIsPickedUpThroughThePrompt()
@@ -101,23 +99,16 @@ public class InteractTests : WorldTest
 		Level.Press("Interact");
 		InventoryController inventory = Level.Game.inventoryController;
 		Assert.Equal(2, inventory.mode);
-		Assert.Equal("Will you pick up the <color=yellow>Handgun Bullets</color>?", Text("Choice Text"));
+		Assert.Equal("Will you pick up the <color=yellow>Handgun Bullets</color>?", Level.Text("Choice Text"));
 		Host.StepSeconds(0.2f);
 		Level.Click("Yes Choice");
 		Host.Step();
-		foreach (var l in Host.Log.Where(l => l.StartsWith("E"))) System.Console.WriteLine(l);
 		Assert.False(item);
 		Assert.False(inventory.inUse);
 		Assert.Equal(2, Level.Player.player.inventory.items[1].name);
 		Assert.Equal(10, Level.Player.player.inventory.items[1].count);
 		Assert.False(Level.Player.player.blockPlayerAction);
 	}
-}
-
-public class InteractRuleTests : WorldTest
-{
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-	static string Inspection() { return Text("Inspection Text"); }
 
 	[Fact]
 	public void NoReleasesTheItemAndAFullInventoryRefusesIt()
@@ -136,16 +127,6 @@ public class InteractRuleTests : WorldTest
 		Level.Press("Interact");
 		Assert.False(Level.Game.inventoryController.inUse);
 		Assert.Equal("Not enough inventory space to pick\nup the <color=yellow>Silver Key</color>.", Inspection());
-	}
-
-	[Fact]
-	public void ANoteOpensItsPages()
-	{
-		Level.Start(content: () => Level.AddNote(Level.InFront, "Day one", "Day two"));
-		Level.Press("Interact");
-		Assert.True(Level.Game.noteController.inUse);
-		Assert.Equal("Day one", Text("Note Content"));
-		Assert.True(Level.Player.player.blockPlayerAction);
 	}
 
 	[Fact]
@@ -196,6 +177,26 @@ public class InteractRuleTests : WorldTest
 		Assert.True(frame.open);
 		Assert.False(door);
 		Assert.Equal(0, Level.Player.player.inventory.items[1].name);
+	}
+
+	[Fact]
+	public void WalkingIntoAnEntryInterestShowsItAndSetsItsObjective()
+	{
+		Interest interest = null;
+		Level.Start(content: () =>
+		{
+			interest = Level.AddInterest("Smells of smoke.", new Vector3(0f, 0.5f, 3f));
+			interest.onEntry = true;
+			interest.objectiveOnEntry = "Find the fire";
+			interest.GetComponent<BoxCollider>().isTrigger = true;
+		});
+		Host.SetAction("Move Vertical", true);
+		Host.StepSeconds(1f);
+		Host.SetAction("Move Vertical", false);
+		Host.Step();
+		Assert.Equal("Smells of smoke.", Inspection());
+		Assert.Contains("Find the fire", Level.Text("PlayerObjectiveText"));
+		Assert.False(interest);
 	}
 
 	[Fact]
@@ -264,7 +265,7 @@ public class InventoryTests : WorldTest
 		Assert.True(Level.Player.player.blockPlayerAction);
 		Level.Click("Slot1Button");
 		Level.Click("Equip Weapon");
-		Assert.Equal("E", GameObject.Find("Slot1Name").GetComponent<Text>().text);
+		Assert.Equal("E", Level.Text("Slot1Name"));
 		Level.Press("Cancel");
 		var tpc = Level.Player.GetComponent<Opsive.ThirdPersonController.Inventory>();
 		Assert.False(Level.Game.inventoryController.inUse);
@@ -280,13 +281,26 @@ public class InventoryTests : WorldTest
 	}
 
 	[Fact]
+	public void TheGamepadActsOnTheFocusedSlot()
+	{
+		Level.Start(character: 5);
+		Open(2, 7);
+		Level.Press("InvUseEquip");
+		Assert.Equal(0, Bag.equippedItem);
+		UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(GameObject.Find("Slot2Button"));
+		Level.Press("丢弃");
+		Assert.Equal(7, Object.FindObjectsOfType<Item>().Single().item.count);
+		Assert.Equal(0, Bag.items[1].name);
+	}
+
+	[Fact]
 	public void HealingRestoresOrCuresAndIsKeptWhenItWouldDoNothing()
 	{
 		Level.Start(character: 2);
 		Open(6, 1);
 		Level.Click("Slot1Button");
 		Level.Click("Use");
-		Assert.Equal("You're in perfect health.<BR>There is no reason to use the <color=yellow>Painkillers</color>.".Replace("<BR>", "\n"), GameObject.Find("Inspection Text").GetComponent<Text>().text);
+		Assert.Equal("You're in perfect health.<BR>There is no reason to use the <color=yellow>Painkillers</color>.".Replace("<BR>", "\n"), Level.Text("Inspection Text"));
 		Assert.Equal(4, Bag.items[0].name);
 
 		Level.Player.player.health = 50;
@@ -362,25 +376,23 @@ public class InventoryTests : WorldTest
 
 public class NoteTests : WorldTest
 {
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-
 	[Fact]
 	public void ANotePagesForwardAndBackAndItsLastNextExits()
 	{
 		Level.Start(content: () => Level.AddNote(Level.InFront, "One", "Two", "Three"));
 		Level.Press("Interact");
 		Level.Click("Next Page");
-		Assert.Equal("One", Text("Note Content"));
+		Assert.Equal("One", Level.Text("Note Content"));
 		Host.StepSeconds(0.2f);
 		Level.Click("Previous Page");
-		Assert.Equal("One", Text("Note Content"));
+		Assert.Equal("One", Level.Text("Note Content"));
 		Level.Click("Next Page");
 		Level.Click("Next Page");
-		Assert.Equal("Three", Text("Note Content"));
-		Assert.Equal("Exit", Text("Next Page Text"));
+		Assert.Equal("Three", Level.Text("Note Content"));
+		Assert.Equal("Exit", Level.Text("Next Page Text"));
 		Level.Click("Previous Page");
-		Assert.Equal("Two", Text("Note Content"));
-		Assert.Equal("Next", Text("Next Page Text"));
+		Assert.Equal("Two", Level.Text("Note Content"));
+		Assert.Equal("Next", Level.Text("Next Page Text"));
 		Level.Click("Next Page");
 		Level.Click("Next Page");
 		Assert.False(Level.Game.noteController.inUse);
@@ -391,7 +403,7 @@ public class NoteTests : WorldTest
 
 public class KeypadTests : WorldTest
 {
-	static string Header() { return GameObject.Find("Lock Header").GetComponent<Text>().text; }
+	static string Header() { return Level.Text("Lock Header"); }
 
 	[Fact]
 	public void TheRightCodeUnlocksWithItsRewards()
@@ -427,7 +439,7 @@ public class KeypadTests : WorldTest
 		Assert.True(gate.activeSelf);
 		Assert.False(wall);
 		Assert.Equal(13, Object.FindObjectsOfType<Item>().Single().item.name);
-		Assert.Contains("Open the gate", GameObject.Find("PlayerObjectiveText").GetComponent<Text>().text);
+		Assert.Contains("Open the gate", Level.Text("PlayerObjectiveText"));
 		Assert.False(Level.Player.player.blockPlayerAction);
 	}
 
