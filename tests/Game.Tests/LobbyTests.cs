@@ -265,6 +265,25 @@ public class LobbyTests : WorldTest
 	}
 
 	[Fact]
+	public void TheHostCanMuteTheirOwnMicrophoneButNotKickThemself()
+	{
+		Room();
+		Players.SetSelected(Players.data[0], 2, true, false);
+		Assert.False(Find("踢出玩家").GetComponent<Button>().interactable);
+		Assert.True(Find("静音玩家").GetComponent<Button>().interactable);
+		Assert.Equal(Find("静音玩家"), EventSystem.current.currentSelectedGameObject);
+
+		Click("静音玩家");
+		Assert.False(Object.FindObjectOfType<PhotonVoiceRecorder>().Transmit);
+		Assert.Equal(1, PlayerProperty("mtr"));
+		Assert.Equal("Unmute", Find("静音玩家").GetComponentInChildren<Text>().text);
+		Host.Step();
+		Assert.Equal("4", Players.rows[0].datum.elements[1].value);
+		Click("踢出玩家");
+		Assert.NotNull(PhotonNetwork.room);
+	}
+
+	[Fact]
 	public void LeavingTheRoomReturnsToTheSearchViewAndTheLobby()
 	{
 		Room();
