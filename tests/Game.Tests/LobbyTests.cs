@@ -13,7 +13,12 @@ public class LobbyTests : WorldTest
 
 	static GameObject Find(string name) { return GameObject.Find(name); }
 	static void Click(string button) { Find(button).GetComponent<Button>().onClick.Invoke(); }
-	static void Enter(string field, string text) { Find(field).GetComponent<InputField>().onEndEdit.Invoke(text); }
+	static void Enter(string field, string text)
+	{
+		var input = Find(field).GetComponent<InputField>();
+		input.text = text;
+		input.onEndEdit.Invoke(text);
+	}
 	static string TextOf(string name) { return Find(name).GetComponent<Text>().text; }
 	static string EventLog { get { return TextOf("Event List Text"); } }
 	static bool Active(string name) { return Find(name) != null; }
@@ -105,13 +110,11 @@ public class LobbyTests : WorldTest
 		Lobby();
 		Click("Join By Server Name");
 		Assert.StartsWith("<color=red>Enter a valid server name to join.</color>", EventLog);
-		Find("Join Server Name").GetComponent<InputField>().text = "<color=red>Room</color>";
-		Enter("Join Server Name", "");
+		Enter("Join Server Name", "<color=red>Room</color>");
 		Click("Join By Server Name");
 		Assert.StartsWith("<color=red>Error:</color> Rich text is unsupported in server names!", EventLog);
 
-		Find("Join Server Name").GetComponent<InputField>().text = "Their Room";
-		Enter("Join Server Name", "");
+		Enter("Join Server Name", "Their Room");
 		Click("Join By Server Name");
 		Assert.True(Active("Load Screen"));
 		Assert.Equal("Attempting to join game...", TextOf("Load Text"));
