@@ -1,6 +1,5 @@
 using System;
 using DMM;
-using ExitGames.Client.Photon;
 using Opsive.ThirdPersonController;
 using UnityEngine;
 using UnityEngine.AI;
@@ -10,12 +9,13 @@ using UnityEngine.UI;
 // A level scene as the scene would hold it, and the game's own way into a started level.
 //
 //   GameManager game = Level.Start("Outbreak", difficulty: 1, character: 2, content: () => Level.AddItem(4, 1, Level.InFront));
-//     Registers the level's builder (Build, then content), enters the game's offline room with GameManager.OfflineMode(true)
-//     and the player properties scn/Level/TileLevel/dif/chr set as the single-player menu sets them, loads the level
-//     through GameManager.LoadLevel (Fader, SceneManager), and steps until GameManager.firstTimeSetupDone. Level.Player is
+//     Registers the level's builder (Build, then content), enters the game's offline room (GameManager.OfflineMode(true), as
+//     the main menu's single-player button does), and in the SinglePlayer menu (SinglePlayerScene) chooses scenario,
+//     difficulty and character and starts (SinglePlayer.StartGame: GameManager.LoadLevel, Fader, SceneManager); it steps
+//     until GameManager.firstTimeSetupDone (or until the game leaves for a scene without a builder). Level.Player is
 //     then the spawned local Player; Level.InFront is a point its Interact reaches (it faces +z from the first Spawn).
-//     The game reaches a level only past the title's Steam check, so Start signs the Steam stand-in in (as a test does) and
-//     the menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
+//     The game reaches a level only past the title's Steam check, so Start signs the Steam stand-in in (as a test does); the
+//     menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
 //   Host.RegisterScene(name, Level.Build) / Host.BuildScene(name, Level.Build): the level's objects only (add content after it).
 //   Level.AddItem / AddNote / AddLock / AddDoor / AddInterest / AddEnemy: scene objects, inside a content action or later.
 //   Level.Click(name): a click on the named button (its onClick); Level.Press(action): a Rewired action pressed for a frame;
@@ -36,14 +36,14 @@ public static class Level
 	{
 		SteamManager.SetInitializedForTest(true);
 		Host.RegisterScene(scene, () => { Build(); if (content != null) content(); });
-		Host.BuildScene("SinglePlayer", Menu);
-		GameManager menu = Game;
-		menu.OfflineMode(true);
-		int scenario = Array.IndexOf(Scenes, scene);
-		string level, tile;
-		menu.GetLevelAndTileLevel(scenario, out level, out tile);
-		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "scn", scenario }, { "Level", level }, { "TileLevel", tile }, { "dif", difficulty }, { "chr", character } });
-		menu.LoadLevel(scene);
+		Host.BuildScene("SinglePlayer", SinglePlayerScene.Build);
+		Game.OfflineMode(true);
+		Host.Step();
+		SinglePlayer menu = UnityEngine.Object.FindObjectOfType<SinglePlayer>();
+		menu.InitiateScenarioChange(Array.IndexOf(Scenes, scene));
+		menu.InitiateDifficultyChange(difficulty);
+		menu.InitiateCharacterChange(character);
+		menu.StartGame();
 		for (int i = 0; i < 200 && Host.UnbuiltScene == null && !Started(scene); i++) Host.Step();
 		Host.Step();
 		GameObject scripts = GameObject.Find("GameScripts");
@@ -54,18 +54,6 @@ public static class Level
 	{
 		GameObject scripts = GameObject.Find("GameScripts");
 		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && scripts != null && scripts.GetComponent<GameManager>().firstTimeSetupDone;
-	}
-
-	// The single-player menu's part that leaves for a level: its GameScripts, the event system and the Steam objects.
-	static void Menu()
-	{
-		var scripts = new GameObject("GameScripts");
-		scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
-		scripts.AddComponent<Fader>();
-		new GameObject("EventSystem").AddComponent<EventSystem>();
-		var steam = new GameObject("SteamStatsAndAchievements");
-		steam.AddComponent<SteamManager>();
-		steam.AddComponent<SteamStatsAndAchievements>();
 	}
 
 	public static void Build()
