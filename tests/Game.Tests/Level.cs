@@ -61,8 +61,7 @@ public static class Level
 		RegisterPrefabs();
 		new GameObject("DMMap").AddComponent<DMMap>();
 		var scripts = new GameObject("GameScripts");
-		var game = scripts.AddComponent<GameManager>();
-		game.photonView = scripts.AddComponent<PhotonView>();
+		scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
 		scripts.AddComponent<Fader>();
 		scripts.AddComponent<OB3DXPSystem>();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -80,7 +79,7 @@ public static class Level
 
 		Transform canvas = new GameObject("Canvas").transform;
 		Hud(canvas);
-		InventoryView(canvas, game);
+		InventoryView(canvas);
 		NoteView(canvas);
 		LockView(canvas);
 		LobbyView(canvas);
@@ -120,7 +119,7 @@ public static class Level
 		Text("Finish Loading Text", canvas);
 	}
 
-	static void InventoryView(Transform canvas, GameManager game)
+	static void InventoryView(Transform canvas)
 	{
 		Transform view = Obj("InventoryView", canvas).transform;
 		Transform choice = Obj("Choice Background", view).transform;
