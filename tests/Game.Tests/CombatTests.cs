@@ -42,9 +42,7 @@ public class CombatTests : WorldTest
 		Shape(p, "LongRangeShot", new Vector3(0f, 1f, 4.5f), new Vector3(1.2f, 2f, 8f));
 		foreach (ShootableWeapon gun in p.GetComponentsInChildren<ShootableWeapon>()) gun.firePoint.localRotation = Quaternion.Euler(0f, 180f, 0f);
 		if (give != null) p.player.inventory.items[slot] = give;
-		Host.SetAction("Inventory", true);
-		Host.Step();
-		Host.SetAction("Inventory", false);
+		Level.Press("Inventory");
 		Level.Click("Slot" + (slot + 1) + "Button");
 		Level.Click("Equip Weapon");
 		Level.Click("Exit");

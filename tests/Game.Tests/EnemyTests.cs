@@ -111,7 +111,7 @@ public class EnemyTests : WorldTest
 		Assert.Equal(1, Count("Remains2"));
 		Assert.Equal(1, Count("BloodStain4"));
 		Assert.True(guarded.activeSelf);
-		Assert.Contains("Open the Gate", GameObject.Find("PlayerObjectiveText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Contains("Open the Gate", Level.Text("PlayerObjectiveText"));
 	}
 
 	// An acid glob flies on, hurts the player it passes once (30: 33 with Kass's trait, halved on offline easy:

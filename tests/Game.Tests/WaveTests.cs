@@ -7,7 +7,6 @@ using Xunit;
 // Spawning and waves (MonsterSpawn, MonsterMusic) and the level modes (timer, attrition, onslaught-only objects).
 public class WaveTests : WorldTest
 {
-	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 	static GameObject[] Spawned() { return Host.SceneObjects().Where(g => g.name.StartsWith("Zombie") && g.name.EndsWith("(Clone)")).ToArray(); }
 
 	// A spawner as the level holds it, with the ambient rain it turns down; it spawns nothing until active.
@@ -90,7 +89,7 @@ public class WaveTests : WorldTest
 		Assert.Equal(2, Spawned().Length);
 		Assert.False(spawner);
 		Assert.False(barricade);
-		Assert.Contains("Reach the Gate", Text("PlayerObjectiveText"));
+		Assert.Contains("Reach the Gate", Level.Text("PlayerObjectiveText"));
 	}
 
 	// A horde counts down on the HUD by deaths and ends when its deaths reach the limit.
@@ -108,13 +107,13 @@ public class WaveTests : WorldTest
 			Point("MonsterSpawn", 30f);
 		});
 		Host.Step();
-		Assert.Equal("<color=white>Remaining Enemies: </color>3", Text("PlayerHordeText"));
+		Assert.Equal("<color=white>Remaining Enemies: </color>3", Level.Text("PlayerHordeText"));
 		horde.deaths = 2;
 		Host.Step();
-		Assert.EndsWith("1", Text("PlayerHordeText"));
+		Assert.EndsWith("1", Level.Text("PlayerHordeText"));
 		horde.deaths = 3;
 		Host.Step(2);
-		Assert.Equal(string.Empty, Text("PlayerHordeText"));
+		Assert.Equal(string.Empty, Level.Text("PlayerHordeText"));
 		Assert.False(horde);
 	}
 
@@ -139,33 +138,33 @@ public class WaveTests : WorldTest
 			Level.AddItem(4, 1, new Vector3(0f, 0f, 8f));
 		});
 		Assert.Null(GameObject.Find("Item 4"));
-		Assert.Contains("Intermission:", Text("PlayerHordeText"));
+		Assert.Contains("Intermission:", Level.Text("PlayerHordeText"));
 		Host.StepSeconds(58f);
 		Assert.Empty(Spawned());
 		Host.StepSeconds(2f);
-		Assert.Equal("Begin Wave 1!", Text("PlayerMiddleAlertText"));
-		Assert.Equal("Warm Up", Text("PlayerMiddleAlertTextTiny"));
-		Assert.Contains("Survive", Text("PlayerObjectiveText"));
+		Assert.Equal("Begin Wave 1!", Level.Text("PlayerMiddleAlertText"));
+		Assert.Equal("Warm Up", Level.Text("PlayerMiddleAlertTextTiny"));
+		Assert.Contains("Survive", Level.Text("PlayerObjectiveText"));
 		GameObject first = Spawned().Single();
 
 		spawner.deaths = 2;
 		Host.Step();
 		Assert.Equal(0f, first.GetComponent<CharacterHealth>().CurrentHealth);
 		Assert.Equal(10, PhotonNetwork.player.GetScore());
-		Assert.Equal("Wave 1 Cleared!", Text("PlayerMiddleAlertText"));
-		Assert.Equal("Prepare for the next wave!\nClear Bonus: 10", Text("PlayerMiddleAlertTextTiny"));
-		Assert.Equal("+5 XP!", Text("PlayerToxicText"));
+		Assert.Equal("Wave 1 Cleared!", Level.Text("PlayerMiddleAlertText"));
+		Assert.Equal("Prepare for the next wave!\nClear Bonus: 10", Level.Text("PlayerMiddleAlertTextTiny"));
+		Assert.Equal("+5 XP!", Level.Text("PlayerToxicText"));
 		Assert.Equal(1, Level.Game.GetSteamStats().GetStatValue((int)Stat.MAX_WAVE));
 		Host.StepSeconds(44f);
 		Assert.Single(Spawned());
 		Host.StepSeconds(1.5f);
-		Assert.Equal("Begin Wave 2!", Text("PlayerMiddleAlertText"));
-		Assert.Equal("Fair Fight\n<color=red>Boss Wave</color>", Text("PlayerMiddleAlertTextTiny"));
+		Assert.Equal("Begin Wave 2!", Level.Text("PlayerMiddleAlertText"));
+		Assert.Equal("Fair Fight\n<color=red>Boss Wave</color>", Level.Text("PlayerMiddleAlertTextTiny"));
 		Assert.Equal(3, Spawned().Length);
 
 		spawner.deaths = 4;
 		Host.Step();
-		Assert.EndsWith("<color=yellow>Items Replenished!</color>", Text("PlayerMiddleAlertTextTiny"));
+		Assert.EndsWith("<color=yellow>Items Replenished!</color>", Level.Text("PlayerMiddleAlertTextTiny"));
 	}
 
 	// The countdown runs from 250 s a second at a time; AddTime adds or takes time with a notice; at zero the
@@ -176,13 +175,13 @@ public class WaveTests : WorldTest
 		OB3DTimerMode timer = null;
 		Level.Start("Depths", 0, 5, () => timer = Mode<OB3DTimerMode>());
 		Host.StepSeconds(2f);
-		Assert.Equal("<color=orange>剩余时间：</color><color=green>247</color> <color=white>秒</color>", Text("PlayerHordeText"));
+		Assert.Equal("<color=orange>剩余时间：</color><color=green>247</color> <color=white>秒</color>", Level.Text("PlayerHordeText"));
 		timer.AddTime(10f);
-		Assert.Equal("+10sec gained!", Text("PlayerLocationEnterText"));
-		Assert.Contains("<color=green>257</color>", Text("PlayerHordeText"));
+		Assert.Equal("+10sec gained!", Level.Text("PlayerLocationEnterText"));
+		Assert.Contains("<color=green>257</color>", Level.Text("PlayerHordeText"));
 		timer.AddTime(-230f);
-		Assert.Equal("-230sec penalty!", Text("PlayerLocationEnterText"));
-		Assert.Contains("<color=red>27</color>", Text("PlayerHordeText"));
+		Assert.Equal("-230sec penalty!", Level.Text("PlayerLocationEnterText"));
+		Assert.Contains("<color=red>27</color>", Level.Text("PlayerHordeText"));
 		Host.StepSeconds(25.5f);
 		Assert.True(Level.Player.player.health > 0);
 		Host.StepSeconds(3f);
@@ -208,16 +207,16 @@ public class WaveTests : WorldTest
 			mode.activateOnSuccess = new[] { exit };
 			mode.deactivateOnSuccess = new[] { wall };
 		});
-		Assert.Equal("<color=orange>Enemies Remaining:</color> 2", Text("PlayerHordeText"));
+		Assert.Equal("<color=orange>Enemies Remaining:</color> 2", Level.Text("PlayerHordeText"));
 		a.Damage(9999f, Vector3.zero, Vector3.zero);
 		Host.StepSeconds(5.1f);
-		Assert.Equal("<color=orange>Enemies Remaining:</color> 1", Text("PlayerHordeText"));
+		Assert.Equal("<color=orange>Enemies Remaining:</color> 1", Level.Text("PlayerHordeText"));
 		b.Damage(9999f, Vector3.zero, Vector3.zero);
 		Host.StepSeconds(5.1f);
-		Assert.Equal(string.Empty, Text("PlayerHordeText"));
+		Assert.Equal(string.Empty, Level.Text("PlayerHordeText"));
 		Assert.True(exit.activeSelf);
 		Assert.False(wall.activeSelf);
-		Assert.Contains("Escape!", Text("PlayerObjectiveText"));
+		Assert.Contains("Escape!", Level.Text("PlayerObjectiveText"));
 		Assert.Null(GameObject.Find("OB3DAttritionMode"));
 	}
 
