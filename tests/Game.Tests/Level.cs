@@ -135,8 +135,7 @@ public static class Level
 		Button("Exit", view);
 		for (int i = 1; i <= 8; i++)
 		{
-			Transform slot = Obj("Slot" + i, view).transform;
-			slot.gameObject.AddComponent<Image>();
+			Transform slot = Obj("Slot" + i, view).AddComponent<Image>().transform;
 			Button("Slot" + i + "Button", slot);
 			Obj("Slot" + i + "Crosshair", slot).AddComponent<Image>();
 			Text("Slot" + i + "Name", slot);
@@ -176,6 +175,7 @@ public static class Level
 		for (int p = 1; p <= 4; p++)
 		{
 			Transform row = Obj("Player" + p + "Background", view).transform;
+			Text("PlayerNameText", row);
 			Text("Text", Button("PKick", row).transform);
 			Text("Text", Button("PMute", row).transform);
 			Transform health = Obj("Player Health Background", row).transform;
@@ -184,8 +184,7 @@ public static class Level
 			Text("PHealthText", health);
 			for (int i = 1; i <= 8; i++)
 			{
-				Transform slot = Obj("PSlot" + i, row).transform;
-				slot.gameObject.AddComponent<Image>();
+				Transform slot = Obj("PSlot" + i, row).AddComponent<Image>().transform;
 				Text("PSlot" + i + "Name", slot);
 				Text("PSlot" + i + "Count", slot);
 				Obj("PSlot" + i + "Image", slot).AddComponent<Image>();
