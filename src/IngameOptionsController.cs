@@ -158,11 +158,11 @@ private Text gameInformationText;
                     speakers[p] = allSpeakers[i];
                     if (myRec.Transmit)
                     {
-                        mutedTexts[p].GetComponentInChildren<Text>().text = "Mute";
+                        mutedTexts[p].GetComponentInChildren<Text>(true).text = "Mute";
                     }
                     else
                     {
-                        mutedTexts[p].GetComponentInChildren<Text>().text = "Unmute";
+                        mutedTexts[p].GetComponentInChildren<Text>(true).text = "Unmute";
                     }
                 }
                 else
@@ -188,7 +188,7 @@ private Text gameInformationText;
                             gameManager.SetPlayerProperty<int>("spk" + speakers[p].GetComponent<PhotonView>().owner.ID.ToString(), 0);
                         }
                         speakers[p].GetComponent<AudioSource>().volume = voiceAudio;
-                        mutedTexts[p].GetComponentInChildren<Text>().text = "Mute";
+                        mutedTexts[p].GetComponentInChildren<Text>(true).text = "Mute";
                     }
                     else
                     {
@@ -197,7 +197,7 @@ private Text gameInformationText;
                             gameManager.SetPlayerProperty<int>("spk" + speakers[p].GetComponent<PhotonView>().owner.ID.ToString(), 1);
                         }
                         speakers[p].GetComponent<AudioSource>().volume = 0f;
-                        mutedTexts[p].GetComponentInChildren<Text>().text = "Unmute";
+                        mutedTexts[p].GetComponentInChildren<Text>(true).text = "Unmute";
                     }
                 }
             }

@@ -32,13 +32,13 @@ public static class Level
 	public static GameManager Game { get { return GameObject.Find("GameScripts").GetComponent<GameManager>(); } }
 	public static Player Player { get { return Game.curPlayer; } }
 
-	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null, int frames = 1)
+	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null, int frames = 1, bool online = false)
 	{
 		SteamManager.SetInitializedForTest(true);
 		Host.RegisterScene(scene, () => { Build(); if (content != null) content(); });
 		Host.BuildScene("SinglePlayer", Menu);
 		GameManager menu = Game;
-		menu.OfflineMode(true);
+		if (online) Online(); else menu.OfflineMode(true);
 		int scenario = Array.IndexOf(Scenes, scene);
 		string level, tile;
 		menu.GetLevelAndTileLevel(scenario, out level, out tile);
@@ -47,6 +47,24 @@ public static class Level
 		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && Game.firstTimeSetupDone); i++) Host.Step();
 		Host.Step(frames);
 		return Game;
+	}
+
+	// Online: connected, in a room of this client's own, with the spawn slot the lobby gives each player when the match
+	// starts, and the voice object the level makes for the local player.
+	static void Online()
+	{
+		GameObject voice = Host.NewPrefab("PhotonVoicePrefab");
+		voice.AddComponent<PhotonView>();
+		voice.AddComponent<AudioSource>();
+		voice.AddComponent<PhotonVoiceRecorder>();
+		voice.AddComponent<PhotonVoiceSpeaker>();
+		voice.AddComponent<SpeakerStateFromCache>();
+		Host.RegisterPrefab("PhotonVoicePrefab", voice);
+		PhotonNetwork.ConnectToBestCloudServer("1");
+		Host.Step();
+		PhotonNetwork.CreateRoom("Room");
+		Host.Step();
+		PhotonNetwork.room.SetCustomProperties(new Hashtable { { PhotonNetwork.player.ID + "SP", 0 } });
 	}
 
 	// The single-player menu's part that leaves for a level: its GameScripts, the event system and the Steam objects.

@@ -51,4 +51,51 @@ public class RosterPanelTests : WorldTest
 		Assert.Equal("MainMenu", Host.UnbuiltScene);
 		Assert.False(PhotonNetwork.offlineMode);
 	}
+
+	[Fact]
+	public void OnlineTheHostSeesKickAndMuteAndMutesItsOwnMicrophone()
+	{
+		GameManager game = Level.Start("Outbreak", 0, 2, online: true);
+		PhotonNetwork.player.name = "Ann";
+		Press("Lobby");
+		Assert.True(game.ingameOptionsController.inUse);
+		Assert.Equal("<color=red>艾薇</color>\n<color=green>*</color><Color=yellow>Ann</color>", RowText(1, "PlayerNameText"));
+		Assert.True(Row(1).Find("PKick").gameObject.activeSelf);
+		Assert.False(Row(1).Find("PKick").GetComponent<Button>().interactable);
+		Assert.Equal("Mute", RowText(1, "PMute/Text"));
+		Assert.True(Find("ReturnToMultiplayerLobby").GetComponent<Button>().interactable);
+
+		Level.Click("PMute");
+		Assert.Equal("Unmute", RowText(1, "PMute/Text"));
+		Assert.Equal(1, PhotonNetwork.player.customProperties["mtr"]);
+	}
+
+	[Fact]
+	public void WhileOpenTheRosterFollowsHealthPoisonAndDeathEveryThreeSeconds()
+	{
+		GameManager game = Level.Start("Outbreak", 0, 2);
+		Press("Lobby");
+		GamePlayer me = Level.Player.player;
+		me.health = me.maxHealth * 2 / 5;
+		Host.StepSeconds(3f);
+		Assert.Equal("Caution", RowText(1, "Player Health Background/PHealthText"));
+		me.poisoned = true;
+		Host.StepSeconds(3f);
+		Assert.Equal("Poison", RowText(1, "Player Health Background/PHealthText"));
+		me.health = 0;
+		Host.StepSeconds(3f);
+		Assert.Equal("Dead", RowText(1, "Player Health Background/PHealthText"));
+		Assert.True(Row(1).Find("Player Health Background/PVitalSignsDead").gameObject.activeSelf);
+		Assert.False(Row(1).Find("Player Health Background/PVitalSigns").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void HarrysRowHasSixSlots()
+	{
+		Level.Start("Outbreak", 0, 3);
+		Press("Lobby");
+		Assert.Equal("哈里", RowText(1, "PlayerNameText"));
+		Assert.Equal((Color)new Color32(50, 50, 150, 225), Row(1).Find("PSlot6").GetComponent<Image>().color);
+		Assert.NotEqual((Color)new Color32(50, 50, 150, 225), Row(1).Find("PSlot7").GetComponent<Image>().color);
+	}
 }
