@@ -53,6 +53,7 @@ namespace UnityEngine
 
 	public static class Screen
 	{
+		static Screen() { Host.OnReset(() => SetResolution(1920, 1080, true)); }
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; } = true;
