@@ -38,7 +38,11 @@ namespace UnityEngine
 		/// <summary>A fresh world: no objects, prefabs, scenes, input, log or timers; time at zero.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in sceneObjects.ToList()) go.destroyed = true;
+			foreach (GameObject go in sceneObjects.ToList())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			sceneObjects = new List<GameObject>();
 			prefabs = new Dictionary<string, GameObject>();
 			sceneBuilders = new Dictionary<string, Action>();
