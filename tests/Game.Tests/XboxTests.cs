@@ -67,15 +67,18 @@ public class XboxTests : WorldTest
 	}
 
 	[Fact]
-	public void TheInventoryAddsAwardsFromItsPoolAndConsumesOneAtATime()
+	public void TheInventoryAddsAwardsFromItsPoolAndConsumesOneAtATimeIntoThePlayersPack()
 	{
-		XBLiveServices xbl = Services();
+		Level.Start();
+		XBLiveServices xbl = new GameObject("XboxLiveServices").AddComponent<XBLiveServices>();
+		XboxOnePlayerPrefs.Init();
 		Assert.Equal(25, xbl.GetInventory().items.Count);
 		Assert.False(xbl.DoesPlayerHaveItem(2));
 		xbl.AddItemToInventory(2, 2);
 		xbl.AddItemToInventory(2, 1);
 		Assert.True(xbl.ConsumeItem(2, 1));
 		Assert.Equal(2, xbl.GetInventory().FindItem(2).count);
+		Assert.Contains(Level.Player.player.inventory.items, i => i.name == 2 && i.count == 45);
 		Assert.False(xbl.ConsumeItem(9, 1));
 
 		int reward, count;
