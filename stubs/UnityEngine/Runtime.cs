@@ -53,6 +53,7 @@ namespace UnityEngine
 
 	public static class Screen
 	{
+		static Screen() { Host.OnReset(() => SetResolution(1920, 1080, true)); }
 		public static int width { get; private set; } = 1920;
 		public static int height { get; private set; } = 1080;
 		public static bool fullScreen { get; set; } = true;
@@ -71,6 +72,7 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		static int level = 5;
+		static QualitySettings() { Host.OnReset(() => { level = 5; vSyncCount = 1; }); }
 		public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
 		public static int vSyncCount { get; set; } = 1;
 		public static int GetQualityLevel() { return level; }
@@ -79,11 +81,13 @@ namespace UnityEngine
 
 	public static class RenderSettings
 	{
+		static RenderSettings() { Host.OnReset(() => ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f)); }
 		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
 	}
 
 	public static class AudioListener
 	{
+		static AudioListener() { Host.OnReset(() => volume = 1f); }
 		public static float volume { get; set; } = 1f;
 	}
 
