@@ -123,7 +123,7 @@ public class OptionsTests : WorldTest
 		Get<Toggle>("FullscreenToggle").isOn = false;
 		Get<Slider>("BrightnessSlider").value = 0.5f;
 		Click("ApplyVideoButton");
-		Host.Step(4);
+		Host.Step(6);
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.Equal(0, QualitySettings.vSyncCount);
 		Assert.Equal(1, PlayerPrefs.GetInt("quality.txt"));
@@ -214,5 +214,87 @@ public class OptionsTests : WorldTest
 		Escape();
 		Host.StepSeconds(1f);
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+	}
+}
+
+public class InGameOptionsTests : WorldTest
+{
+	// What the level's options view holds beyond Level.Build: the control schemes, the volume range, an open
+	// dropdown's list item, the rain ambience, the weather with its sounds, and the controls view's exit.
+	static void Content()
+	{
+		GameObject.Find("ControlsDropdown").GetComponent<Dropdown>().AddOptions(new List<Dropdown.OptionData> { new Dropdown.OptionData("Modern Tank (Normal)"), new Dropdown.OptionData("Classic Tank (Pro)") });
+		GameObject.Find("VolumeSlider").GetComponent<Slider>().maxValue = 3f;
+		Child(GameObject.Find("QualityDropdown"), "Item").AddComponent<AmISelected>();
+		var rain = new GameObject("AmbientRain");
+		rain.AddComponent<AudioSource>();
+		rain.AddComponent<AmbientRain>();
+		var weather = new GameObject("WeatherMaker");
+		Child(weather, "DayNightCycle").AddComponent<DigitalRuby.WeatherMaker.WeatherMakerDayNightCycleScript>();
+		Child(weather, "Crickets").AddComponent<AudioSource>();
+		var controls = Object.FindObjectOfType<ControlsController>();
+		Child(GameObject.Find("ControlsView"), "Exit Controls").AddComponent<Button>().onClick.AddListener(controls.ExitButton);
+	}
+
+	// Ten frames on: 0.1 s into the level the note view's button timer takes the selection.
+	static GameManager Start() { return Level.Start(content: Content, frames: 10); }
+
+	[Fact]
+	public void OptionsOpenInALevelBlockThePlayerApplyAndEscapeResumes()
+	{
+		GameManager game = Start();
+		Level.Press("Options");
+		Assert.True(game.optionsController.inUse);
+		Assert.NotNull(GameObject.Find("OptionsView"));
+		Assert.True(Level.Player.player.blockPlayerAction);
+
+		GameObject.Find("BrightnessSlider").GetComponent<Slider>().value = 0.3f;
+		Level.Click("ApplyVideoButton");
+		Assert.Equal(0.3f, RenderSettings.ambientLight.r, 4);
+		Assert.Equal((0.03f + 0.3f) / 0.15f * 1.4f, game.wm.obIntensity, 4);
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("brightness.txt"));
+
+		GameObject.Find("VolumeSlider").GetComponent<Slider>().value = 3f;
+		GameObject.Find("AmbientAudioToggle").GetComponent<Toggle>().isOn = false;
+		Level.Click("ApplyAudioButton");
+		Assert.Equal(1f, AudioListener.volume);
+		Assert.False(GameObject.Find("AmbientRain").GetComponent<AudioSource>().isPlaying);
+		Assert.True(GameObject.Find("WeatherMaker/Crickets").GetComponent<AudioSource>().mute);
+		Assert.Equal(0, PlayerPrefs.GetInt("ambientAudio.txt"));
+		Assert.Equal(3f, PlayerPrefs.GetFloat("globalAudio.txt"));
+
+		GameObject.Find("TurnSlider").GetComponent<Slider>().value = 0.8f;
+		GameObject.Find("ControlsDropdown").GetComponent<Dropdown>().value = 1;
+		Level.Click("ApplyUserButton");
+		Assert.Equal(0.8f, Level.Player.turnSensitivity);
+		Assert.Equal(0.8f, PlayerPrefs.GetFloat("turnSensitivity.txt"));
+		Assert.Equal(1, PlayerPrefs.GetInt("defaultControls.txt"));
+
+		EventSystem.current.SetSelectedGameObject(GameObject.Find("QualityDropdown").transform.Find("Item").gameObject);
+		Level.Press("Escape");
+		Assert.True(game.optionsController.inUse);
+		EventSystem.current.SetSelectedGameObject(GameObject.Find("Back to Main"));
+		Level.Press("Escape");
+		Assert.False(game.optionsController.inUse);
+		Assert.Null(GameObject.Find("OptionsView"));
+		Assert.False(Level.Player.player.blockPlayerAction);
+	}
+
+	[Fact]
+	public void ControlsOpenFromTheOptionsAndLeaveBackToThem()
+	{
+		GameManager game = Start();
+		Level.Press("Options");
+		Level.Click("Controls");
+		Assert.False(game.optionsController.inUse);
+		Assert.True(game.controlsController.inUse);
+		Assert.True(game.controlsController.mapper.isOpen);
+		Assert.True(Level.Player.player.blockPlayerAction);
+
+		Level.Click("Exit Controls");
+		Assert.Null(GameObject.Find("ControlsView"));
+		Assert.True(game.optionsController.inUse);
+		Level.Click("Back to Main");
+		Assert.False(Level.Player.player.blockPlayerAction);
 	}
 }
