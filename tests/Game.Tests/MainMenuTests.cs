@@ -45,7 +45,7 @@ public class MainMenuTests : WorldTest
 	public static void Click(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
 	public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 	public static string Selected() { return EventSystem.current.currentSelectedGameObject.name; }
-	public static void Escape()
+	internal static void Escape()
 	{
 		Host.SetAction("Escape", true);
 		Host.Step();

@@ -237,7 +237,12 @@ public class InGameOptionsTests : WorldTest
 	}
 
 	// Ten frames on: 0.1 s into the level the note view's button timer takes the selection.
-	static GameManager Start() { return Level.Start(content: Content, frames: 10); }
+	static GameManager Start()
+	{
+		GameManager game = Level.Start(content: Content);
+		Host.Step(10);
+		return game;
+	}
 
 	[Fact]
 	public void OptionsOpenInALevelBlockThePlayerApplyAndEscapeResumes()
