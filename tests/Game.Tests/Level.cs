@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using DMM;
-using ExitGames.Client.Photon;
 using Opsive.ThirdPersonController;
 using UnityEngine;
 using UnityEngine.AI;
@@ -11,54 +9,51 @@ using UnityEngine.UI;
 // A level scene as the scene would hold it, and the game's own way into a started level.
 //
 //   GameManager game = Level.Start("Outbreak", difficulty: 1, character: 2, content: () => Level.AddItem(4, 1, Level.InFront));
-//     Registers the level's builder (Build, then content), enters the game's offline room with GameManager.OfflineMode(true)
-//     and the player properties scn/Level/TileLevel/dif/chr set as the single-player menu sets them, loads the level
-//     through GameManager.LoadLevel (Fader, SceneManager), and steps until GameManager.firstTimeSetupDone. Level.Player is
+//     Registers the level's builder (Build, then content), enters the game's offline room (GameManager.OfflineMode(true), as
+//     the main menu's single-player button does), and in the SinglePlayer menu (SinglePlayerScene) chooses scenario,
+//     difficulty and character and starts (SinglePlayer.StartGame: GameManager.LoadLevel, Fader, SceneManager); it steps
+//     until GameManager.firstTimeSetupDone (or until the game leaves for a scene without a builder). Level.Player is
 //     then the spawned local Player; Level.InFront is a point its Interact reaches (it faces +z from the first Spawn).
-//     The game reaches a level only past the title's Steam check, so Start signs the Steam stand-in in (as a test does) and
-//     the menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
+//     The game reaches a level only past the title's Steam check, so Start signs the Steam stand-in in (as a test does); the
+//     menu holds the "SteamStatsAndAchievements" object that stays loaded into the level.
 //   Host.RegisterScene(name, Level.Build) / Host.BuildScene(name, Level.Build): the level's objects only (add content after it).
 //   Level.AddItem / AddNote / AddLock / AddDoor / AddInterest / AddEnemy: scene objects, inside a content action or later.
-//   Level.Click(name): a click on the named button (its onClick).
+//   Level.Click(name): a click on the named button (its onClick); Level.Press(action): a Rewired action pressed for a frame;
+//   Level.Text(name): the text of the named Text.
 public static class Level
 {
 	// The level scenes in scenario order: scenario n is build index 24 + n (ProjectSettings/Scenes.txt).
 	public static readonly string[] Scenes = { "Tutorial", "Outbreak", "Chasmal", "Miasma", "Enkindle", "Lab", "Lyceum", "Sunken", "Torrid",
 		"Inferno", "Depths", "Garage", "Triage", "Captive", "Care", "Clear", "Prison1", "Prison2", "Prison3" };
-	public static readonly string[] Characters = { "Alendra3D", "Mason3D", "Quies3D", "Ethan3D", "Stan3D", "Kass3D" };
+	static readonly string[] Characters = { "Alendra3D", "Mason3D", "Quies3D", "Ethan3D", "Stan3D", "Kass3D" };
 	// Spawn 0 is at the origin; the character stands there facing +z.
 	public static readonly Vector3 InFront = new Vector3(0f, 1f, 0.3f);
 
 	public static GameManager Game { get { return GameObject.Find("GameScripts").GetComponent<GameManager>(); } }
 	public static Player Player { get { return Game.curPlayer; } }
 
-	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null, int frames = 1)
+	public static GameManager Start(string scene = "Outbreak", int difficulty = 0, int character = 0, Action content = null)
 	{
 		SteamManager.SetInitializedForTest(true);
 		Host.RegisterScene(scene, () => { Build(); if (content != null) content(); });
-		Host.BuildScene("SinglePlayer", Menu);
-		GameManager menu = Game;
-		menu.OfflineMode(true);
-		int scenario = Array.IndexOf(Scenes, scene);
-		string level, tile;
-		menu.GetLevelAndTileLevel(scenario, out level, out tile);
-		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "scn", scenario }, { "Level", level }, { "TileLevel", tile }, { "dif", difficulty }, { "chr", character } });
-		menu.LoadLevel(scene);
-		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && Game.firstTimeSetupDone); i++) Host.Step();
-		Host.Step(frames);
-		return Game;
+		Host.BuildScene("SinglePlayer", SinglePlayerScene.Build);
+		Game.OfflineMode(true);
+		Host.Step();
+		SinglePlayer menu = UnityEngine.Object.FindObjectOfType<SinglePlayer>();
+		menu.InitiateScenarioChange(Array.IndexOf(Scenes, scene));
+		menu.InitiateDifficultyChange(difficulty);
+		menu.InitiateCharacterChange(character);
+		menu.StartGame();
+		for (int i = 0; i < 200 && Host.UnbuiltScene == null && !Started(scene); i++) Host.Step();
+		Host.Step();
+		GameObject scripts = GameObject.Find("GameScripts");
+		return scripts != null ? scripts.GetComponent<GameManager>() : null;
 	}
 
-	// The single-player menu's part that leaves for a level: its GameScripts, the event system and the Steam objects.
-	static void Menu()
+	static bool Started(string scene)
 	{
-		var scripts = new GameObject("GameScripts");
-		scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
-		scripts.AddComponent<Fader>();
-		new GameObject("EventSystem").AddComponent<EventSystem>();
-		var steam = new GameObject("SteamStatsAndAchievements");
-		steam.AddComponent<SteamManager>();
-		steam.AddComponent<SteamStatsAndAchievements>();
+		GameObject scripts = GameObject.Find("GameScripts");
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && scripts != null && scripts.GetComponent<GameManager>().firstTimeSetupDone;
 	}
 
 	public static void Build()
@@ -66,8 +61,7 @@ public static class Level
 		RegisterPrefabs();
 		new GameObject("DMMap").AddComponent<DMMap>();
 		var scripts = new GameObject("GameScripts");
-		var game = scripts.AddComponent<GameManager>();
-		game.photonView = scripts.AddComponent<PhotonView>();
+		scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
 		scripts.AddComponent<Fader>();
 		scripts.AddComponent<OB3DXPSystem>();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -85,7 +79,7 @@ public static class Level
 
 		Transform canvas = new GameObject("Canvas").transform;
 		Hud(canvas);
-		InventoryView(canvas, game);
+		InventoryView(canvas);
 		NoteView(canvas);
 		LockView(canvas);
 		LobbyView(canvas);
@@ -125,7 +119,7 @@ public static class Level
 		Text("Finish Loading Text", canvas);
 	}
 
-	static void InventoryView(Transform canvas, GameManager game)
+	static void InventoryView(Transform canvas)
 	{
 		Transform view = Obj("InventoryView", canvas).transform;
 		Transform choice = Obj("Choice Background", view).transform;
@@ -333,7 +327,7 @@ public static class Level
 		return interest;
 	}
 
-	public static Zombie AddEnemy(Vector3 position, int difficulty = 99, int type = 0)
+	public static Zombie AddEnemy(Vector3 position, int difficulty = 99)
 	{
 		var go = new GameObject("Zombie");
 		go.tag = "Zombie";
@@ -350,13 +344,29 @@ public static class Level
 		var zombie = go.AddComponent<Zombie>();
 		zombie.photonView = view;
 		zombie.difficulty = difficulty;
-		zombie.startupType = type;
 		return zombie;
 	}
 
 	// ---- helpers ----
 
-	public static void Click(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
+	// A click reaches the button only while it is shown, enabled and interactable.
+	public static void Click(string button)
+	{
+		GameObject go = GameObject.Find(button);
+		Button b = go != null ? go.GetComponent<Button>() : null;
+		if (b != null && b.enabled && b.interactable) b.onClick.Invoke();
+	}
+
+	public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+	// A Rewired action pressed for one frame, then released.
+	public static void Press(string action)
+	{
+		Host.SetAction(action, true);
+		Host.Step();
+		Host.SetAction(action, false);
+		Host.Step();
+	}
 
 	static T Controller<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 
