@@ -53,7 +53,7 @@ public class HudEffectTests : WorldTest
 		_2dxFX_AL_Outline outline = Obj<SpriteRenderer>("Outlined").gameObject.AddComponent<_2dxFX_AL_Outline>();
 		outline._Alpha = 0.25f;
 		outline._OutLineSpread = 0.01f;
-		foreach (string character in Level.Characters)
+		foreach (string character in new[] { "Alendra3D", "Mason3D", "Quies3D", "Ethan3D", "Stan3D", "Kass3D" })
 		{
 			var prefab = (GameObject)Resources.Load(character);
 			Obj<TextMesh>("Name Label", prefab).gameObject.AddComponent<MeshRenderer>();
@@ -248,7 +248,7 @@ public class HudEffectTests : WorldTest
 	[Fact]
 	public void OnlineTheLocalPlayersOwnNameLabelIsHidden()
 	{
-		Level.Start("Outbreak", 0, 0, Hud, online: true);
+		OnlineLevel.Start(0, Hud);
 		Assert.False(Level.Player.transform.Find("Name Label").gameObject.activeSelf);
 	}
 }

@@ -256,7 +256,7 @@ public class WorldObjectTests : WorldTest
 	[Fact]
 	public void OnlineAnotherPlayersCharacterDoesNotSwitchTheLocalAreas()
 	{
-		Level.Start("Outbreak", 0, 0, World, online: true);
+		OnlineLevel.Start(0, World);
 		var other = new GameObject("Other Player");
 		other.tag = "Player";
 		other.AddComponent<PhotonView>().ownerId = 2;
