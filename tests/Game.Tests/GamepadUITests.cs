@@ -146,6 +146,23 @@ public class GamepadUITests : WorldTest
 		board.Items[1].Selected = false;
 		board.Items[2].Selected = true;
 		Assert.Equal(Find("Refresh"), items.FindSelectableOnDown().gameObject);
+
+		Host.BuildScene("SinglePlayer", SinglePlayerScene.Build);
+		Host.Step(2);
+		UnityEngine.Object.FindObjectOfType<SteamStatsAndAchievements>().IncrementStat(Stat.XP_LYDIA, 4000);
+		Find("Perks").GetComponent<Button>().onClick.Invoke();
+		Host.Step();
+		OB3DXPSystem xp = UnityEngine.Object.FindObjectOfType<OB3DXPSystem>();
+		OB3DXPSystem.Perk first = xp.perk[xp.GetPerkList(0)[0]];
+		Select("PK1");
+		Assert.Equal("<color=orange>" + first.name + "</color>", Find("XP PK Description Header").GetComponent<Text>().text);
+		Assert.Contains("Required Level:</color> " + first.level, Find("XP PK Description Actual").GetComponent<Text>().text);
+		Select("XP Equipped One");
+		Assert.Equal("", Find("XP PK Description Header").GetComponent<Text>().text);
+		Find("PK1").GetComponent<Button>().onClick.Invoke();
+		Select("XP Equipped Two");
+		Select("XP Equipped One");
+		Assert.Equal(first.name, Find("XP PK Description Header").GetComponent<Text>().text);
 	}
 
 	[Fact]
