@@ -72,6 +72,7 @@ public class WorldObjectTests : WorldTest
 		var lit = new GameObject("Hall Lit");
 		var dark = new GameObject("Hall Dark");
 		new GameObject("Hall Dark Label").AddComponent<DMMapIconLabel>().transform.SetParent(dark.transform, false);
+		dark.SetActive(false);
 		var zone = new GameObject("Hall Switch");
 		zone.transform.position = new Vector3(30f, 0f, 0f);
 		zone.AddComponent<BoxCollider>().isTrigger = true;
