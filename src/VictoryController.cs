@@ -448,6 +448,7 @@ public class VictoryController : Photon.PunBehaviour
     {
         state = EndState.DEAD;
         victoryImage.sprite = deadBanner;
+        players = FindObjectsOfType(typeof(Player)) as Player[];
         if (players != null)
         {
             for (int i = 0; i < players.Length; ++i)

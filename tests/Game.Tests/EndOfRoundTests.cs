@@ -126,6 +126,7 @@ public class EndOfRoundTests : WorldTest
 		VictoryController v = game.victoryController;
 		Assert.Equal(VictoryController.EndState.DEAD, v.state);
 		Assert.Equal("dead", GameObject.Find("Victory Image").GetComponent<Image>().sprite.name);
+		Assert.Equal(0, game.GetSteamStats().GetStatValue((int)Stat.SCENARIOS_FAILED));
 		OB3DFixedCamera cam = Object.FindObjectOfType<OB3DFixedCamera>();
 		Assert.Same(Level.Player.gameObject, cam.faceObj);
 
