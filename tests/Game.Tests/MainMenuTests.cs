@@ -42,9 +42,9 @@ public static class MainMenuScene
 
 public class MainMenuTests : WorldTest
 {
-	public static void Click(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
-	public static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-	public static string Selected() { return EventSystem.current.currentSelectedGameObject.name; }
+	internal static void Click(string button) { GameObject.Find(button).GetComponent<Button>().onClick.Invoke(); }
+	internal static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+	internal static string Selected() { return EventSystem.current.currentSelectedGameObject.name; }
 	internal static void Escape()
 	{
 		Host.SetAction("Escape", true);
