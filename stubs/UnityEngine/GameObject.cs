@@ -65,6 +65,7 @@ namespace UnityEngine
 			{
 				var rt = new RectTransform();
 				transform.MoveTo(rt);
+				transform.destroyed = true;
 				components[components.IndexOf(transform)] = rt;
 				rt.gameObject = this;
 				transform = rt;
