@@ -33,37 +33,6 @@ public class EndOfRoundTests : WorldTest
 		return game;
 	}
 
-	// A hosted online round: the lobby's room (its master is the local player) sets the match and loads the level.
-	static GameManager StartOnline()
-	{
-		SteamManager.SetInitializedForTest(true);
-		Host.RegisterScene("Outbreak", () => { Level.Build(); AddZone(); });
-		Host.BuildScene("GameSetup", () =>
-		{
-			var scripts = new GameObject("GameScripts");
-			scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
-			scripts.AddComponent<Fader>();
-			new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-			new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>();
-		});
-		GameObject voice = Host.NewPrefab("PhotonVoicePrefab");
-		voice.AddComponent<PhotonVoiceRecorder>();
-		voice.AddComponent<PhotonVoiceSpeaker>();
-		Host.RegisterPrefab("PhotonVoicePrefab", voice);
-		PhotonNetwork.ConnectToBestCloudServer("1");
-		Host.Step();
-		PhotonNetwork.CreateRoom("Room");
-		Host.Step();
-		string level, tile;
-		Level.Game.GetLevelAndTileLevel(1, out level, out tile);
-		PhotonNetwork.room.SetCustomProperties(new Hashtable { { "scn", 1 }, { "Level", level }, { "TileLevel", tile }, { "dif", 0 },
-			{ PhotonNetwork.player.ID + "SP", 1 }, { "bg", 1 } });
-		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "chr", 0 } });
-		Level.Game.LoadLevel("Outbreak");
-		for (int i = 0; i < 200 && !(SceneManager.GetActiveScene().name == "Outbreak" && Level.Game.firstTimeSetupDone); i++) Host.Step();
-		return Level.Game;
-	}
-
 	static void Walk(Player p, Vector3 to) { p.transform.position = to; Host.Step(2); }
 	static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 	static string Cell(int row, int column) { return GameObject.Find("Scores ListView2").GetComponent<Table>().rows[row].datum.elements[column].value; }
@@ -171,7 +140,7 @@ public class EndOfRoundTests : WorldTest
 	[Fact]
 	public void OnlineTheHostsContinueReturnsTheRoomToTheLobby()
 	{
-		GameManager game = StartOnline();
+		GameManager game = Level.StartOnline(0, AddZone, 1);
 		Walk(Level.Player, Zone);
 		Assert.Equal(VictoryController.EndState.VICTORY, game.victoryController.state);
 		Assert.Equal("<color=blue>莉迪亚</color>", Cell(0, 2));

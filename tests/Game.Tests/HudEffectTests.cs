@@ -248,7 +248,7 @@ public class HudEffectTests : WorldTest
 	[Fact]
 	public void OnlineTheLocalPlayersOwnNameLabelIsHidden()
 	{
-		OnlineLevel.Start(0, Hud);
+		Level.StartOnline(0, Hud);
 		Assert.False(Level.Player.transform.Find("Name Label").gameObject.activeSelf);
 	}
 }

@@ -50,6 +50,41 @@ public static class Level
 		return scripts != null ? scripts.GetComponent<GameManager>() : null;
 	}
 
+	// A hosted online round: the lobby's room (its master is the local player) sets the match and loads Outbreak.
+	public static GameManager StartOnline(int character = 0, Action content = null, int spawn = 0)
+	{
+		SteamManager.SetInitializedForTest(true);
+		Host.RegisterScene("Outbreak", () => { Level.Build(); if (content != null) content(); });
+		Host.BuildScene("GameSetup", () =>
+		{
+			var scripts = new GameObject("GameScripts");
+			scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
+			scripts.AddComponent<Fader>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>();
+		});
+		GameObject voice = Host.NewPrefab("PhotonVoicePrefab");
+		voice.AddComponent<PhotonView>();
+		voice.AddComponent<AudioSource>();
+		voice.AddComponent<PhotonVoiceRecorder>();
+		voice.AddComponent<PhotonVoiceSpeaker>();
+		voice.AddComponent<SpeakerStateFromCache>();
+		Host.RegisterPrefab("PhotonVoicePrefab", voice);
+		PhotonNetwork.ConnectToBestCloudServer("1");
+		Host.Step();
+		PhotonNetwork.CreateRoom("Room");
+		Host.Step();
+		string level, tile;
+		Level.Game.GetLevelAndTileLevel(1, out level, out tile);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "scn", 1 }, { "Level", level }, { "TileLevel", tile }, { "dif", 0 },
+			{ PhotonNetwork.player.ID + "SP", spawn }, { "bg", 1 } });
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "chr", character } });
+		Level.Game.LoadLevel("Outbreak");
+		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Outbreak" && Level.Game.firstTimeSetupDone); i++) Host.Step();
+		Host.Step();
+		return Level.Game;
+	}
+
 	static bool Started(string scene)
 	{
 		GameObject scripts = GameObject.Find("GameScripts");

@@ -6,45 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// A hosted online round in Outbreak: the lobby's room (this client its master) with the match's settings and the spawn
-// slot the match start gives each player, and the voice object the level makes for the local player.
-public static class OnlineLevel
-{
-	public static GameManager Start(int character, Action content = null)
-	{
-		SteamManager.SetInitializedForTest(true);
-		Host.RegisterScene("Outbreak", () => { Level.Build(); if (content != null) content(); });
-		Host.BuildScene("GameSetup", () =>
-		{
-			var scripts = new GameObject("GameScripts");
-			scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
-			scripts.AddComponent<Fader>();
-			new GameObject("EventSystem").AddComponent<EventSystem>();
-			new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>();
-		});
-		GameObject voice = Host.NewPrefab("PhotonVoicePrefab");
-		voice.AddComponent<PhotonView>();
-		voice.AddComponent<AudioSource>();
-		voice.AddComponent<PhotonVoiceRecorder>();
-		voice.AddComponent<PhotonVoiceSpeaker>();
-		voice.AddComponent<SpeakerStateFromCache>();
-		Host.RegisterPrefab("PhotonVoicePrefab", voice);
-		PhotonNetwork.ConnectToBestCloudServer("1");
-		Host.Step();
-		PhotonNetwork.CreateRoom("Room");
-		Host.Step();
-		string level, tile;
-		Level.Game.GetLevelAndTileLevel(1, out level, out tile);
-		PhotonNetwork.room.SetCustomProperties(new Hashtable { { "scn", 1 }, { "Level", level }, { "TileLevel", tile }, { "dif", 0 },
-			{ PhotonNetwork.player.ID + "SP", 0 }, { "bg", 1 } });
-		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "chr", character } });
-		Level.Game.LoadLevel("Outbreak");
-		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Outbreak" && Level.Game.firstTimeSetupDone); i++) Host.Step();
-		Host.Step();
-		return Level.Game;
-	}
-}
-
 public class RosterPanelTests : WorldTest
 {
 	static GameObject Find(string name) { return GameObject.Find(name); }
@@ -96,7 +57,7 @@ public class RosterPanelTests : WorldTest
 	[Fact]
 	public void OnlineTheHostSeesKickAndMuteAndMutesItsOwnMicrophone()
 	{
-		GameManager game = OnlineLevel.Start(2);
+		GameManager game = Level.StartOnline(2);
 		PhotonNetwork.player.name = "Ann";
 		Press("Lobby");
 		Assert.True(game.ingameOptionsController.inUse);

@@ -257,7 +257,7 @@ public class WorldObjectTests : WorldTest
 	[Fact]
 	public void OnlineAnotherPlayersCharacterDoesNotSwitchTheLocalAreas()
 	{
-		OnlineLevel.Start(0, World);
+		Level.StartOnline(0, World);
 		var other = new GameObject("Other Player");
 		other.tag = "Player";
 		other.AddComponent<PhotonView>().ownerId = 2;
