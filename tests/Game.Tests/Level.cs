@@ -50,6 +50,41 @@ public static class Level
 		return scripts != null ? scripts.GetComponent<GameManager>() : null;
 	}
 
+	// A hosted online round: the lobby's room (its master is the local player) sets the match and loads Outbreak.
+	public static GameManager StartOnline(int character = 0, Action content = null, int spawn = 0)
+	{
+		SteamManager.SetInitializedForTest(true);
+		Host.RegisterScene("Outbreak", () => { Level.Build(); if (content != null) content(); });
+		Host.BuildScene("GameSetup", () =>
+		{
+			var scripts = new GameObject("GameScripts");
+			scripts.AddComponent<GameManager>().photonView = scripts.AddComponent<PhotonView>();
+			scripts.AddComponent<Fader>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			new GameObject("SteamStatsAndAchievements").AddComponent<SteamStatsAndAchievements>();
+		});
+		GameObject voice = Host.NewPrefab("PhotonVoicePrefab");
+		voice.AddComponent<PhotonView>();
+		voice.AddComponent<AudioSource>();
+		voice.AddComponent<PhotonVoiceRecorder>();
+		voice.AddComponent<PhotonVoiceSpeaker>();
+		voice.AddComponent<SpeakerStateFromCache>();
+		Host.RegisterPrefab("PhotonVoicePrefab", voice);
+		PhotonNetwork.ConnectToBestCloudServer("1");
+		Host.Step();
+		PhotonNetwork.CreateRoom("Room");
+		Host.Step();
+		string level, tile;
+		Level.Game.GetLevelAndTileLevel(1, out level, out tile);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "scn", 1 }, { "Level", level }, { "TileLevel", tile }, { "dif", 0 },
+			{ PhotonNetwork.player.ID + "SP", spawn }, { "bg", 1 } });
+		PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "chr", character } });
+		Level.Game.LoadLevel("Outbreak");
+		for (int i = 0; i < 200 && !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Outbreak" && Level.Game.firstTimeSetupDone); i++) Host.Step();
+		Host.Step();
+		return Level.Game;
+	}
+
 	static bool Started(string scene)
 	{
 		GameObject scripts = GameObject.Find("GameScripts");
@@ -129,8 +164,7 @@ public static class Level
 		Button("Exit", view);
 		for (int i = 1; i <= 8; i++)
 		{
-			Transform slot = Obj("Slot" + i, view).transform;
-			slot.gameObject.AddComponent<Image>();
+			Transform slot = Obj("Slot" + i, view).AddComponent<Image>().transform;
 			Button("Slot" + i + "Button", slot);
 			Obj("Slot" + i + "Crosshair", slot).AddComponent<Image>();
 			Text("Slot" + i + "Name", slot);
@@ -170,6 +204,7 @@ public static class Level
 		for (int p = 1; p <= 4; p++)
 		{
 			Transform row = Obj("Player" + p + "Background", view).transform;
+			Text("PlayerNameText", row);
 			Text("Text", Button("PKick", row).transform);
 			Text("Text", Button("PMute", row).transform);
 			Transform health = Obj("Player Health Background", row).transform;
@@ -178,8 +213,7 @@ public static class Level
 			Text("PHealthText", health);
 			for (int i = 1; i <= 8; i++)
 			{
-				Transform slot = Obj("PSlot" + i, row).transform;
-				slot.gameObject.AddComponent<Image>();
+				Transform slot = Obj("PSlot" + i, row).AddComponent<Image>().transform;
 				Text("PSlot" + i + "Name", slot);
 				Text("PSlot" + i + "Count", slot);
 				Obj("PSlot" + i + "Image", slot).AddComponent<Image>();
