@@ -47,8 +47,6 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
 		public void SetAsLastSibling() { MoveSibling(int.MaxValue); }
-		public void SetAsFirstSibling() { MoveSibling(0); }
-		public void SetSiblingIndex(int index) { MoveSibling(index); }
 		public int GetSiblingIndex() { return parentTransform == null ? Host.SceneObjects().Where(g => g.transform.parent == null).ToList().IndexOf(gameObject) : parentTransform.children.IndexOf(this); }
 		void MoveSibling(int index)
 		{
@@ -158,11 +156,6 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
 					if (mb.onEnabled) Host.Call(mb, "OnRectTransformDimensionsChange");
 			}
-		}
-		public Vector2 anchoredPosition
-		{
-			get { return localPosition; }
-			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }

@@ -108,7 +108,7 @@ public class HudEffectTests : WorldTest
 		GameObject label = Level.Player.transform.Find("Name Label").gameObject;
 		Assert.Equal(Level.Player.transform.position + new Vector3(0f, 0.3f, 0f), label.transform.position);
 		Assert.Equal("Foreground", label.GetComponent<MeshRenderer>().sortingLayerName);
-		Player bot = Object.Instantiate((GameObject)Resources.Load("Mason3D")).GetComponent<Player>();
+		Player bot = ((GameObject)Object.Instantiate(Resources.Load("Mason3D"))).GetComponent<Player>();
 		bot.isBot = true;
 		bot.player.character = 3;
 		bot.player.maxHealth = 100;
