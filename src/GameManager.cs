@@ -1506,6 +1506,10 @@ public class GameManager : MonoBehaviour
 
         OB3DFixedCamera camera = FindObjectOfType<OB3DFixedCamera>();
         camera.faceObj = player;
+        if (camera.locationObj != null)
+        {
+            SetPlayerProperty<string>("cpos", camera.locationObj.name);
+        }
 
         // Get references to core player object script components.
         Player p = player.GetComponent<Player>();

@@ -1938,6 +1938,11 @@ public class Player : Photon.MonoBehaviour
         CharacterHealth health = hit.GetComponent<CharacterHealth>();
         health.Damage((float)damage, point, transform.forward * (150f + knockbackBoost), 0f,
                                                           this.gameObject, hit.gameObject, (rbcc.outbreakAim == 2));
+        OB3DHitReaction hitBody = hit.GetComponentInChildren<OB3DHitReaction>();
+        if (hitBody != null && damage > 0)
+        {
+            hitBody.RequestHitReaction(false, damage);
+        }
         if (!statsHitRegistered)
         {
             // Register a hit and an impact

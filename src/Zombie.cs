@@ -105,6 +105,7 @@ public class Zombie : Photon.MonoBehaviour {
         c2d = GetComponent<Collider2D>();
 
         UpdateInternalState(new GameEnemy(startupType, startupHealth, startupMaxHealth, startupSpeed, startupDetectionRadius, startupPlayerDetected, startupPoisoned, startupDropItems));
+        Opsive.ThirdPersonController.EventHandler.RegisterEvent<Vector3, Vector3, GameObject>(gameObject, "OnDeath", OnDeath);
 
         // Changes the health and potentially other things based on instantiationData
         if(photonView != null && photonView.instantiationData != null && photonView.instantiationData.Length > 0)
@@ -714,6 +715,16 @@ public class Zombie : Photon.MonoBehaviour {
             {
                 photonView.RPC("DestroyMe",  PhotonTargets.MasterClient);
             }
+        }
+    }
+
+    // A player's attack that empties the Opsive health ends the enemy as a melee kill does; the attack
+    // already counted the kill. The wave's end kills with no attacker, and that is no death of the next wave.
+    private void OnDeath(Vector3 position, Vector3 force, GameObject attacker)
+    {
+        if (attacker != null)
+        {
+            TakeDamage(enemy.health, false);
         }
     }
 

@@ -33,7 +33,7 @@ public class CombatTests : WorldTest
 
 	// The character's shot areas in front of it and its muzzle points facing back at it (the game shoots along
 	// -forward), as its prefab places them; then the item in the slot is equipped through the inventory view.
-	static Player Armed(int slot, InventoryItem give = null)
+	public static Player Armed(int slot, InventoryItem give = null)
 	{
 		Player p = Level.Player;
 		Shape(p, "PointBlankShot", new Vector3(0f, 1f, 1f), new Vector3(1.2f, 2f, 2f));
@@ -57,7 +57,7 @@ public class CombatTests : WorldTest
 		box.size = size;
 	}
 
-	static void Fire()
+	internal static void Fire()
 	{
 		Host.SetAction("Aim", true);
 		Host.Step();

@@ -87,7 +87,6 @@ public class EndOfRoundTests : WorldTest
 	{
 		GameManager game = Start();
 		Player other = PhotonNetwork.Instantiate("Mason3D", new Vector3(4f, 0f, 0f), Quaternion.identity, 0).GetComponent<Player>();
-		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "cpos", "Camera Location" } });
 		Zombie zombie = Level.AddEnemy(Zone + new Vector3(1f, 0f, 0f));
 		Walk(Level.Player, Zone);
 		Level.Player.TakeDamage(9999);
@@ -104,6 +103,7 @@ public class EndOfRoundTests : WorldTest
 		Host.SetAction("NextPlayer", false);
 		Host.Step();
 		Assert.Same(other.gameObject, cam.faceObj);
+		Assert.Equal(new Vector3(0f, 8f, -6f), cam.transform.position);
 		Host.SetAction("PrevPlayer", true);
 		Host.Step();
 		Assert.Same(Level.Player.gameObject, cam.faceObj);

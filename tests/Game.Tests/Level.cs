@@ -137,7 +137,8 @@ public static class Level
 		Controller<ControlsController>("ControlsController");
 		Controller<GameOverController>("GameOverController");
 		Controller<VictoryController>("VictoryController").gameObject.AddComponent<AudioSource>();
-		Controller<ChatboxController>("ChatboxController");
+		ChatboxController chatbox = Controller<ChatboxController>("ChatboxController");
+		chatbox.photonView = chatbox.gameObject.AddComponent<PhotonView>();
 		Controller<MapController>("MapController");
 	}
 

@@ -117,6 +117,43 @@ public class WaveTests : WorldTest
 		Assert.False(horde);
 	}
 
+	// A horde's enemies shot dead end it as the kill volume's do: both deaths count, what it guarded goes and its
+	// objective is posted.
+	[Fact]
+	public void AHordeWhoseEnemiesAreShotDeadEnds()
+	{
+		MonsterSpawn horde = null;
+		GameObject barricade = null;
+		CombatTests.Prefabs("BloodBall", "BloodBallCrit");
+		Level.Start("Outbreak", 0, 0, () =>
+		{
+			Zombie walker = Level.AddEnemy(Vector3.zero);
+			walker.GetComponent<CharacterHealth>().maxHealth = 100f;
+			Host.RegisterPrefab("Zombie Male A", walker.gameObject);
+			horde = Spawner(true, 0);
+			horde.activeSpawning = true;
+			horde.maxSpawns = 2;
+			horde.timeBetweenSpawns = 10f;
+			horde.objectiveText = "Reach the Gate";
+			barricade = new GameObject("Barricade");
+			barricade.AddComponent<PhotonView>();
+			horde.destroyOnSuccess = new[] { barricade };
+			Point("MonsterSpawn", 30f);
+		});
+		CombatTests.Armed(0);
+		Host.StepSeconds(13f);
+		foreach (GameObject enemy in Spawned())
+		{
+			enemy.transform.position = new Vector3(0f, 0f, 4f);
+			CombatTests.Fire();
+		}
+		Assert.Empty(Spawned());
+		Host.Step(2);
+		Assert.False(horde);
+		Assert.False(barricade);
+		Assert.Contains("Reach the Gate", Level.Text("PlayerObjectiveText"));
+	}
+
 	// Onslaught (Lab): waves begin after the 60 s intermission; when a wave's enemies have fallen the wave ends:
 	// the survivors die, the clear bonus is paid, XP and the best wave are counted, and 45 s later the next wave
 	// (a boss wave) begins; every third wave restocks the supply points.
