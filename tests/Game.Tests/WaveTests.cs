@@ -30,6 +30,16 @@ public class WaveTests : WorldTest
 		return point;
 	}
 
+	// What the spawner guards, cleared at its end, and the objective it then posts.
+	static GameObject Guarded(MonsterSpawn spawner)
+	{
+		spawner.objectiveText = "Reach the Gate";
+		var barricade = new GameObject("Barricade");
+		barricade.AddComponent<PhotonView>();
+		spawner.destroyOnSuccess = new[] { barricade };
+		return barricade;
+	}
+
 	// Every enemy the game spawns by EnemyToPrefab name: tagged, networked, with Opsive's health.
 	static void Monsters()
 	{
@@ -71,10 +81,7 @@ public class WaveTests : WorldTest
 			spawner.activeSpawning = true;
 			spawner.timeBetweenSpawns = 20f;
 			spawner.maxSpawns = 2;
-			spawner.objectiveText = "Reach the Gate";
-			barricade = new GameObject("Barricade");
-			barricade.AddComponent<PhotonView>();
-			spawner.destroyOnSuccess = new[] { barricade };
+			barricade = Guarded(spawner);
 			Point("MonsterSpawn", 5f);
 			Point("MonsterSpawn", 30f);
 		});
@@ -134,10 +141,7 @@ public class WaveTests : WorldTest
 			horde.activeSpawning = true;
 			horde.maxSpawns = 2;
 			horde.timeBetweenSpawns = 10f;
-			horde.objectiveText = "Reach the Gate";
-			barricade = new GameObject("Barricade");
-			barricade.AddComponent<PhotonView>();
-			horde.destroyOnSuccess = new[] { barricade };
+			barricade = Guarded(horde);
 			Point("MonsterSpawn", 30f);
 		});
 		CombatTests.Armed(0);
