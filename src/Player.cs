@@ -2547,17 +2547,19 @@ public class Player : Photon.MonoBehaviour
                 RaycastHit2D hit = hits[j];
                 if (hit.collider.tag == "Zombie") // first thing we'll see is the terrain
                 {
+                    int hitDamage = damage;
+                    float hitKnockback = knockback;
                     bool critical = false;
                     if (critical = DidCritical(difficulty))
                     {
                         Debug.Log("Critical Hit!");
-                        damage *= 2;
-                        knockback *= 2f;
+                        hitDamage *= 2;
+                        hitKnockback *= 2f;
                     }
                     if (gameManager.gameCharacter == 4) // stand
                     {
                         Debug.Log("Stand deals less firearm damage!");
-                        damage -= (damage / 5);
+                        hitDamage -= (hitDamage / 5);
                     }
                     if (!validHitThisProjectile)
                     {
@@ -2575,9 +2577,9 @@ public class Player : Photon.MonoBehaviour
                     Zombie enemy = hit.collider.gameObject.GetComponent<Zombie>();
                     if (enemy != null)
                     {
-                        enemy.ApplyForce(fireDirection * knockback);
+                        enemy.ApplyForce(fireDirection * hitKnockback);
                         enemy.SmartDetect(this.gameObject);
-                        enemy.TakeDamage(damage, !playerHitList.Contains(enemy.photonView.viewID), this.gameObject);
+                        enemy.TakeDamage(hitDamage, !playerHitList.Contains(enemy.photonView.viewID), this.gameObject);
                         if (!playerHitList.Contains(enemy.photonView.viewID))
                         {
                             photonView.RPC("SpawnBloodStrike", PhotonTargets.All,

@@ -110,7 +110,7 @@ public class VictoryZone : MonoBehaviour
         }
         else
         {
-            LensFlare[] lenses = transform.parent.GetComponentsInChildren<LensFlare>();
+            LensFlare[] lenses = transform.parent.GetComponentsInChildren<LensFlare>(true);
             for (int i = 0; i < lenses.Length; i++)
             {
                 lenses[i].color = new Color32(83, 255, 0, 186);
@@ -166,7 +166,7 @@ public class VictoryZone : MonoBehaviour
             return;
         }
 
-        if (insideList.Count >= players.Count)
+        if (players.TrueForAll(player => insideList.Contains(player.gameObject)))
         {
             gameManager.photonView.RPC("Victory", PhotonTargets.All);
         }

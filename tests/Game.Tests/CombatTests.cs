@@ -274,6 +274,25 @@ public class CombatTests : WorldTest
 		Assert.Equal(10, p.player.health);
 	}
 
+	// Hank's trait (+35% poison chance), saved Rigor (+35%) and Tough (-50%): a poisoning blow poisons about one
+	// time in four (threshold 240 of 1000).
+	[Fact]
+	public void RigorRaisesThePoisonChanceAndToughLowersIt()
+	{
+		PlayerPrefs.SetInt("s0", OB3DXPSystem.Perks.RIGOR);
+		PlayerPrefs.SetInt("s1", OB3DXPSystem.Perks.TOUGH);
+		Level.Start("Outbreak", 0, 4);
+		Player p = Level.Player;
+		int poisoned = 0;
+		for (int i = 0; i < 4000; i++)
+		{
+			p.TakeDamage(1, true);
+			if (p.player.poisoned) poisoned++;
+			p.player.poisoned = false;
+		}
+		Assert.InRange(poisoned, 840, 1080);
+	}
+
 	// Ethan heals 40 on offline normal: +50% offline (60), a quarter off on normal (45), his healing bonus +1/3
 	// (60); never past full, and refused at full.
 	[Fact]

@@ -124,11 +124,14 @@ public class EndOfRoundTests : WorldTest
 		Assert.Equal(1, game.GetSteamStats().GetStatValue((int)Stat.SCENARIOS_FAILED));
 	}
 
+	// A dead player lying in the zone stands in for no one: the zone waits for the living one outside.
 	[Fact]
 	public void TheZoneWaitsForEveryLivingPlayer()
 	{
 		GameManager game = Start();
 		Player other = PhotonNetwork.Instantiate("Mason3D", new Vector3(4f, 0f, 0f), Quaternion.identity, 0).GetComponent<Player>();
+		Player dead = PhotonNetwork.Instantiate("Mason3D", Zone, Quaternion.identity, 0).GetComponent<Player>();
+		dead.GetComponent<Opsive.ThirdPersonController.CharacterHealth>().Damage(9999f, Vector3.zero, Vector3.zero);
 		Walk(Level.Player, Zone);
 		Host.StepSeconds(1.1f);
 		Assert.Equal(VictoryController.EndState.NONE, game.victoryController.state);
