@@ -1384,7 +1384,7 @@ public class InventoryController : MonoBehaviour {
                 // played.
                 if (didReceive) { // clear current container if it fits in the inventory
                     primary.count = 0;
-                    SetPlayerProperty<int>("Slot" + priId.ToString() + "Count", 0);
+                    SetPlayerProperty<int>("Slot" + System.Array.IndexOf(curPlayer.inventory.items, primary).ToString() + "Count", 0);
                     audioSource.PlayOneShot(reloadHandgunSFX);
                     ResetInventory(false, true);
                 }
@@ -1430,8 +1430,7 @@ public class InventoryController : MonoBehaviour {
                 return;
             }
         }
-        // The generic success path is reached by a reload or a herb combine. The ammo merge also
-        // reaches it after its own ResetInventory, so two sync passes run.
+        // The generic success path is reached by a reload, an ammo merge or a herb combine.
         audioSource.PlayOneShot(combineItem);
         ResetInventory(false, true);
     }
@@ -1810,7 +1809,6 @@ public class InventoryController : MonoBehaviour {
         }
         SetPlayerProperty<int>("Slot" + inventory1Index.ToString() + "Count", primary.count);
         audioSource.PlayOneShot(reloadHandgunSFX);
-        ResetInventory(true, false);
         return true;
     }
 

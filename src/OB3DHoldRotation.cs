@@ -8,9 +8,6 @@ public class OB3DHoldRotation : MonoBehaviour {
     }
 
     private void Update() {
-        // An identity start rotation is never reapplied, leaving that object unpinned.
-        if(origLocalRot != Quaternion.identity) {
-            this.transform.localRotation = origLocalRot;
-        }
+        this.transform.localRotation = origLocalRot;
     }
 }

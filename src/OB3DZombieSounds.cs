@@ -18,18 +18,19 @@ public class OB3DZombieSounds : MonoBehaviour {
     CharacterHealth health;
     AudioSource audioSource;
     bool didDeathPlay = false;
+    Coroutine moan;
 
     void Start() {
         gameManager = FindObjectOfType<GameManager> ();
         health = GetComponent<CharacterHealth> ();
         audioSource = GetComponent<AudioSource>();
-        StartCoroutine(PlayMoan());
+        moan = StartCoroutine(PlayMoan());
     }
 
     void Update() {
         if(!didDeathPlay) {
             if(health.CurrentHealth <= 0) {
-                StopCoroutine(PlayMoan());
+                StopCoroutine(moan);
                 if(deathSounds != null && deathSounds.Length > 0) {
                     audioSource.PlayOneShot(deathSounds[UnityEngine.Random.Range(0, deathSounds.Length)]);
                 }

@@ -1027,7 +1027,7 @@ public class Player : Photon.MonoBehaviour
             }
             else
             {
-                gameManager.blockadeBarActual.Value = (barricadeTimeout / (BARRICADE_TIMEOUT + barricadesBuilt)) * 100f;
+                gameManager.blockadeBarActual.Value = (barricadeTimeout / (gameManager.gameCharacter == 6 ? BARRICADE_TIMEOUT : BARRICADE_TIMEOUT + barricadesBuilt)) * 100f;
             }
         }
 
@@ -1664,7 +1664,7 @@ public class Player : Photon.MonoBehaviour
                     else if (i == 1 && trumpHits[j].gameObject.tag == "Zombie") // or enemy
                     {
                         impact = FireWeaponLogicHit(impact, trumpHits[j].gameObject, Vector3.zero, damage,
-                                                    chance <= difficulty, true);
+                                                    chance <= difficulty + critRoll, true);
                         playerHitList.Add(enemyPhotonID);
                         enemyCounter++;
                     }
@@ -1730,7 +1730,7 @@ public class Player : Photon.MonoBehaviour
                         if (specificHits[j].collider.gameObject.tag == "Zombie")
                         {
                             impact = FireWeaponLogicHit(impact, specificHits[j].collider.gameObject, specificHits[j].point, damage,
-                                                        chance <= difficulty, false);
+                                                        chance <= difficulty + critRoll, false);
                             playerHitList.Add(enemyPhotonID);
                             enemyCounter++;
                         }

@@ -678,8 +678,8 @@ public class Zombie : Photon.MonoBehaviour {
             photonView.RPC("PlaySound", PhotonTargets.All, 13);
         }
 
-        // If the enemy is dead
-        if(enemy.health <= 0)
+        // If this damage killed the enemy
+        if(enemy.health <= 0 && enemy.health + damage > 0)
         {
             if (attacker != null)
             {
@@ -806,7 +806,7 @@ public class Zombie : Photon.MonoBehaviour {
 
         // https://docs.unity3d.com/ScriptReference/Physics2D.OverlapCircleAll.html
         foreach(Collider2D col in Physics2D.OverlapCircleAll(new Vector2(transform.position.x, transform.position.y), enemy.detectionRadius / 9)) {
-            if(col.tag == "Player" && targetPlayer != col.gameObject) {
+            if(col.tag == "Player" && targetPlayer != col.gameObject && (targetPlayer == null || Vector3.Distance(transform.position, col.transform.position) < Vector3.Distance(transform.position, targetPlayer.transform.position))) {
                 enemy.playerDetected = true;
                 targetPlayer = col.gameObject;
                 endlessSeek = true;
@@ -1241,6 +1241,9 @@ public class Zombie : Photon.MonoBehaviour {
 
         if (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient)
         {
+            if(enemy.health > 0)
+                return;
+
             if(activateOnDeath != null && activateOnDeath.Length > 0)
             {
                 for (int i = 0; i < activateOnDeath.Length; i++)
@@ -1267,9 +1270,6 @@ public class Zombie : Photon.MonoBehaviour {
             {
                 gameManager.photonView.RPC("UpdateObjectiveText", PhotonTargets.All, objectiveOnDeath);
             }
-
-            if(enemy.health > 0)
-                return;
 
             // Drop items on death (reset them afterwards so they are not dropped twice)
             if(enemy.dropItems != null && enemy.dropItems.Length > 0) {

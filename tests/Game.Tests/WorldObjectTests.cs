@@ -157,6 +157,16 @@ public class WorldObjectTests : WorldTest
 		Assert.NotNull(Find("Grenade Explosion Big(Clone)"));
 	}
 
+	// A held part keeps the turn it started with, even when it started unturned.
+	[Fact]
+	public void AHeldRotationStaysAtItsStart()
+	{
+		var held = new GameObject("Sign").AddComponent<OB3DHoldRotation>();
+		held.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+		Host.Step();
+		Assert.Equal(Quaternion.identity, held.transform.localRotation);
+	}
+
 	static GameObject Zombie(string name, Vector3 position)
 	{
 		var zombie = new GameObject(name);
