@@ -157,7 +157,7 @@ public class CombatTests : WorldTest
 	}
 
 	// Aiming up leans the spine back to -10 degrees about x, keeping its own turn (read as degrees), and tells
-	// the other clients through "obaim"; letting go of the aim straightens it.
+	// the other clients through "obaim"; letting go of the aim straightens it, and a death leaves its turn.
 	[Fact]
 	public void AimingUpLeansTheSpineAndLettingGoStraightensIt()
 	{
@@ -176,6 +176,9 @@ public class CombatTests : WorldTest
 		Host.SetActionAxis("Move Vertical", 0f);
 		Host.StepSeconds(0.5f);
 		Assert.Equal(0, Prop("obaim"));
+		Assert.Equal(new Vector3(0f, 90f, 0f).ToString(), spine.transform.localEulerAngles.ToString());
+		Level.Player.TakeDamage(9999);
+		Host.Step();
 		Assert.Equal(new Vector3(0f, 90f, 0f).ToString(), spine.transform.localEulerAngles.ToString());
 	}
 
@@ -213,13 +216,15 @@ public class CombatTests : WorldTest
 	{
 		var body = new GameObject("Body");
 		body.transform.SetParent(p.transform, false);
+		body.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 		p.hitReaction = body.AddComponent<OB3DHitReaction>();
 		p.hitReaction.player = true;
 		p.hitReaction.health = p.GetComponent<CharacterHealth>();
 		return p.hitReaction;
 	}
 
-	// Kass on normal: the arm's 25 gains a quarter (31) and her -10% resistance trait (34); the body swings.
+	// Kass on normal: the arm's 25 gains a quarter (31) and her -10% resistance trait (34); the body swings about
+	// x and keeps its turn.
 	// One blow a second: touching again within it does nothing.
 	[Fact]
 	public void AnEnemyBlowHurtsByDifficultyAndCharacterAndSwingsThePlayer()
@@ -236,6 +241,7 @@ public class CombatTests : WorldTest
 		Assert.Equal(health - 34, Prop("Health"));
 		Host.StepSeconds(0.1f);
 		Assert.NotEqual(0f, body.transform.localEulerAngles.x);
+		Assert.Equal(90f, body.transform.localEulerAngles.y, 1);
 
 		arm.transform.position = away;
 		Host.Step();
