@@ -2164,8 +2164,14 @@ public class NetworkManager : Photon.PunBehaviour
     }
 
     [PunRPC]
-    public void KickMe()
+    public void KickMe(PhotonMessageInfo info)
     {
+        // Only the room's host may kick.
+        if (!info.sender.isMasterClient)
+        {
+            return;
+        }
+
         reconnectOnDisconnect = false;
         gameManager.DisplayErrorNotice(0, "Kicked from Game", "You have been kicked from the game by the server administrator.");
 
