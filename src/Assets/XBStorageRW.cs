@@ -194,8 +194,8 @@ namespace Assets {
 				}
 			}
 			if(Debug.isDebugBuild) Debug.Log ("Inside Deserialize()");
-			// Reads from the given array directly; data must hold at least the 152 bytes up to the
-			// end of the item counts, or ReadInt32/ReadSingle throw outside any catch.
+			// Reads from the given array directly; data must hold at least the 156 bytes up to the
+			// end of the story value, or ReadInt32/ReadSingle throw outside any catch.
 			using (MemoryStream m = new MemoryStream(data)){
 				if(Debug.isDebugBuild) Debug.Log ("Inside memory stream");
 				using (BinaryReader reader = new BinaryReader(m)){
@@ -271,12 +271,17 @@ namespace Assets {
 					}
 
 					//Load the Stats
-					lydiaXP = reader.ReadInt32();
-					kaneXP = reader.ReadInt32();
-					ivyXP = reader.ReadInt32();
-					harryXP = reader.ReadInt32();
-					hankXP = reader.ReadInt32();
-					elenaXP = reader.ReadInt32();
+					try{
+						// If the block ends before or among the XP values, the error is swallowed
+						// and the values not read keep what they held.
+						lydiaXP = reader.ReadInt32();
+						kaneXP = reader.ReadInt32();
+						ivyXP = reader.ReadInt32();
+						harryXP = reader.ReadInt32();
+						hankXP = reader.ReadInt32();
+						elenaXP = reader.ReadInt32();
+					}catch{
+					}
 
 					//Load the Perks
 					try{

@@ -44,6 +44,22 @@ public class XboxTests : WorldTest
 	}
 
 	[Fact]
+	public void ABlockEndingAfterTheStoryValueLoadsItsItemsAndKeepsTheXP()
+	{
+		XBLiveServices xbl = Services();
+		XboxOnePlayerPrefs.SetInt("story.txt", 1);
+		xbl.AddItemToInventory(2, 3);
+		byte[] save = XboxOnePlayerPrefs.Save().Take(156).ToArray();
+
+		XboxOnePlayerPrefs.Init();
+		XboxOnePlayerPrefs.SetInt("kaneXP.txt", 300);
+		XboxOnePlayerPrefs.Load(save);
+		Assert.Equal(1, XboxOnePlayerPrefs.GetInt("story.txt"));
+		Assert.Equal(3, xbl.GetInventory().FindItem(2).count);
+		Assert.Equal(300, XboxOnePlayerPrefs.GetInt("kaneXP.txt"));
+	}
+
+	[Fact]
 	public void ShortTermValuesKeepTheirDefaultsAndGoWithClearShortTermWhileLongTermOnesStay()
 	{
 		Services();
