@@ -200,7 +200,7 @@ public class XBLiveServices : MonoBehaviour
 
     void Awake()
     {
-        Destroy(this.gameObject);
+        DontDestroyOnLoad(this.gameObject);
         SceneManager.sceneLoaded += sceneLoaded;
     }
 

@@ -5,8 +5,7 @@ using Xunit;
 
 public class XboxTests : WorldTest
 {
-	// The services object destroys itself at the end of its first frame (the Xbox services are off on this
-	// platform): what reaches it runs in that frame, as the tests do.
+	// The services object as the main menu holds it, with the long-term values cleared.
 	static XBLiveServices Services()
 	{
 		XBLiveServices xbl = null;
@@ -57,6 +56,16 @@ public class XboxTests : WorldTest
 		Assert.Equal(1, XboxOnePlayerPrefs.GetInt("story.txt"));
 		Assert.Equal(3, xbl.GetInventory().FindItem(2).count);
 		Assert.Equal(300, XboxOnePlayerPrefs.GetInt("kaneXP.txt"));
+	}
+
+	[Fact]
+	public void TheServicesObjectOutlivesItsFirstFrameAndTheMenuSoALaterSceneCanSave()
+	{
+		XBLiveServices xbl = Services();
+		Host.Step();
+		Host.BuildScene("Options", () => { });
+		Assert.Same(xbl, GameObject.Find("XboxLiveServices").GetComponent<XBLiveServices>());
+		Assert.Equal(304, XboxOnePlayerPrefs.Save().Length);
 	}
 
 	[Fact]
