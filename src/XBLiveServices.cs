@@ -204,6 +204,11 @@ public class XBLiveServices : MonoBehaviour
         SceneManager.sceneLoaded += sceneLoaded;
     }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= sceneLoaded;
+    }
+
     public void Update()
     {
 
