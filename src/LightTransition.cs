@@ -102,13 +102,17 @@ public class LightTransition : MonoBehaviour {
                 }
             }else
             {
-				// pNum is the owner's index in playerList. It is searched every frame until found,
-				// then kept. On the first match the colour snaps to the full-health or unflagged
-				// entry, so it does not fade from the old colour.
-				if(pNum ==-1){
+				// pNum is the owner's index in playerList. It is searched again whenever the entry
+				// there is not the owner (not found yet, or a player before it left). On the first
+				// match the colour snaps to the full-health or unflagged entry, so it does not fade
+				// from the old colour.
+				if(pNum == -1 || pNum >= PhotonNetwork.playerList.Length || PhotonNetwork.playerList [pNum].ID != photonOwner){
+					bool first = pNum == -1;
+					pNum = -1;
 					for (int p = 0; p < PhotonNetwork.playerList.Length; p++) {
 						if (photonOwner == PhotonNetwork.playerList [p].ID) {
 							pNum = p;
+							if (!first) break;
 
 							if (type == 1) {
 								l.color = LerpTab [4];
