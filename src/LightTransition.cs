@@ -114,7 +114,7 @@ public class LightTransition : MonoBehaviour {
 							pNum = p;
 							if (!first) break;
 
-							if (type == 1) {
+							if (type == 1 && LerpTab.Length >= 5) {
 								l.color = LerpTab [4];
 								l.intensity = 0.8f;
 							} else if (type == 2) {
