@@ -134,12 +134,16 @@ public class LineTransition : MonoBehaviour {
             }
         }else
         {
-			// Looks up the owner's playerList index until found, then keeps it. On the first match
-			// the colour snaps to the full-health or unflagged entry.
-			if(pNum ==-1){
+			// Looks up the owner's playerList index again whenever the entry there is not the owner
+			// (not found yet, or a player before it left). On the first match the colour snaps to
+			// the full-health or unflagged entry.
+			if(pNum == -1 || pNum >= PhotonNetwork.playerList.Length || PhotonNetwork.playerList [pNum].ID != photonOwner){
+				bool first = pNum == -1;
+				pNum = -1;
 				for (int p = 0; p < PhotonNetwork.playerList.Length; p++) {
 					if (photonOwner == PhotonNetwork.playerList [p].ID) {
 						pNum = p;
+						if (!first) break;
 
 						if (type == 1) {
 							l.startColor = LerpTab [4];
