@@ -145,7 +145,7 @@ public class LineTransition : MonoBehaviour {
 						pNum = p;
 						if (!first) break;
 
-						if (type == 1) {
+						if (type == 1 && LerpTab.Length >= 5) {
 							l.startColor = LerpTab [4];
 						} else if (type == 2) {
 							l.startColor = LerpTab [1];
