@@ -101,7 +101,7 @@ public class Options : MonoBehaviour
 		if (controlsChoices != null)
 		{
 			// The controls panel is found first and hidden afterwards for the same reason; if it
-			// started hidden, controlsChoices would stay null and Update would throw on Escape.
+			// started hidden, controlsChoices would stay null and the panel could not be opened.
 			controlsChoices.SetActive(false);
 		}
 
@@ -226,7 +226,7 @@ public class Options : MonoBehaviour
                 return;
             }
 			//if we have the controls panel showing, return to options
-			else if (controlsChoices.GetActive())
+			else if (controlsChoices != null && controlsChoices.GetActive())
             {
 				// With the controls panel open, Escape only closes the panel and puts focus back
 				// on its open button, instead of leaving the menu.

@@ -215,6 +215,17 @@ public class OptionsTests : WorldTest
 		Host.StepSeconds(1f);
 		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void WithoutTheControlsPanelEscapeStillLeaves()
+	{
+		Host.RegisterScene("MainMenu", MainMenuScene.Build);
+		Host.BuildScene("Options", () => { OptionsScene.Build(); Object.DestroyImmediate(GameObject.Find("Controller Choices")); });
+		Host.Step();
+		Escape();
+		Host.StepSeconds(1f);
+		Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+	}
 }
 
 public class InGameOptionsTests : WorldTest
