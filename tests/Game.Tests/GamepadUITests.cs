@@ -173,6 +173,7 @@ public class GamepadUITests : WorldTest
 		Select("Rooms");
 		Host.Step(6);
 		Assert.Equal(Find("Join"), Selected());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 
 		Host.BuildScene("GameSetup", () => Lobby(3));
 		Host.Step();
