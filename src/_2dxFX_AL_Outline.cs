@@ -109,6 +109,7 @@ public class _2dxFX_AL_Outline : MonoBehaviour
 			}
 
 			ShaderChange = 0;
+			ActiveChange =true;
 
 		}
 		

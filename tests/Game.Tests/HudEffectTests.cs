@@ -235,6 +235,7 @@ public class HudEffectTests : WorldTest
 		Host.Step();
 		Assert.NotSame(forced, sprite.sharedMaterial);
 		Assert.Equal("2DxFX/AL/Outline", sprite.sharedMaterial.shader.name);
+		Assert.Equal(0.02f, sprite.sharedMaterial.GetFloat("_OutLineSpread"));
 		outline.enabled = false;
 		Assert.Equal("Sprites/Default", sprite.sharedMaterial.shader.name);
 
