@@ -286,6 +286,10 @@ public class _2dxFX_AL_Outline : MonoBehaviour
 		if(ForceMaterial == null){
 			ActiveChange =true;
 			
+			if(tempMaterial!=null){
+				DestroyImmediate(tempMaterial);
+			}
+
 			tempMaterial = new Material(Shader.Find(shader));
 			tempMaterial.hideFlags=HideFlags.None;
 			
