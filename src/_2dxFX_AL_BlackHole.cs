@@ -365,6 +365,11 @@ public class _2dxFX_AL_BlackHole : MonoBehaviour
             // is turned back on here.
             ActiveChange = true;
 
+            if (tempMaterial != null)
+            {
+                DestroyImmediate(tempMaterial);
+            }
+
             tempMaterial = new Material(Shader.Find(shader));
             tempMaterial.hideFlags = HideFlags.None;
 
