@@ -643,6 +643,14 @@ private Text gameInformationText;
                 Debug.Log("My own muted microphone state changed to: " + myRec.Transmit);
 
             }
+            else if (speakers[player] == null)
+            {
+                // No speaker found yet: the cached state ("spk" + owner ID, 1 muted) flips, and
+                // SpeakerStateFromCache applies it to the speaker once it comes.
+                int muted = gameManager.GetPlayerProperty<int>("spk" + PhotonNetwork.playerList[player].ID.ToString()) == 1 ? 0 : 1;
+                gameManager.SetPlayerProperty<int>("spk" + PhotonNetwork.playerList[player].ID.ToString(), muted);
+                mutedTexts[player].GetComponentInChildren<Text>().text = muted == 1 ? "Unmute" : "Mute";
+            }
             else if (speakers[player].GetComponent<AudioSource>().volume != 0)	// Player is unmuted
             {
                 gameManager.SetPlayerProperty<int>("spk" + speakers[player].GetComponent<PhotonView>().owner.ID.ToString(), 1);
