@@ -80,5 +80,7 @@ public class CharacterSelectionUI : MonoBehaviour, ISelectHandler, IPointerEnter
             stan.transform.SetAsLastSibling();
             kass.transform.SetAsLastSibling();
         }
+
+        this.transform.SetAsLastSibling();
     }
 }

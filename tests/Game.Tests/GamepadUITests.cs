@@ -238,7 +238,7 @@ public class GamepadUITests : WorldTest
 		Find("Mason").GetComponent<CharacterSelectionUI>().OnPointerEnter(null);
 		Assert.Null(Find("TopCRow"));
 		Assert.NotNull(Find("BottomCRow"));
-		Assert.Equal(Find("Character Choices").transform.childCount - 1, Find("Quies").transform.GetSiblingIndex());
+		Assert.Equal(Find("Character Choices").transform.childCount - 1, Find("Mason").transform.GetSiblingIndex());
 	}
 
 	[Fact]
