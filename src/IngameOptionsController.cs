@@ -414,8 +414,8 @@ private Text gameInformationText;
                 {
                     // Property keys are zero-based ("Slot0Name"), while the UI objects are
                     // one-based ("PSlot1").
-                    int playerSlotName = GetPlayerProperty<int>(p, "Slot" + (i - 1).ToString() + "Name");
-                    int playerSlotCount = GetPlayerProperty<int>(p, "Slot" + (i - 1).ToString() + "Count");
+                    int playerSlotName = GetPlayerProperty(p, "Slot" + (i - 1).ToString() + "Name");
+                    int playerSlotCount = GetPlayerProperty(p, "Slot" + (i - 1).ToString() + "Count");
 
                     // A slot with a missing name or count is skipped and keeps whatever it showed
                     // last.
