@@ -502,7 +502,7 @@ public class MainMenu : MonoBehaviour
             {
                 // The controls panel is checked first and returns right away. Without that return,
                 // the same press would also fall through and leave for the title screen.
-                if (controlsChoices.GetActive())
+                if (controlsChoices != null && controlsChoices.GetActive())
                 {
                     //Added a check so that we are not constantly looking for the gamemanager
                     if (gameManager.rwPlayer.GetButtonDown("Escape") || gameManager.rwPlayer.GetButtonDown("Cancel"))
