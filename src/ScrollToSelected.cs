@@ -93,9 +93,10 @@ public class ScrollToSelected : MonoBehaviour {
             // scroll up
             float diff = distFromTop - scrollBottom;
             float newPos = curBottomY + diff;
+            // When maxY is 0, newPos here is negative and gives -Infinity, which is skipped.
             float newPosNormalized = (newPos)/(maxY);
 
-            if (newPosNormalized != Mathf.Infinity)
+            if (newPosNormalized != -Mathf.Infinity)
             {
                 try
                 {
