@@ -2321,7 +2321,7 @@ public class NetworkManager : Photon.PunBehaviour
                 hostChar = "*";
             }
             
-            if (FindObjectOfType<PhotonVoiceRecorder>() != null && FindObjectOfType<PhotonVoiceRecorder>().IsTransmitting)
+            if (players[i].isLocal && myRec != null && myRec.IsTransmitting)
             {
                 playerListview2.rows[i].datum.elements[1].value = "3";
             }
