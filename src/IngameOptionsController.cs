@@ -414,8 +414,8 @@ private Text gameInformationText;
                 {
                     // Property keys are zero-based ("Slot0Name"), while the UI objects are
                     // one-based ("PSlot1").
-                    int playerSlotName = GetPlayerProperty<int>(p, "Slot" + (i - 1).ToString() + "Name");
-                    int playerSlotCount = GetPlayerProperty<int>(p, "Slot" + (i - 1).ToString() + "Count");
+                    int playerSlotName = GetPlayerProperty(p, "Slot" + (i - 1).ToString() + "Name");
+                    int playerSlotCount = GetPlayerProperty(p, "Slot" + (i - 1).ToString() + "Count");
 
                     // A slot with a missing name or count is skipped and keeps whatever it showed
                     // last.
@@ -642,6 +642,14 @@ private Text gameInformationText;
                 }
                 Debug.Log("My own muted microphone state changed to: " + myRec.Transmit);
 
+            }
+            else if (speakers[player] == null)
+            {
+                // No speaker found yet: the cached state ("spk" + owner ID, 1 muted) flips, and
+                // SpeakerStateFromCache applies it to the speaker once it comes.
+                int muted = gameManager.GetPlayerProperty<int>("spk" + PhotonNetwork.playerList[player].ID.ToString()) == 1 ? 0 : 1;
+                gameManager.SetPlayerProperty<int>("spk" + PhotonNetwork.playerList[player].ID.ToString(), muted);
+                mutedTexts[player].GetComponentInChildren<Text>().text = muted == 1 ? "Unmute" : "Mute";
             }
             else if (speakers[player].GetComponent<AudioSource>().volume != 0)	// Player is unmuted
             {

@@ -200,8 +200,13 @@ public class XBLiveServices : MonoBehaviour
 
     void Awake()
     {
-        Destroy(this.gameObject);
+        DontDestroyOnLoad(this.gameObject);
         SceneManager.sceneLoaded += sceneLoaded;
+    }
+
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= sceneLoaded;
     }
 
     public void Update()

@@ -173,6 +173,7 @@ public class GamepadUITests : WorldTest
 		Select("Rooms");
 		Host.Step(6);
 		Assert.Equal(Find("Join"), Selected());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception"));
 
 		Host.BuildScene("GameSetup", () => Lobby(3));
 		Host.Step();
@@ -237,7 +238,7 @@ public class GamepadUITests : WorldTest
 		Find("Mason").GetComponent<CharacterSelectionUI>().OnPointerEnter(null);
 		Assert.Null(Find("TopCRow"));
 		Assert.NotNull(Find("BottomCRow"));
-		Assert.Equal(Find("Character Choices").transform.childCount - 1, Find("Quies").transform.GetSiblingIndex());
+		Assert.Equal(Find("Character Choices").transform.childCount - 1, Find("Mason").transform.GetSiblingIndex());
 	}
 
 	[Fact]

@@ -5,8 +5,7 @@ using Xunit;
 
 public class XboxTests : WorldTest
 {
-	// The services object destroys itself at the end of its first frame (the Xbox services are off on this
-	// platform): what reaches it runs in that frame, as the tests do.
+	// The services object as the main menu holds it, with the long-term values cleared.
 	static XBLiveServices Services()
 	{
 		XBLiveServices xbl = null;
@@ -41,6 +40,32 @@ public class XboxTests : WorldTest
 		foreach (string k in ints) Assert.Equal(++n, XboxOnePlayerPrefs.GetInt(k));
 		foreach (string k in floats) Assert.Equal(++n / 100f, XboxOnePlayerPrefs.GetFloat(k));
 		foreach (int id in items) Assert.Equal(++n, xbl.GetInventory().FindItem(id).count);
+	}
+
+	[Fact]
+	public void ABlockEndingAfterTheStoryValueLoadsItsItemsAndKeepsTheXP()
+	{
+		XBLiveServices xbl = Services();
+		XboxOnePlayerPrefs.SetInt("story.txt", 1);
+		xbl.AddItemToInventory(2, 3);
+		byte[] save = XboxOnePlayerPrefs.Save().Take(156).ToArray();
+
+		XboxOnePlayerPrefs.Init();
+		XboxOnePlayerPrefs.SetInt("kaneXP.txt", 300);
+		XboxOnePlayerPrefs.Load(save);
+		Assert.Equal(1, XboxOnePlayerPrefs.GetInt("story.txt"));
+		Assert.Equal(3, xbl.GetInventory().FindItem(2).count);
+		Assert.Equal(300, XboxOnePlayerPrefs.GetInt("kaneXP.txt"));
+	}
+
+	[Fact]
+	public void TheServicesObjectOutlivesItsFirstFrameAndTheMenuSoALaterSceneCanSave()
+	{
+		XBLiveServices xbl = Services();
+		Host.Step();
+		Host.BuildScene("Options", () => { });
+		Assert.Same(xbl, GameObject.Find("XboxLiveServices").GetComponent<XBLiveServices>());
+		Assert.Equal(304, XboxOnePlayerPrefs.Save().Length);
 	}
 
 	[Fact]
