@@ -1834,8 +1834,14 @@ public class GameManager : MonoBehaviour
 
     // Go back to the title screen.
     [PunRPC]
-    public void KickPlayer()
+    public void KickPlayer(PhotonMessageInfo info)
     {
+        // Only the room's host may kick.
+        if (!info.sender.isMasterClient)
+        {
+            return;
+        }
+
         DisplayErrorNotice(0, "Kicked from Game", "You have been kicked from the game by the server administrator.");
         ReturnToMainMenu(false);
     }

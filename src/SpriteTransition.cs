@@ -45,13 +45,16 @@ public class SpriteTransition : MonoBehaviour {
 			}
 			return;
 		}
-		// The owner's playerList index is searched until found, then kept; on finding it the colour
-		// snaps to the full-health or unflagged entry.
-		if (pNum == -1) {
+		// The owner's playerList index is searched again whenever the entry there is not the owner (not
+		// found yet, or a player before it left); on the first find the colour snaps to the full-health
+		// or unflagged entry.
+		if (pNum == -1 || pNum >= PhotonNetwork.playerList.Length || PhotonNetwork.playerList [pNum].ID != photonOwner) {
+			bool first = pNum == -1;
+			pNum = -1;
 			for (int p = 0; p < PhotonNetwork.playerList.Length; p++) {
 				if (photonOwner == PhotonNetwork.playerList [p].ID) {
 					pNum = p;
-					sr.color = LerpTab [type == 1 ? 4 : 1];
+					if (first && (type != 1 || LerpTab.Length >= 5)) sr.color = LerpTab [type == 1 ? 4 : 1];
 					break;
 				}
 			}
