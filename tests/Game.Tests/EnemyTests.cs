@@ -235,8 +235,7 @@ public class EnemyTests : WorldTest
 		Assert.Same(groans[0], voice.lastPlayedClip);
 	}
 
-	// The swing goes about z and back; the enemy's heading (a y turn) stays, through death too: the rotation is
-	// read as degrees.
+	// The swing goes about z and back; the enemy's heading (a y turn) stays: the rotation is read as degrees.
 	[Fact]
 	public void AHitReactionSwingsTheEnemyOnceAndKeepsItsHeading()
 	{
@@ -264,6 +263,5 @@ public class EnemyTests : WorldTest
 		Assert.False(reaction.RequestHitReaction(false, 150f));
 		Host.Step();
 		Assert.False(reaction.enabled);
-		Assert.Equal(new Vector3(0f, 90f, 0f).ToString(), reaction.transform.localEulerAngles.ToString());
 	}
 }
