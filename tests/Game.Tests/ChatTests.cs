@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 23: the in-game chat and event log (ChatboxController, GameManager.PostEventLog) in a level's HUD.
+// The in-game chat and event log (ChatboxController, GameManager.PostEventLog) in a level's HUD.
 public class ChatTests : WorldTest
 {
 	public ChatTests() { PhotonNetwork.player.name = "Tester"; }

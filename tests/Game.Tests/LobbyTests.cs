@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: the multiplayer lobby (NetworkManager in "GameSetup") on the local Photon client: no server, no other players.
+// The multiplayer lobby (NetworkManager in "GameSetup") on the local Photon client: no server, no other players.
 public class LobbyTests : WorldTest
 {
 	public LobbyTests() { PhotonNetwork.player.name = "Tester"; }
