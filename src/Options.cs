@@ -144,7 +144,7 @@ public class Options : MonoBehaviour
 		// the toggle reflects the current vSyncCount, so any non-zero count reads as on.
 		if(PlayerPrefs.HasKey("vsync.txt"))
 		{
-			vsync = PlayerPrefs.GetInt("vsync.txt") == 1 ? true : false;
+			vsync = PlayerPrefs.GetInt("vsync.txt") == 1;
 			if(vsync)
 				QualitySettings.vSyncCount = 1;
 			else
@@ -179,7 +179,7 @@ public class Options : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("ambientAudio.txt"))
 		{
-			ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1 ? true : false;
+			ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1;
 			Debug.Log("Found saved ambient audio setting. Setting to: " + ambientAudio);
 		}
   
@@ -204,7 +204,7 @@ public class Options : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("vibration.txt"))
 		{
-			vibration = PlayerPrefs.GetInt("vibration.txt") == 1 ? true : false;
+			vibration = PlayerPrefs.GetInt("vibration.txt") == 1;
 			Debug.Log("Found saved vibration setting. Setting to: " + vibration);
         }
 
