@@ -136,7 +136,7 @@ public class OptionsController : MonoBehaviour {
 		// A saved vsync choice is pushed into QualitySettings right away; with no saved key, the
 		// flag is read back from the current engine state instead.
 		if (PlayerPrefs.HasKey ("vsync.txt")) {
-			vsync = PlayerPrefs.GetInt ("vsync.txt") == 1 ? true : false;
+			vsync = PlayerPrefs.GetInt ("vsync.txt") == 1;
 
 			if (vsync) {
 				QualitySettings.vSyncCount = 1;
@@ -167,7 +167,7 @@ public class OptionsController : MonoBehaviour {
 		}
         if(PlayerPrefs.HasKey("ambientAudio.txt"))
         {
-            ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1 ? true : false;
+            ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1;
 
             Debug.Log("Found saved ambient audio setting. Setting to: " + ambientAudio);
         }
@@ -176,7 +176,7 @@ public class OptionsController : MonoBehaviour {
 			Debug.Log ("Found turn sensitivity setting. Setting to: " + turnSensitivity);
 		}
 		if (PlayerPrefs.HasKey ("vibration.txt")) {
-			vibration = PlayerPrefs.GetInt ("vibration.txt") == 1 ? true : false;
+			vibration = PlayerPrefs.GetInt ("vibration.txt") == 1;
 			Debug.Log ("Found saved vibration setting. Setting to: " + vibration);
 		}
 		if (PlayerPrefs.HasKey ("defaultControls.txt")) {
