@@ -62,7 +62,7 @@ public class OptionsController : MonoBehaviour {
 
 	public bool inUse;
 
-	private ReflectionProbe[] rp;
+	private ReflectionProbe[] reflectionProbes;
 
 	/// <summary>
 	/// Every Find here must run while the options view is still active, because GameObject.Find
@@ -200,7 +200,7 @@ public class OptionsController : MonoBehaviour {
     {
         // Probes are gathered in Start rather than Awake, so only probes present once the scene
         // has started are re-rendered after a quality change.
-        rp = FindObjectsOfType<ReflectionProbe>();
+        reflectionProbes = FindObjectsOfType<ReflectionProbe>();
     }
 
     void LateUpdate() {
@@ -431,9 +431,9 @@ public class OptionsController : MonoBehaviour {
 			qualitychanged = true;
 
 			PlayerPrefs.SetInt ("quality.txt", currentQualityIndex);
-			if (rp != null) {
-				for (int i = 0; i < rp.Length; i++) {
-					rp [i].RenderProbe();
+			if (reflectionProbes != null) {
+				for (int i = 0; i < reflectionProbes.Length; i++) {
+					reflectionProbes [i].RenderProbe();
 				}
 			}
 		}
