@@ -105,30 +105,30 @@ public class Options : MonoBehaviour
 			controlsChoices.SetActive(false);
 		}
 
-		GameObject rDropdownOne = GameObject.Find("ResolutionDropdown");
-		if (rDropdownOne != null)
+		GameObject resolutionDropdownObj = GameObject.Find("ResolutionDropdown");
+		if (resolutionDropdownObj != null)
         {
-			resolutionDropdown = rDropdownOne.GetComponent<Dropdown>();
+			resolutionDropdown = resolutionDropdownObj.GetComponent<Dropdown>();
 		}
 
-		GameObject rDropdownTwo = GameObject.Find("QualityDropdown");
-		if (rDropdownTwo != null)
+		GameObject qualityDropdownObj = GameObject.Find("QualityDropdown");
+		if (qualityDropdownObj != null)
         {
-			qualityDropdown = rDropdownTwo.GetComponent<Dropdown>();
+			qualityDropdown = qualityDropdownObj.GetComponent<Dropdown>();
 		}
 		
 		characterDropdown = GameObject.Find("CharacterDropdown").GetComponent<Dropdown>();
 		
-		GameObject rToggleOne = GameObject.Find("FullscreenToggle");
-		if (rToggleOne != null)
+		GameObject fullscreenToggleObj = GameObject.Find("FullscreenToggle");
+		if (fullscreenToggleObj != null)
         {
-			fullscreenToggle = rToggleOne.GetComponent<Toggle>();
+			fullscreenToggle = fullscreenToggleObj.GetComponent<Toggle>();
 		}
 		
-		GameObject rToggleTwo = GameObject.Find("VSyncToggle");
-		if (rToggleTwo != null)
+		GameObject vsyncToggleObj = GameObject.Find("VSyncToggle");
+		if (vsyncToggleObj != null)
         {
-			vsyncToggle = rToggleTwo.GetComponent<Toggle>();
+			vsyncToggle = vsyncToggleObj.GetComponent<Toggle>();
 		}
 
 		ambientAudioToggle = GameObject.Find("AmbientAudioToggle").GetComponent<Toggle>();
