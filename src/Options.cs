@@ -257,7 +257,7 @@ public class Options : MonoBehaviour
             resolutionDropdown.ClearOptions();
         }
 
-        List<Dropdown.OptionData> list = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> resolutionOptions = new List<Dropdown.OptionData>();
 
 		if(resolutions != null)
         {
@@ -265,7 +265,7 @@ public class Options : MonoBehaviour
             {
 				string option = resolutions[i].width + "x" + resolutions[i].height;
 
-				list.Add(new Dropdown.OptionData(option));
+				resolutionOptions.Add(new Dropdown.OptionData(option));
 				// If the current screen size is missing from the list, currentResolutionIndex
 				// keeps its old value (0 at first). If a size appears more than once, the last
 				// match wins.
@@ -279,7 +279,7 @@ public class Options : MonoBehaviour
 
         if (resolutionDropdown != null)
         {
-		    resolutionDropdown.AddOptions(list);
+		    resolutionDropdown.AddOptions(resolutionOptions);
 		    resolutionDropdown.value = currentResolutionIndex;
 		    resolutionDropdown.RefreshShownValue();
         }
@@ -291,13 +291,13 @@ public class Options : MonoBehaviour
             qualityDropdown.ClearOptions();
         }
 
-        List<Dropdown.OptionData> list2 = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> qualityOptions = new List<Dropdown.OptionData>();
 
 		if(qualitys != null)
         {
 			for(int i = 0; i < qualitys.Length; i++)
             {
-                list2.Add(new Dropdown.OptionData(qualitys[i]));
+                qualityOptions.Add(new Dropdown.OptionData(qualitys[i]));
 				// The selected index is the live quality level, not a saved value.
 				if(i == QualitySettings.GetQualityLevel())
                 {
@@ -308,7 +308,7 @@ public class Options : MonoBehaviour
 
         if (qualityDropdown != null)
         {
-		    qualityDropdown.AddOptions(list2);
+		    qualityDropdown.AddOptions(qualityOptions);
 		    qualityDropdown.value = currentQualityIndex;
 		    qualityDropdown.RefreshShownValue();
         }
