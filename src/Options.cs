@@ -637,10 +637,9 @@ public class Options : MonoBehaviour
 
     public void UpdateControlsDisplay()
     {
-        int activeScheme = defaultControls;
         string displayText = "Current Scheme: <color=white>";
         // Values other than 0 and 1 leave the scheme name blank.
-        switch (activeScheme)
+        switch (defaultControls)
         {
             case 1: displayText += "Classic Tank"; break;
             case 0: displayText += "Modern"; break;
