@@ -114,7 +114,7 @@ public class MainMenu : MonoBehaviour
             {
                 errorFadeout.SetActive(true);
                 // This selects the OK button so a gamepad can dismiss the dialog without a mouse.
-                if ((bool)errorButton.gameObject) EventSystem.current.SetSelectedGameObject(errorButton.gameObject);
+                if (errorButton.gameObject) EventSystem.current.SetSelectedGameObject(errorButton.gameObject);
 
                 int errorTypeInt = PlayerPrefs.GetInt("errorType.txt");
                 errorTitle.text = PlayerPrefs.GetString("errorTitle.txt");
@@ -144,7 +144,7 @@ public class MainMenu : MonoBehaviour
                 // PlayerPrefs store even if the game closes while it is open.
                 PlayerPrefs.SetInt ("welcomeMessage.txt", 1);
                 errorFadeout.SetActive (true);
-                if ((bool)errorButton.gameObject) EventSystem.current.SetSelectedGameObject (errorButton.gameObject);
+                if (errorButton.gameObject) EventSystem.current.SetSelectedGameObject (errorButton.gameObject);
                 errorTitle.text = "Welcome to Outbreak";
                 string welcomeMessage = string.Empty;
                 // The text uses Unity rich-text color tags. Entries are listed newest first.
@@ -357,7 +357,7 @@ public class MainMenu : MonoBehaviour
                 errorText.gameObject.SetActive (false);
             } else {
                 errorFadeout.SetActive(false);
-                if ((bool)singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
+                if (singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
             }
         }
 
@@ -414,7 +414,7 @@ public class MainMenu : MonoBehaviour
             Debug.Log("MainMenu : Start() - Setting volume");
             // The saved value is divided by 3 before it reaches the listener. For example, a
             // stored 0.5 gives a volume of about 0.167, and a stored 3 gives full volume 1.0.
-            AudioListener.volume = (float)PlayerPrefs.GetFloat("globalAudio.txt") / 3;
+            AudioListener.volume = PlayerPrefs.GetFloat("globalAudio.txt") / 3;
         } else
         {
             // Did not have a global value, so let's set it to 0.5 and build off that.
@@ -439,7 +439,7 @@ public class MainMenu : MonoBehaviour
         if (!PlayerPrefs.HasKey("modernControls.txt"))
         {
             Debug.Log("<color=purple>PREVIOUS USER BEFORE MODERN TANK CONTROLS. RESETTING!</color>");
-            PlayerPrefs.SetFloat("defaultControls.txt", (float)0);
+            PlayerPrefs.SetFloat("defaultControls.txt", 0);
             PlayerPrefs.SetFloat("turnSensitivity.txt", 0.4f);
             PlayerPrefs.SetInt("modernControls.txt", 1); // Modern Controls
         }
@@ -460,7 +460,7 @@ public class MainMenu : MonoBehaviour
 
         if (PlayerPrefs.HasKey ("vsync.txt")) {
             // Only a stored 1 turns vsync on. Any other value turns it off.
-            bool vsync = (int)PlayerPrefs.GetInt ("vsync.txt") == 1 ? true : false;
+            bool vsync = PlayerPrefs.GetInt ("vsync.txt") == 1;
             Debug.Log ("MainMenu : Start() - Vsync setting found.");
             if (vsync) {
                 QualitySettings.vSyncCount = 1;
@@ -590,7 +590,7 @@ public class MainMenu : MonoBehaviour
             ControllerChoiceActive(true);
         } else
         {
-            if ((bool)singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
+            if (singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
         }
     }
 
@@ -724,7 +724,7 @@ public class MainMenu : MonoBehaviour
         } else {
             // Let's record that the player has seen the controls screen
             PlayerPrefs.SetInt("controlsScreen.txt", 1);
-            if ((bool)singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
+            if (singlePlayer) EventSystem.current.SetSelectedGameObject(singlePlayer);
         }
     }
     
