@@ -364,14 +364,14 @@ public class MainMenu : MonoBehaviour
         // Try to find the title screen. If we find it, don't destroy it.
         if (SceneManager.GetActiveScene().name == "TitleScreen")
         {
-            GameObject titleScreen;
+            GameObject bellAudio;
             // The assignment inside the condition relies on Unity's implicit bool conversion of
             // GameObject, which is false when nothing is found.
-            if (titleScreen = GameObject.Find("Bell Audio"))
+            if (bellAudio = GameObject.Find("Bell Audio"))
             {
                 // The bell is kept across scene loads so the sound started in ExitTitleScreen can
                 // keep playing after LoadLevel switches scenes.
-                DontDestroyOnLoad(titleScreen);
+                DontDestroyOnLoad(bellAudio);
             }
         }
 
