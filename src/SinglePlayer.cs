@@ -614,7 +614,7 @@ public class SinglePlayer : MonoBehaviour {
         // One equip slot opens for every five levels. The division is already integer, so
         // FloorToInt changes nothing. Example: level 12 gives 12 / 5 = 2, so slots one and two are
         // lit and three to five are dimmed.
-        int playersEquipHistory = Mathf.FloorToInt(gameManager.xpSystem.GetLevel(selectedXPCharacter) / 5);
+        int unlockedEquipSlots = Mathf.FloorToInt(gameManager.xpSystem.GetLevel(selectedXPCharacter) / 5);
 
         // A value of -1 marks an empty slot, which shows the transparent sprite. Any other value
         // is used directly as an index into perkSprites.
@@ -624,7 +624,7 @@ public class SinglePlayer : MonoBehaviour {
         else {
             xpEquipOneImage.sprite = gameManager.xpSystem.perkSprites[equippedPerks[0]];
         }
-        if (playersEquipHistory < 1) {
+        if (unlockedEquipSlots < 1) {
             xpEquipOne.GetComponent<Image>().color = levelUnavailableColor;
         } else {
             xpEquipOne.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -635,7 +635,7 @@ public class SinglePlayer : MonoBehaviour {
         else {
             xpEquipTwoImage.sprite = gameManager.xpSystem.perkSprites[equippedPerks[1]];
         }
-        if (playersEquipHistory < 2) {
+        if (unlockedEquipSlots < 2) {
             xpEquipTwo.GetComponent<Image>().color = levelUnavailableColor;
         }else {
             xpEquipTwo.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -646,7 +646,7 @@ public class SinglePlayer : MonoBehaviour {
         else {
             xpEquipThreeImage.sprite = gameManager.xpSystem.perkSprites[equippedPerks[2]];
         }
-        if (playersEquipHistory < 3) {
+        if (unlockedEquipSlots < 3) {
             xpEquipThree.GetComponent<Image>().color = levelUnavailableColor;
         } else {
             xpEquipThree.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -657,7 +657,7 @@ public class SinglePlayer : MonoBehaviour {
         else {
             xpEquipFourImage.sprite = gameManager.xpSystem.perkSprites[equippedPerks[3]];
         }
-        if (playersEquipHistory < 4) {
+        if (unlockedEquipSlots < 4) {
             xpEquipFour.GetComponent<Image>().color = levelUnavailableColor;
         } else {
             xpEquipFour.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -667,7 +667,7 @@ public class SinglePlayer : MonoBehaviour {
         } else {
             xpEquipFiveImage.sprite = gameManager.xpSystem.perkSprites[equippedPerks[4]];
         }
-        if (playersEquipHistory < 5) {
+        if (unlockedEquipSlots < 5) {
             xpEquipFive.GetComponent<Image>().color = levelUnavailableColor;
         } else {
             xpEquipFive.GetComponent<Image>().color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
