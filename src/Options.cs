@@ -105,30 +105,30 @@ public class Options : MonoBehaviour
 			controlsChoices.SetActive(false);
 		}
 
-		GameObject rDropdownOne = GameObject.Find("ResolutionDropdown");
-		if (rDropdownOne != null)
+		GameObject resolutionDropdownObj = GameObject.Find("ResolutionDropdown");
+		if (resolutionDropdownObj != null)
         {
-			resolutionDropdown = rDropdownOne.GetComponent<Dropdown>();
+			resolutionDropdown = resolutionDropdownObj.GetComponent<Dropdown>();
 		}
 
-		GameObject rDropdownTwo = GameObject.Find("QualityDropdown");
-		if (rDropdownTwo != null)
+		GameObject qualityDropdownObj = GameObject.Find("QualityDropdown");
+		if (qualityDropdownObj != null)
         {
-			qualityDropdown = rDropdownTwo.GetComponent<Dropdown>();
+			qualityDropdown = qualityDropdownObj.GetComponent<Dropdown>();
 		}
 		
 		characterDropdown = GameObject.Find("CharacterDropdown").GetComponent<Dropdown>();
 		
-		GameObject rToggleOne = GameObject.Find("FullscreenToggle");
-		if (rToggleOne != null)
+		GameObject fullscreenToggleObj = GameObject.Find("FullscreenToggle");
+		if (fullscreenToggleObj != null)
         {
-			fullscreenToggle = rToggleOne.GetComponent<Toggle>();
+			fullscreenToggle = fullscreenToggleObj.GetComponent<Toggle>();
 		}
 		
-		GameObject rToggleTwo = GameObject.Find("VSyncToggle");
-		if (rToggleTwo != null)
+		GameObject vsyncToggleObj = GameObject.Find("VSyncToggle");
+		if (vsyncToggleObj != null)
         {
-			vsyncToggle = rToggleTwo.GetComponent<Toggle>();
+			vsyncToggle = vsyncToggleObj.GetComponent<Toggle>();
 		}
 
 		ambientAudioToggle = GameObject.Find("AmbientAudioToggle").GetComponent<Toggle>();
@@ -144,7 +144,7 @@ public class Options : MonoBehaviour
 		// the toggle reflects the current vSyncCount, so any non-zero count reads as on.
 		if(PlayerPrefs.HasKey("vsync.txt"))
 		{
-			vsync = PlayerPrefs.GetInt("vsync.txt") == 1 ? true : false;
+			vsync = PlayerPrefs.GetInt("vsync.txt") == 1;
 			if(vsync)
 				QualitySettings.vSyncCount = 1;
 			else
@@ -179,7 +179,7 @@ public class Options : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("ambientAudio.txt"))
 		{
-			ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1 ? true : false;
+			ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1;
 			Debug.Log("Found saved ambient audio setting. Setting to: " + ambientAudio);
 		}
   
@@ -204,7 +204,7 @@ public class Options : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("vibration.txt"))
 		{
-			vibration = PlayerPrefs.GetInt("vibration.txt") == 1 ? true : false;
+			vibration = PlayerPrefs.GetInt("vibration.txt") == 1;
 			Debug.Log("Found saved vibration setting. Setting to: " + vibration);
         }
 
@@ -257,7 +257,7 @@ public class Options : MonoBehaviour
             resolutionDropdown.ClearOptions();
         }
 
-        List<Dropdown.OptionData> list = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> resolutionOptions = new List<Dropdown.OptionData>();
 
 		if(resolutions != null)
         {
@@ -265,7 +265,7 @@ public class Options : MonoBehaviour
             {
 				string option = resolutions[i].width + "x" + resolutions[i].height;
 
-				list.Add(new Dropdown.OptionData(option));
+				resolutionOptions.Add(new Dropdown.OptionData(option));
 				// If the current screen size is missing from the list, currentResolutionIndex
 				// keeps its old value (0 at first). If a size appears more than once, the last
 				// match wins.
@@ -279,7 +279,7 @@ public class Options : MonoBehaviour
 
         if (resolutionDropdown != null)
         {
-		    resolutionDropdown.AddOptions(list);
+		    resolutionDropdown.AddOptions(resolutionOptions);
 		    resolutionDropdown.value = currentResolutionIndex;
 		    resolutionDropdown.RefreshShownValue();
         }
@@ -291,13 +291,13 @@ public class Options : MonoBehaviour
             qualityDropdown.ClearOptions();
         }
 
-        List<Dropdown.OptionData> list2 = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> qualityOptions = new List<Dropdown.OptionData>();
 
 		if(qualitys != null)
         {
 			for(int i = 0; i < qualitys.Length; i++)
             {
-                list2.Add(new Dropdown.OptionData(qualitys[i]));
+                qualityOptions.Add(new Dropdown.OptionData(qualitys[i]));
 				// The selected index is the live quality level, not a saved value.
 				if(i == QualitySettings.GetQualityLevel())
                 {
@@ -308,7 +308,7 @@ public class Options : MonoBehaviour
 
         if (qualityDropdown != null)
         {
-		    qualityDropdown.AddOptions(list2);
+		    qualityDropdown.AddOptions(qualityOptions);
 		    qualityDropdown.value = currentQualityIndex;
 		    qualityDropdown.RefreshShownValue();
         }
@@ -637,10 +637,9 @@ public class Options : MonoBehaviour
 
     public void UpdateControlsDisplay()
     {
-        int activeScheme = defaultControls;
         string displayText = "Current Scheme: <color=white>";
         // Values other than 0 and 1 leave the scheme name blank.
-        switch (activeScheme)
+        switch (defaultControls)
         {
             case 1: displayText += "Classic Tank"; break;
             case 0: displayText += "Modern"; break;

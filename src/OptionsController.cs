@@ -62,7 +62,7 @@ public class OptionsController : MonoBehaviour {
 
 	public bool inUse;
 
-	private ReflectionProbe[] rp;
+	private ReflectionProbe[] reflectionProbes;
 
 	/// <summary>
 	/// Every Find here must run while the options view is still active, because GameObject.Find
@@ -136,7 +136,7 @@ public class OptionsController : MonoBehaviour {
 		// A saved vsync choice is pushed into QualitySettings right away; with no saved key, the
 		// flag is read back from the current engine state instead.
 		if (PlayerPrefs.HasKey ("vsync.txt")) {
-			vsync = PlayerPrefs.GetInt ("vsync.txt") == 1 ? true : false;
+			vsync = PlayerPrefs.GetInt ("vsync.txt") == 1;
 
 			if (vsync) {
 				QualitySettings.vSyncCount = 1;
@@ -167,7 +167,7 @@ public class OptionsController : MonoBehaviour {
 		}
         if(PlayerPrefs.HasKey("ambientAudio.txt"))
         {
-            ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1 ? true : false;
+            ambientAudio = PlayerPrefs.GetInt("ambientAudio.txt") == 1;
 
             Debug.Log("Found saved ambient audio setting. Setting to: " + ambientAudio);
         }
@@ -176,7 +176,7 @@ public class OptionsController : MonoBehaviour {
 			Debug.Log ("Found turn sensitivity setting. Setting to: " + turnSensitivity);
 		}
 		if (PlayerPrefs.HasKey ("vibration.txt")) {
-			vibration = PlayerPrefs.GetInt ("vibration.txt") == 1 ? true : false;
+			vibration = PlayerPrefs.GetInt ("vibration.txt") == 1;
 			Debug.Log ("Found saved vibration setting. Setting to: " + vibration);
 		}
 		if (PlayerPrefs.HasKey ("defaultControls.txt")) {
@@ -200,7 +200,7 @@ public class OptionsController : MonoBehaviour {
     {
         // Probes are gathered in Start rather than Awake, so only probes present once the scene
         // has started are re-rendered after a quality change.
-        rp = FindObjectsOfType<ReflectionProbe>();
+        reflectionProbes = FindObjectsOfType<ReflectionProbe>();
     }
 
     void LateUpdate() {
@@ -431,9 +431,9 @@ public class OptionsController : MonoBehaviour {
 			qualitychanged = true;
 
 			PlayerPrefs.SetInt ("quality.txt", currentQualityIndex);
-			if (rp != null) {
-				for (int i = 0; i < rp.Length; i++) {
-					rp [i].RenderProbe();
+			if (reflectionProbes != null) {
+				for (int i = 0; i < reflectionProbes.Length; i++) {
+					reflectionProbes [i].RenderProbe();
 				}
 			}
 		}
