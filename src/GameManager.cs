@@ -2196,7 +2196,7 @@ public class GameManager : MonoBehaviour
             DMMap.instance.gameObject.SetActive(false);
         }
 
-        victoryController.Enable(3);
+        victoryController.Enable(VictoryController.EndState.BOTDEATH);
     }
 
     // Change the view to the game over...
@@ -2275,7 +2275,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        victoryController.Enable(0);
+        victoryController.Enable(VictoryController.EndState.DEAD);
     }
 
     // Change the view to the victory...
@@ -2351,7 +2351,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        victoryController.Enable(2);
+        victoryController.Enable(VictoryController.EndState.VICTORY);
     }
 
     [PunRPC]
@@ -2380,7 +2380,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        if (curPlayer != null && !victoryController.inUse && victoryController.state != 2)
+        if (curPlayer != null && !victoryController.inUse && victoryController.state != VictoryController.EndState.VICTORY)
         {
             // Give the player a half-a-second cooldown before they can bring up the map.
             curPlayer.useCooldown = 0.5f;
@@ -4907,7 +4907,7 @@ public class GameManager : MonoBehaviour
         if(wasPaused)
         {
             BehaviorTree[] zombies = FindObjectsOfType<BehaviorTree>();
-            if (zombies != null && victoryController.state != 1 && victoryController.state != 2)
+            if (zombies != null && victoryController.state != VictoryController.EndState.TEAMWIPE && victoryController.state != VictoryController.EndState.VICTORY)
             {
                 for (int i = 0; i < zombies.Length; i++)
                 {
