@@ -1154,7 +1154,7 @@ public class GameManager : MonoBehaviour
                 {
                     PhotonNetwork.Destroy(items[i].gameObject);
                 }
-                else if (items[i].difficulty != 99)
+                else if (items[i].difficulty != Difficulty.INVALID)
                 {
                     // We can remove the item only if we're on a difficulty lower than this element...
 
@@ -1175,13 +1175,13 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     // If scenario is set to easier...
-                    if (gameDifficulty > 0)
+                    if (gameDifficulty > Difficulty.NORMAL)
                     {
                         // Set up a creation flag.
                         bool remove = false;
 
                         // Prevent creating this element by default unless we're on hard or insanity mode.
-                        if (gameDifficulty >= 1)
+                        if (gameDifficulty >= Difficulty.HARD)
                         {
                             switch (items[i].item.name)
                             {
@@ -1195,7 +1195,7 @@ public class GameManager : MonoBehaviour
                         }
 
                         // Spawns 25% less on hard and insanity mode, don't create on nightmare mode.
-                        if (gameDifficulty == 2 || gameDifficulty == 3)
+                        if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
                         {
                             switch (items[i].item.name)
                             {
@@ -1242,7 +1242,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < zombies.Length; i++)
             {
                 // If the difficulty of this zombie is less than the minimum difficulty...
-                if (zombies[i].difficulty != 99 && gameDifficulty < zombies[i].difficulty)
+                if (zombies[i].difficulty != Difficulty.INVALID && gameDifficulty < zombies[i].difficulty)
                 {
                     // Remove it as it's overkill.
                     PhotonNetwork.Destroy(zombies[i].gameObject);
@@ -1260,7 +1260,7 @@ public class GameManager : MonoBehaviour
             Door[] doors = FindObjectsOfType<Door>();
             for (int i = 0; i < doors.Length; ++i)
             {
-                if (doors[i].difficulty != 99 && gameDifficulty < doors[i].difficulty)
+                if (doors[i].difficulty != Difficulty.INVALID && gameDifficulty < doors[i].difficulty)
                 {
                     PhotonNetwork.Destroy(doors[i].gameObject);
                 }
@@ -1269,7 +1269,7 @@ public class GameManager : MonoBehaviour
             Lock[] locks = FindObjectsOfType<Lock>();
             for (int i = 0; i < locks.Length; ++i)
             {
-                if (locks[i].difficulty != 99 && gameDifficulty < locks[i].difficulty)
+                if (locks[i].difficulty != Difficulty.INVALID && gameDifficulty < locks[i].difficulty)
                 {
                     PhotonNetwork.Destroy(locks[i].gameObject);
                 }
@@ -1278,7 +1278,7 @@ public class GameManager : MonoBehaviour
             Interest[] interests = FindObjectsOfType<Interest>();
             for (int i = 0; i < interests.Length; ++i)
             {
-                if (interests[i].difficulty != 99 && gameDifficulty < interests[i].difficulty)
+                if (interests[i].difficulty != Difficulty.INVALID && gameDifficulty < interests[i].difficulty)
                 {
                     PhotonNetwork.Destroy(interests[i].gameObject);
                 }
@@ -1289,7 +1289,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < notes.Length; i++)
             {
                 // If the difficulty of this note is less than the minimum difficulty...
-                if (notes[i].difficulty != 99 && gameDifficulty < notes[i].difficulty)
+                if (notes[i].difficulty != Difficulty.INVALID && gameDifficulty < notes[i].difficulty)
                 {
                     // Remove it as it's overkill.
                     PhotonNetwork.Destroy(notes[i].gameObject);
@@ -1327,17 +1327,17 @@ public class GameManager : MonoBehaviour
             if (consumablesRandom != null && consumablesRandom.Count > 0)
             {
                 // Then based on different difficulty settings...
-                if (gameDifficulty == 0)
+                if (gameDifficulty == Difficulty.NORMAL)
                 {
                     // Remove 20% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.2f - playerReduction));
                 }
-                else if (gameDifficulty == 1)
+                else if (gameDifficulty == Difficulty.HARD)
                 {
                     // Remove 30% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.3f - playerReduction));
                 }
-                else if (gameDifficulty == 2 || gameDifficulty == 3)
+                else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
                 {
                     // Remove 40% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.4f - playerReduction));
@@ -1374,17 +1374,17 @@ public class GameManager : MonoBehaviour
             count = 1;
 
             // Then based on different difficulty settings...
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 // Remove 25% of spawn entries.
                 count = (int)(enemiesRandom.Count * (0.25f - playerReduction));
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 // Remove 20% of spawn entries.
                 count = (int)(enemiesRandom.Count * (0.2f - playerReduction));
             }
-            else if (gameDifficulty == 2 || gameDifficulty == 3)
+            else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
             {
                 // Remove 0% of spawn entries since some enemies are exempt from removal.
                 count = 0;
@@ -3436,19 +3436,19 @@ public class GameManager : MonoBehaviour
     {
         string name = string.Empty;
 
-        if (difficulty == 0)
+        if (difficulty == Difficulty.NORMAL)
         {
             name = "普通";
         }
-        else if (difficulty == 1)
+        else if (difficulty == Difficulty.HARD)
         {
             name = "困难";
         }
-        else if (difficulty == 2)
+        else if (difficulty == Difficulty.BIOHAZARD)
         {
             name = "生化危机";
         }
-        else if (difficulty == 3)
+        else if (difficulty == Difficulty.NIGHTMARE)
         {
             name = "梦魇";
         }
@@ -3461,19 +3461,19 @@ public class GameManager : MonoBehaviour
     {
         string descr = string.Empty;
 
-        if (difficulty == 0)
+        if (difficulty == Difficulty.NORMAL)
         {
             descr = "威胁最少，补给充足的灾变世界";
         }
-        else if (difficulty == 1)
+        else if (difficulty == Difficulty.HARD)
         {
             descr = "敌人更强，补给更少。虽然生存的处境显得令人绝望，但…仍有活下去的希望。";
         }
-        else if (difficulty == 2)
+        else if (difficulty == Difficulty.BIOHAZARD)
         {
             descr = "没有生存的希望。基本没有补给物资，而且凶残的敌人会毫不犹豫地杀死你。";
         }
-        else if (difficulty == 3)
+        else if (difficulty == Difficulty.NIGHTMARE)
         {
             descr = "准备赴死吧。虽然敌人具备一击必杀的能力，但你的能力也得到了增强。祝你好运！";
         }
@@ -3599,17 +3599,17 @@ public class GameManager : MonoBehaviour
             {
                 Debug.Log("<color=purple>Giving single player boost!</color>");
             }
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 p.player.health += 100;
                 p.player.maxHealth += 100;
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 p.player.health += 50;
                 p.player.maxHealth += 50;
             }
-            else if (gameDifficulty == 2 || gameDifficulty == 3)
+            else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
             {
                 p.player.health += 25;
                 p.player.maxHealth += 25;
@@ -3639,12 +3639,12 @@ public class GameManager : MonoBehaviour
                 boost = 50;
             }
 
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 p.player.health += boost;
                 p.player.maxHealth += boost;
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 p.player.health += (boost / 2);
                 p.player.maxHealth += (boost / 2);
