@@ -3132,97 +3132,97 @@ public class GameManager : MonoBehaviour
     // Get level and tile level based on scenario ID.
     public void GetLevelAndTileLevel(int scenario, out string level, out string levelTile)
     {
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             level = "Tutorial";
             levelTile = "tutorial";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             level = "Outbreak";
             levelTile = "outbreak";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             level = "Chasmal";
             levelTile = "chasmal";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             level = "Miasma";
             levelTile = "miasma";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             level = "Enkindle";
             levelTile = "enkindle";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             level = "Lab";
             levelTile = "enkindle";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             level = "Lyceum";
             levelTile = "miasma";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             level = "Sunken";
             levelTile = "chasmal";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             level = "Torrid";
             levelTile = "chasmal";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             level = "Inferno";
             levelTile = "chasmal";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             level = "Depths";
             levelTile = "miasma";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             level = "Garage";
             levelTile = "outbreak";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             level = "Triage";
             levelTile = "outbreak";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             level = "Captive";
             levelTile = "chasmal";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             level = "Care";
             levelTile = "miasma";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             level = "Clear";
             levelTile = "outbreak";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             level = "Prison1";
             levelTile = "chasmal";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             level = "Prison2";
             levelTile = "miasma";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             level = "Prison3";
             levelTile = "outbreak";
@@ -3238,79 +3238,79 @@ public class GameManager : MonoBehaviour
     public string ScenarioName(int scenario)
     {
         string name = string.Empty;
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             name = "Tutorial";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             name = "Outbreak";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             name = "信念";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             name = "治疗";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             name = "避难所";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             name = "办公室";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             name = "森林";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             name = "断电区";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             name = "传染病";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             name = "地堡";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             name = "倒计时";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             name = "转瞬即逝";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             name = "疯人院";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             name = "城区";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             name = "城市";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             name = "猎杀";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             name = "Solitary";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             name = "Prison";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             name = "Fear";
         }
@@ -3321,108 +3321,108 @@ public class GameManager : MonoBehaviour
     public string ScenarioDescription(int scenario)
     {
         string desc = string.Empty;
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             desc = "Learn the basics of survival.";
             desc += "\n<color=orange>推荐一名玩家</color>";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             desc = "Abandoning the streets was just the beginning of the nightmare.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             desc = "The countryside would offer no hope of respite.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             desc = "Echoes of the damned roar in the blasted asylum.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             desc = "The source of the outbreak...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             desc = "Hordes roam the halls hungry for flesh.";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             desc = "Carnage and death await in the hills...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             desc = "Terrors roam in the darkness.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             desc = "Outpace the resurrection...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             desc = "Lay waste and be judged...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             desc = "Kill or be killed... quickly.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             desc = "You won't see them...\nBut they'll see you!";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             desc = "The failures of medicine will haunt you.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             desc = "The epidemic now occupies the city streets...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             desc = "The wave of miasma will overtake you...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             desc = "Escape before time runs out...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             desc = "The darkness brought these souls no solace...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             desc = "Prison riot in progress...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             desc = "Cut your way out of this mess!";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
