@@ -4648,7 +4648,7 @@ public class GameManager : MonoBehaviour
     public void SetBestCloudRegion(int index = -1)
     {
         // Get the defaults region.
-        int region = 0;
+        int region = RegionNum.BEST_PING;
 
         // If the region is bogus (i.e. not set) and it's already saved in a file...
         if (index == -1 && PlayerPrefs.HasKey("defaultRegion.txt"))
@@ -4670,37 +4670,37 @@ public class GameManager : MonoBehaviour
         // Switch based on the selected region value and apply it.
         switch (region)
         {
-            case 0:
+            case RegionNum.BEST_PING:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.none);
                 break;
-            case 1:
+            case RegionNum.ASIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.asia);
                 break;
-            case 2:
+            case RegionNum.AUSTRALIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.au);
                 break;
-            case 3:
+            case RegionNum.CANADA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.cae);
                 break;
-            case 4:
+            case RegionNum.EUROPE:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.eu);
                 break;
-            case 5:
+            case RegionNum.INDIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.eu);
                 break;
-            case 6:
+            case RegionNum.JAPAN:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.jp);
                 break;
-            case 7:
+            case RegionNum.SOUTH_AMERICA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.sa);
                 break;
-            case 8:
+            case RegionNum.SOUTH_KOREA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.asia);
                 break;
-            case 9:
+            case RegionNum.USEAST:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.us);
                 break;
-            case 10:
+            case RegionNum.USWEST:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.usw);
                 break;
             default:
