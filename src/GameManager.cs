@@ -2826,20 +2826,20 @@ public class GameManager : MonoBehaviour
 
         switch (type)
         {
-            case 2:                 // Handgun Bullets
-            max = 50;
+            case Weapon.HANDGUN_COMPATIBLE_AMMO:                 // Handgun Bullets
+            max = Weapon.HANDGUN_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 9:                 // Shotgun Shells
-            max = 20;
+            case Weapon.SHOTGUN_COMPATIBLE_AMMO:                 // Shotgun Shells
+            max = Weapon.SHOTGUN_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 12:                // Magnum Bullets
-            max = 12;
+            case Weapon.MAGNUM_COMPATIBLE_AMMO:                // Magnum Bullets
+            max = Weapon.MAGNUM_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 16:                // Assault Rifle Bullets
-            max = 120;
+            case Weapon.AR_COMPATIBLE_AMMO:                // Assault Rifle Bullets
+            max = Weapon.AR_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 38:                // Grenades
-            max = 18;
+            case Weapon.GRA_COMPATIBLE_AMMO:                // Grenades
+            max = Weapon.GRA_MAX_CLIP_COMBINED_SIZE;
             break;
             default:
             break;
