@@ -3533,7 +3533,7 @@ public class GameManager : MonoBehaviour
         }
 
         Opsive.ThirdPersonController.Inventory tpcInventory = curPlayer.GetComponent<Opsive.ThirdPersonController.Inventory>();
-        if (character == 1)          // Alendra
+        if (character == Character.ALENDRA)          // Alendra
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Alendra");
             p.player.health = 100;
@@ -3542,7 +3542,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 17;      // Knife
             p.player.inventory.items[count].count = 20;
         }
-        else if (character == 2)     // Ethan
+        else if (character == Character.ETHAN)     // Ethan
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Ethan");
             p.player.health = 105;
@@ -3550,7 +3550,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 4;       // Painkillers
             p.player.inventory.items[count].count = 1;
         }
-        else if (character == 3)     // Quies
+        else if (character == Character.QUIES)     // Quies
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Quies");
             p.player.health = 100;
@@ -3559,7 +3559,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 29;      // Fire Axe
             p.player.inventory.items[count].count = 10;
         }
-        else if (character == 4)     // Stan
+        else if (character == Character.STAN)     // Stan
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Stan");
             p.player.health = 110;
@@ -3567,7 +3567,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 8;       // Shotgun
             p.player.inventory.items[count].count = 5;
         }
-        else if (character == 5)     // Kass
+        else if (character == Character.KASS)     // Kass
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Kass");
             p.player.health = 100;
@@ -3575,7 +3575,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 1;       // Handgun
             p.player.inventory.items[count].count = 15;
         }
-        else if(character == 6)      // Nora
+        else if(character == Character.NORA)      // Nora
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Nora");
             p.player.health = 105;
