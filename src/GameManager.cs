@@ -1678,8 +1678,7 @@ public class GameManager : MonoBehaviour
 
         // Update all reflection probes (if there are any) one final time before playing the game, as when we're offline
         // the probes will not take their very first render.
-        ReflectionProbe[] reflectionProbes = null;
-        reflectionProbes = FindObjectsOfType<ReflectionProbe>();
+        ReflectionProbe[] reflectionProbes = FindObjectsOfType<ReflectionProbe>();
         if (reflectionProbes != null)
         {
             for (int i = 0; i < reflectionProbes.Length; ++i)
@@ -1762,11 +1761,11 @@ public class GameManager : MonoBehaviour
                 vals[1] = count2;
             }
 
-            GameObject obj = PhotonNetwork.Instantiate(name, position, rotation, 0, vals);
+            PhotonNetwork.Instantiate(name, position, rotation, 0, vals);
         }
         else
         {
-            GameObject obj = PhotonNetwork.Instantiate(name, position, rotation, 0, null);
+            PhotonNetwork.Instantiate(name, position, rotation, 0, null);
         }
     }
 
