@@ -3798,7 +3798,7 @@ public class GameManager : MonoBehaviour
         bonus += xpSystem.playerTraits.maxHealthBonus[character];
 
         // Multiply health percentage by current health for flat health increase.
-        int hp = (int)((float)p.player.maxHealth * bonus);
+        int hp = (int)(p.player.maxHealth * bonus);
 
         if(Debug.isDebugBuild)
         {
