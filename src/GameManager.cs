@@ -1154,7 +1154,7 @@ public class GameManager : MonoBehaviour
                 {
                     PhotonNetwork.Destroy(items[i].gameObject);
                 }
-                else if (items[i].difficulty != 99)
+                else if (items[i].difficulty != Difficulty.INVALID)
                 {
                     // We can remove the item only if we're on a difficulty lower than this element...
 
@@ -1175,13 +1175,13 @@ public class GameManager : MonoBehaviour
                 else
                 {
                     // If scenario is set to easier...
-                    if (gameDifficulty > 0)
+                    if (gameDifficulty > Difficulty.NORMAL)
                     {
                         // Set up a creation flag.
                         bool remove = false;
 
                         // Prevent creating this element by default unless we're on hard or insanity mode.
-                        if (gameDifficulty >= 1)
+                        if (gameDifficulty >= Difficulty.HARD)
                         {
                             switch (items[i].item.name)
                             {
@@ -1195,7 +1195,7 @@ public class GameManager : MonoBehaviour
                         }
 
                         // Spawns 25% less on hard and insanity mode, don't create on nightmare mode.
-                        if (gameDifficulty == 2 || gameDifficulty == 3)
+                        if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
                         {
                             switch (items[i].item.name)
                             {
@@ -1242,7 +1242,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < zombies.Length; i++)
             {
                 // If the difficulty of this zombie is less than the minimum difficulty...
-                if (zombies[i].difficulty != 99 && gameDifficulty < zombies[i].difficulty)
+                if (zombies[i].difficulty != Difficulty.INVALID && gameDifficulty < zombies[i].difficulty)
                 {
                     // Remove it as it's overkill.
                     PhotonNetwork.Destroy(zombies[i].gameObject);
@@ -1260,7 +1260,7 @@ public class GameManager : MonoBehaviour
             Door[] doors = FindObjectsOfType<Door>();
             for (int i = 0; i < doors.Length; ++i)
             {
-                if (doors[i].difficulty != 99 && gameDifficulty < doors[i].difficulty)
+                if (doors[i].difficulty != Difficulty.INVALID && gameDifficulty < doors[i].difficulty)
                 {
                     PhotonNetwork.Destroy(doors[i].gameObject);
                 }
@@ -1269,7 +1269,7 @@ public class GameManager : MonoBehaviour
             Lock[] locks = FindObjectsOfType<Lock>();
             for (int i = 0; i < locks.Length; ++i)
             {
-                if (locks[i].difficulty != 99 && gameDifficulty < locks[i].difficulty)
+                if (locks[i].difficulty != Difficulty.INVALID && gameDifficulty < locks[i].difficulty)
                 {
                     PhotonNetwork.Destroy(locks[i].gameObject);
                 }
@@ -1278,7 +1278,7 @@ public class GameManager : MonoBehaviour
             Interest[] interests = FindObjectsOfType<Interest>();
             for (int i = 0; i < interests.Length; ++i)
             {
-                if (interests[i].difficulty != 99 && gameDifficulty < interests[i].difficulty)
+                if (interests[i].difficulty != Difficulty.INVALID && gameDifficulty < interests[i].difficulty)
                 {
                     PhotonNetwork.Destroy(interests[i].gameObject);
                 }
@@ -1289,7 +1289,7 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < notes.Length; i++)
             {
                 // If the difficulty of this note is less than the minimum difficulty...
-                if (notes[i].difficulty != 99 && gameDifficulty < notes[i].difficulty)
+                if (notes[i].difficulty != Difficulty.INVALID && gameDifficulty < notes[i].difficulty)
                 {
                     // Remove it as it's overkill.
                     PhotonNetwork.Destroy(notes[i].gameObject);
@@ -1327,17 +1327,17 @@ public class GameManager : MonoBehaviour
             if (consumablesRandom != null && consumablesRandom.Count > 0)
             {
                 // Then based on different difficulty settings...
-                if (gameDifficulty == 0)
+                if (gameDifficulty == Difficulty.NORMAL)
                 {
                     // Remove 20% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.2f - playerReduction));
                 }
-                else if (gameDifficulty == 1)
+                else if (gameDifficulty == Difficulty.HARD)
                 {
                     // Remove 30% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.3f - playerReduction));
                 }
-                else if (gameDifficulty == 2 || gameDifficulty == 3)
+                else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
                 {
                     // Remove 40% of spawn entries.
                     count = (int)(consumablesRandom.Count * (0.4f - playerReduction));
@@ -1374,17 +1374,17 @@ public class GameManager : MonoBehaviour
             count = 1;
 
             // Then based on different difficulty settings...
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 // Remove 25% of spawn entries.
                 count = (int)(enemiesRandom.Count * (0.25f - playerReduction));
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 // Remove 20% of spawn entries.
                 count = (int)(enemiesRandom.Count * (0.2f - playerReduction));
             }
-            else if (gameDifficulty == 2 || gameDifficulty == 3)
+            else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
             {
                 // Remove 0% of spawn entries since some enemies are exempt from removal.
                 count = 0;
@@ -1678,8 +1678,7 @@ public class GameManager : MonoBehaviour
 
         // Update all reflection probes (if there are any) one final time before playing the game, as when we're offline
         // the probes will not take their very first render.
-        ReflectionProbe[] reflectionProbes = null;
-        reflectionProbes = FindObjectsOfType<ReflectionProbe>();
+        ReflectionProbe[] reflectionProbes = FindObjectsOfType<ReflectionProbe>();
         if (reflectionProbes != null)
         {
             for (int i = 0; i < reflectionProbes.Length; ++i)
@@ -1762,11 +1761,11 @@ public class GameManager : MonoBehaviour
                 vals[1] = count2;
             }
 
-            GameObject obj = PhotonNetwork.Instantiate(name, position, rotation, 0, vals);
+            PhotonNetwork.Instantiate(name, position, rotation, 0, vals);
         }
         else
         {
-            GameObject obj = PhotonNetwork.Instantiate(name, position, rotation, 0, null);
+            PhotonNetwork.Instantiate(name, position, rotation, 0, null);
         }
     }
 
@@ -2196,7 +2195,7 @@ public class GameManager : MonoBehaviour
             DMMap.instance.gameObject.SetActive(false);
         }
 
-        victoryController.Enable(3);
+        victoryController.Enable(VictoryController.EndState.BOTDEATH);
     }
 
     // Change the view to the game over...
@@ -2275,7 +2274,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        victoryController.Enable(0);
+        victoryController.Enable(VictoryController.EndState.DEAD);
     }
 
     // Change the view to the victory...
@@ -2351,7 +2350,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        victoryController.Enable(2);
+        victoryController.Enable(VictoryController.EndState.VICTORY);
     }
 
     [PunRPC]
@@ -2380,7 +2379,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        if (curPlayer != null && !victoryController.inUse && victoryController.state != 2)
+        if (curPlayer != null && !victoryController.inUse && victoryController.state != VictoryController.EndState.VICTORY)
         {
             // Give the player a half-a-second cooldown before they can bring up the map.
             curPlayer.useCooldown = 0.5f;
@@ -2826,20 +2825,20 @@ public class GameManager : MonoBehaviour
 
         switch (type)
         {
-            case 2:                 // Handgun Bullets
-            max = 50;
+            case Weapon.HANDGUN_COMPATIBLE_AMMO:                 // Handgun Bullets
+            max = Weapon.HANDGUN_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 9:                 // Shotgun Shells
-            max = 20;
+            case Weapon.SHOTGUN_COMPATIBLE_AMMO:                 // Shotgun Shells
+            max = Weapon.SHOTGUN_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 12:                // Magnum Bullets
-            max = 12;
+            case Weapon.MAGNUM_COMPATIBLE_AMMO:                // Magnum Bullets
+            max = Weapon.MAGNUM_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 16:                // Assault Rifle Bullets
-            max = 120;
+            case Weapon.AR_COMPATIBLE_AMMO:                // Assault Rifle Bullets
+            max = Weapon.AR_MAX_CLIP_COMBINED_SIZE;
             break;
-            case 38:                // Grenades
-            max = 18;
+            case Weapon.GRA_COMPATIBLE_AMMO:                // Grenades
+            max = Weapon.GRA_MAX_CLIP_COMBINED_SIZE;
             break;
             default:
             break;
@@ -3132,97 +3131,97 @@ public class GameManager : MonoBehaviour
     // Get level and tile level based on scenario ID.
     public void GetLevelAndTileLevel(int scenario, out string level, out string levelTile)
     {
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             level = "Tutorial";
             levelTile = "tutorial";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             level = "Outbreak";
             levelTile = "outbreak";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             level = "Chasmal";
             levelTile = "chasmal";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             level = "Miasma";
             levelTile = "miasma";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             level = "Enkindle";
             levelTile = "enkindle";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             level = "Lab";
             levelTile = "enkindle";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             level = "Lyceum";
             levelTile = "miasma";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             level = "Sunken";
             levelTile = "chasmal";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             level = "Torrid";
             levelTile = "chasmal";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             level = "Inferno";
             levelTile = "chasmal";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             level = "Depths";
             levelTile = "miasma";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             level = "Garage";
             levelTile = "outbreak";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             level = "Triage";
             levelTile = "outbreak";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             level = "Captive";
             levelTile = "chasmal";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             level = "Care";
             levelTile = "miasma";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             level = "Clear";
             levelTile = "outbreak";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             level = "Prison1";
             levelTile = "chasmal";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             level = "Prison2";
             levelTile = "miasma";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             level = "Prison3";
             levelTile = "outbreak";
@@ -3238,79 +3237,79 @@ public class GameManager : MonoBehaviour
     public string ScenarioName(int scenario)
     {
         string name = string.Empty;
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             name = "Tutorial";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             name = "Outbreak";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             name = "信念";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             name = "治疗";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             name = "避难所";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             name = "办公室";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             name = "森林";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             name = "断电区";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             name = "传染病";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             name = "地堡";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             name = "倒计时";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             name = "转瞬即逝";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             name = "疯人院";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             name = "城区";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             name = "城市";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             name = "猎杀";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             name = "Solitary";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             name = "Prison";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             name = "Fear";
         }
@@ -3321,108 +3320,108 @@ public class GameManager : MonoBehaviour
     public string ScenarioDescription(int scenario)
     {
         string desc = string.Empty;
-        if (scenario == 0)
+        if (scenario == Scenario.TUTORIAL)
         {
             desc = "Learn the basics of survival.";
             desc += "\n<color=orange>推荐一名玩家</color>";
         }
-        else if (scenario == 1)
+        else if (scenario == Scenario.OUTBREAK)
         {
             desc = "Abandoning the streets was just the beginning of the nightmare.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 2)
+        else if (scenario == Scenario.CHASMAL)
         {
             desc = "The countryside would offer no hope of respite.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 3)
+        else if (scenario == Scenario.MIASMA)
         {
             desc = "Echoes of the damned roar in the blasted asylum.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 4)
+        else if (scenario == Scenario.ENKINDLE)
         {
             desc = "The source of the outbreak...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 5)
+        else if (scenario == Scenario.LAB)
         {
             desc = "Hordes roam the halls hungry for flesh.";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 6)
+        else if (scenario == Scenario.LYCEUM)
         {
             desc = "Carnage and death await in the hills...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 7)
+        else if (scenario == Scenario.SUNKEN)
         {
             desc = "Terrors roam in the darkness.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 8)
+        else if (scenario == Scenario.TORRID)
         {
             desc = "Outpace the resurrection...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 9)
+        else if (scenario == Scenario.INFERNO)
         {
             desc = "Lay waste and be judged...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 10)
+        else if (scenario == Scenario.DEPTHS)
         {
             desc = "Kill or be killed... quickly.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 11)
+        else if (scenario == Scenario.GARAGE)
         {
             desc = "You won't see them...\nBut they'll see you!";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 12)
+        else if (scenario == Scenario.TRIAGE)
         {
             desc = "The failures of medicine will haunt you.";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 13)
+        else if (scenario == Scenario.CAPTIVE)
         {
             desc = "The epidemic now occupies the city streets...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 14)
+        else if (scenario == Scenario.CARE)
         {
             desc = "The wave of miasma will overtake you...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 15)
+        else if (scenario == Scenario.CLEAR)
         {
             desc = "Escape before time runs out...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
             desc += "\n<color=yellow>Experiments Mode</color>";
         }
-        else if (scenario == 16)
+        else if (scenario == Scenario.PRISON1)
         {
             desc = "The darkness brought these souls no solace...";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
         }
-        else if (scenario == 17)
+        else if (scenario == Scenario.PRISON2)
         {
             desc = "Prison riot in progress...";
             desc += "\n<color=orange>推荐2-4名玩家</color>";
             desc += "\n<color=yellow>Onslaught Mode</color>";
         }
-        else if (scenario == 18)
+        else if (scenario == Scenario.PRISON3)
         {
             desc = "Cut your way out of this mess!";
             desc += "\n<color=orange>推荐1-4名玩家</color>";
@@ -3436,19 +3435,19 @@ public class GameManager : MonoBehaviour
     {
         string name = string.Empty;
 
-        if (difficulty == 0)
+        if (difficulty == Difficulty.NORMAL)
         {
             name = "普通";
         }
-        else if (difficulty == 1)
+        else if (difficulty == Difficulty.HARD)
         {
             name = "困难";
         }
-        else if (difficulty == 2)
+        else if (difficulty == Difficulty.BIOHAZARD)
         {
             name = "生化危机";
         }
-        else if (difficulty == 3)
+        else if (difficulty == Difficulty.NIGHTMARE)
         {
             name = "梦魇";
         }
@@ -3461,19 +3460,19 @@ public class GameManager : MonoBehaviour
     {
         string descr = string.Empty;
 
-        if (difficulty == 0)
+        if (difficulty == Difficulty.NORMAL)
         {
             descr = "威胁最少，补给充足的灾变世界";
         }
-        else if (difficulty == 1)
+        else if (difficulty == Difficulty.HARD)
         {
             descr = "敌人更强，补给更少。虽然生存的处境显得令人绝望，但…仍有活下去的希望。";
         }
-        else if (difficulty == 2)
+        else if (difficulty == Difficulty.BIOHAZARD)
         {
             descr = "没有生存的希望。基本没有补给物资，而且凶残的敌人会毫不犹豫地杀死你。";
         }
-        else if (difficulty == 3)
+        else if (difficulty == Difficulty.NIGHTMARE)
         {
             descr = "准备赴死吧。虽然敌人具备一击必杀的能力，但你的能力也得到了增强。祝你好运！";
         }
@@ -3533,7 +3532,7 @@ public class GameManager : MonoBehaviour
         }
 
         Opsive.ThirdPersonController.Inventory tpcInventory = curPlayer.GetComponent<Opsive.ThirdPersonController.Inventory>();
-        if (character == 1)          // Alendra
+        if (character == Character.ALENDRA)          // Alendra
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Alendra");
             p.player.health = 100;
@@ -3542,7 +3541,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 17;      // Knife
             p.player.inventory.items[count].count = 20;
         }
-        else if (character == 2)     // Ethan
+        else if (character == Character.ETHAN)     // Ethan
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Ethan");
             p.player.health = 105;
@@ -3550,7 +3549,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 4;       // Painkillers
             p.player.inventory.items[count].count = 1;
         }
-        else if (character == 3)     // Quies
+        else if (character == Character.QUIES)     // Quies
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Quies");
             p.player.health = 100;
@@ -3559,7 +3558,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 29;      // Fire Axe
             p.player.inventory.items[count].count = 10;
         }
-        else if (character == 4)     // Stan
+        else if (character == Character.STAN)     // Stan
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Stan");
             p.player.health = 110;
@@ -3567,7 +3566,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 8;       // Shotgun
             p.player.inventory.items[count].count = 5;
         }
-        else if (character == 5)     // Kass
+        else if (character == Character.KASS)     // Kass
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Kass");
             p.player.health = 100;
@@ -3575,7 +3574,7 @@ public class GameManager : MonoBehaviour
             p.player.inventory.items[count].name = 1;       // Handgun
             p.player.inventory.items[count].count = 15;
         }
-        else if(character == 6)      // Nora
+        else if(character == Character.NORA)      // Nora
         {
             Debug.Log("GameManager : SetupCharacter() - Local player is Nora");
             p.player.health = 105;
@@ -3599,17 +3598,17 @@ public class GameManager : MonoBehaviour
             {
                 Debug.Log("<color=purple>Giving single player boost!</color>");
             }
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 p.player.health += 100;
                 p.player.maxHealth += 100;
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 p.player.health += 50;
                 p.player.maxHealth += 50;
             }
-            else if (gameDifficulty == 2 || gameDifficulty == 3)
+            else if (gameDifficulty == Difficulty.BIOHAZARD || gameDifficulty == Difficulty.NIGHTMARE)
             {
                 p.player.health += 25;
                 p.player.maxHealth += 25;
@@ -3639,12 +3638,12 @@ public class GameManager : MonoBehaviour
                 boost = 50;
             }
 
-            if (gameDifficulty == 0)
+            if (gameDifficulty == Difficulty.NORMAL)
             {
                 p.player.health += boost;
                 p.player.maxHealth += boost;
             }
-            else if (gameDifficulty == 1)
+            else if (gameDifficulty == Difficulty.HARD)
             {
                 p.player.health += (boost / 2);
                 p.player.maxHealth += (boost / 2);
@@ -3799,7 +3798,7 @@ public class GameManager : MonoBehaviour
         bonus += xpSystem.playerTraits.maxHealthBonus[character];
 
         // Multiply health percentage by current health for flat health increase.
-        int hp = (int)((float)p.player.maxHealth * bonus);
+        int hp = (int)(p.player.maxHealth * bonus);
 
         if(Debug.isDebugBuild)
         {
@@ -4648,7 +4647,7 @@ public class GameManager : MonoBehaviour
     public void SetBestCloudRegion(int index = -1)
     {
         // Get the defaults region.
-        int region = 0;
+        int region = RegionNum.BEST_PING;
 
         // If the region is bogus (i.e. not set) and it's already saved in a file...
         if (index == -1 && PlayerPrefs.HasKey("defaultRegion.txt"))
@@ -4670,37 +4669,37 @@ public class GameManager : MonoBehaviour
         // Switch based on the selected region value and apply it.
         switch (region)
         {
-            case 0:
+            case RegionNum.BEST_PING:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.none);
                 break;
-            case 1:
+            case RegionNum.ASIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.asia);
                 break;
-            case 2:
+            case RegionNum.AUSTRALIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.au);
                 break;
-            case 3:
+            case RegionNum.CANADA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.cae);
                 break;
-            case 4:
+            case RegionNum.EUROPE:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.eu);
                 break;
-            case 5:
+            case RegionNum.INDIA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.eu);
                 break;
-            case 6:
+            case RegionNum.JAPAN:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.jp);
                 break;
-            case 7:
+            case RegionNum.SOUTH_AMERICA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.sa);
                 break;
-            case 8:
+            case RegionNum.SOUTH_KOREA:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.asia);
                 break;
-            case 9:
+            case RegionNum.USEAST:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.us);
                 break;
-            case 10:
+            case RegionNum.USWEST:
                 PhotonNetwork.OverrideBestCloudServer(CloudRegionCode.usw);
                 break;
             default:
@@ -4907,7 +4906,7 @@ public class GameManager : MonoBehaviour
         if(wasPaused)
         {
             BehaviorTree[] zombies = FindObjectsOfType<BehaviorTree>();
-            if (zombies != null && victoryController.state != 1 && victoryController.state != 2)
+            if (zombies != null && victoryController.state != VictoryController.EndState.TEAMWIPE && victoryController.state != VictoryController.EndState.VICTORY)
             {
                 for (int i = 0; i < zombies.Length; i++)
                 {
