@@ -1097,17 +1097,17 @@ public class NetworkManager : Photon.PunBehaviour
         gameManager.xpSystem.playerTraits.CalculateTraits(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter), false);
 
         int[] perkIDList = gameManager.xpSystem.GetPerkList(character) ?? new int[0];
-        int nextLevelXP;
+        int levelStartXP;
 
-        int remainXP = 0;
+        int nextLevelXP = 0;
         int currentXP = gameManager.xpSystem.GetXP(selectedXPCharacter);
-        int currentLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter, out nextLevelXP, out remainXP);
+        int currentLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter, out levelStartXP, out nextLevelXP);
         xpAttributesHeader.text = gameManager.CharacterName(character);
         xpAttributesDescription.text = "<color=yellow>等级：</color>" + currentLevel + "\n<color=yellow>经验：</color>" + currentXP + "\n";
 
         if (currentLevel < 25)
         {
-            xpAttributesDescription.text += "<color=yellow>升级所需经验：</color>" + (remainXP - currentXP) + "\n";
+            xpAttributesDescription.text += "<color=yellow>升级所需经验：</color>" + (nextLevelXP - currentXP) + "\n";
         }
 
         xpAttributesDescription.text += "\n" + gameManager.CharacterDescription(character, false) + "\n" + gameManager.xpSystem.playerTraits.ExportTraitsInfo(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter));
