@@ -1136,7 +1136,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 1)
         {
-            xpEquipOne.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipOne.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1154,7 +1154,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 2)
         {
-            xpEquipTwo.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipTwo.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1172,7 +1172,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 3)
         {
-            xpEquipThree.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipThree.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1190,7 +1190,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 4)
         {
-            xpEquipFour.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipFour.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1208,7 +1208,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 5)
         {
-            xpEquipFive.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipFive.GetComponent<Image>().color = darkBG;
         }
         else
         {
