@@ -417,38 +417,38 @@ public class NetworkManager : Photon.PunBehaviour
         xpElenaButton = GameObject.Find("KassXP").GetComponent<Button>();
         xpElenaButton.onClick.AddListener(() => { ChangeXPCharacter(5); });
 
-        OB3DPerkHighlight perkingscript = null;
+        OB3DPerkHighlight perkHighlight = null;
 
         xpEquipOne = GameObject.Find("XP Equipped One").GetComponent<Button>();
         xpEquipOne.onClick.AddListener(() => { RemoveXPPerk(0); });
         xpEquipOneImage = xpEquipOne.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipOne.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 0;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipOne.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 0;
+        perkHighlight.equipped = true;
         xpEquipTwo = GameObject.Find("XP Equipped Two").GetComponent<Button>();
         xpEquipTwo.onClick.AddListener(() => { RemoveXPPerk(1); });
         xpEquipTwoImage = xpEquipTwo.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipTwo.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 1;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipTwo.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 1;
+        perkHighlight.equipped = true;
         xpEquipThree = GameObject.Find("XP Equipped Three").GetComponent<Button>();
         xpEquipThree.onClick.AddListener(() => { RemoveXPPerk(2); });
         xpEquipThreeImage = xpEquipThree.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipThree.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 2;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipThree.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 2;
+        perkHighlight.equipped = true;
         xpEquipFour = GameObject.Find("XP Equipped Four").GetComponent<Button>();
         xpEquipFour.onClick.AddListener(() => { RemoveXPPerk(3); });
         xpEquipFourImage = xpEquipFour.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipFour.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 3;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipFour.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 3;
+        perkHighlight.equipped = true;
         xpEquipFive = GameObject.Find("XP Equipped Five").GetComponent<Button>();
         xpEquipFive.onClick.AddListener(() => { RemoveXPPerk(4); });
         xpEquipFiveImage = xpEquipFive.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipFive.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 4;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipFive.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 4;
+        perkHighlight.equipped = true;
 
         for (int i = 1; i < 16; ++i)
         {
@@ -460,8 +460,8 @@ public class NetworkManager : Photon.PunBehaviour
             });
             xpPKImages[i - 1] = xpPKButtons[i - 1].transform.Find("Image").GetComponent<Image>();
 
-            perkingscript = xpPKButtons[i - 1].gameObject.AddComponent<OB3DPerkHighlight>();
-            perkingscript.index = j;
+            perkHighlight = xpPKButtons[i - 1].gameObject.AddComponent<OB3DPerkHighlight>();
+            perkHighlight.index = j;
         }
 
         xpAttributesHeader = GameObject.Find("XP Attributes Header").GetComponent<Text>();
