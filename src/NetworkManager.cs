@@ -2313,7 +2313,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         for (int i = 0; i < players.Length; ++i)
         {
-            int c = GetPlayerProperty(i, "chr");
+            int character = GetPlayerProperty(i, "chr");
             string hostChar = string.Empty;
             if (players[i].isMasterClient)
             {
@@ -2335,7 +2335,7 @@ public class NetworkManager : Photon.PunBehaviour
 			string characterColor = "<color=green>";
 			
 			playerListview2.rows[i].datum.elements[2].value = playerColor + players[i].name + "</color>";
-			playerListview2.rows[i].datum.elements[3].value = characterColor + gameManager.CharacterName(c) + "</color>";
+			playerListview2.rows[i].datum.elements[3].value = characterColor + gameManager.CharacterName(character) + "</color>";
         }
     }
 
