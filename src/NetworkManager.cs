@@ -904,7 +904,7 @@ public class NetworkManager : Photon.PunBehaviour
         {
             if (PhotonNetwork.isMasterClient && !lobbyLoadedDone)
             {
-                bool mainInputReady = true;
+                bool allPlayersInLobby = true;
                 for (int i = 0; i < PhotonNetwork.playerList.Length; ++i)
                 {
                     if (Debug.isDebugBuild)
@@ -913,12 +913,12 @@ public class NetworkManager : Photon.PunBehaviour
                     }
                     if (GetPlayerProperty(i, "lobby") != 1)
                     {
-                        mainInputReady = false;
+                        allPlayersInLobby = false;
                     }
 
                 }
 
-                if (mainInputReady)
+                if (allPlayersInLobby)
                 {
                     photonView.RPC("LobbyLoaded", PhotonTargets.All);
                 }
