@@ -3301,7 +3301,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         for (int i = 0; i < gameManager.GetSteamInventory().GetInventory().Count; ++i)
         {
-            int itemDefinition = (int)gameManager.GetSteamInventory().GetInventory()[i].item.m_iDefinition.m_SteamItemDef;
+            int itemDefinition = gameManager.GetSteamInventory().GetInventory()[i].item.m_iDefinition.m_SteamItemDef;
 
             if (!foundIDs.Contains(itemDefinition))
             {
