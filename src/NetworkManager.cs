@@ -2236,8 +2236,7 @@ public class NetworkManager : Photon.PunBehaviour
             serverName = "Outbreak Server";
             if (serverNameField != null)
             {
-                InputField sf = serverNameField.GetComponent<InputField>();
-                sf.text = serverName;
+                serverNameField.GetComponent<InputField>().text = serverName;
             }
             PostEventLog("<color=yellow>You cannot use foul language in a server name.</color>");
         }
@@ -2251,8 +2250,7 @@ public class NetworkManager : Photon.PunBehaviour
     {
         if (serverJoinNameField != null)
         {
-            InputField jf = serverJoinNameField.GetComponent<InputField>();
-            joinServerName = jf.text;
+            joinServerName = serverJoinNameField.GetComponent<InputField>().text;
         }
     }
 
