@@ -315,11 +315,11 @@ public class NetworkManager : Photon.PunBehaviour
             scrollbarVertical.value = 1.0f;
         }
 
-        loadScreen = (GameObject.Find("Load Screen"));
-        loadScreenImage = (loadScreen.GetComponent<Image>());
+        loadScreen = GameObject.Find("Load Screen");
+        loadScreenImage = loadScreen.GetComponent<Image>();
 
-        loadTextObj = (GameObject.Find("Load Text"));
-        loadText = (GameObject.Find("Load Text").GetComponent<Text>());
+        loadTextObj = GameObject.Find("Load Text");
+        loadText = GameObject.Find("Load Text").GetComponent<Text>();
 
         if (loadScreen != null)
         {
