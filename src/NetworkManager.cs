@@ -300,12 +300,12 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (!PlayerPrefs.HasKey("ambientAudio.txt") || (PlayerPrefs.HasKey("ambientAudio.txt") && PlayerPrefs.GetInt("ambientAudio.txt") == 1))
         {
-            GameObject[] go = GameObject.FindGameObjectsWithTag("Audio");
-            if (go != null && go.Length == 1)
+            GameObject[] audioObjects = GameObject.FindGameObjectsWithTag("Audio");
+            if (audioObjects != null && audioObjects.Length == 1)
             {
                 Debug.Log("NetworkManager : Start() - Starting main menu ambience audio.");
-                DontDestroyOnLoad(go[0]);
-                go[0].GetComponent<AudioSource>().Play();
+                DontDestroyOnLoad(audioObjects[0]);
+                audioObjects[0].GetComponent<AudioSource>().Play();
             }
         }
 
