@@ -58,8 +58,6 @@ public class ChatboxController : MonoBehaviour
 
     public void SetVisibility(bool state)
     {
-        bool stateTemp = state;
-
         if (state == true)
         {
             if (!PhotonNetwork.connected || PhotonNetwork.offlineMode)
@@ -70,8 +68,8 @@ public class ChatboxController : MonoBehaviour
             }
         }
 
-        eventLog.SetActive(stateTemp);
-        chatInput.SetActive(stateTemp);
+        eventLog.SetActive(state);
+        chatInput.SetActive(state);
     }
 
     public void MessageEntered(string text)
