@@ -134,22 +134,22 @@ public class ChatboxController : MonoBehaviour
     [PunRPC]
     public void PostEventLog(string message)
     {
-        Text eventLog = eventListText.GetComponent<Text>();
+        Text logText = eventListText.GetComponent<Text>();
 
-        if (eventLog.text.Length > 2048)
+        if (logText.text.Length > 2048)
         {
             // Attempt to just cut color segments first
-            int colorCutSize = eventLog.text.IndexOf("<color", 1024);
+            int colorCutSize = logText.text.IndexOf("<color", 1024);
             if (colorCutSize != -1 && colorCutSize != 0)
             {
-                eventLog.text = eventLog.text.Substring(0, colorCutSize);
+                logText.text = logText.text.Substring(0, colorCutSize);
             }
             else
             {
-                eventLog.text = eventLog.text.Substring(0, 1024);
+                logText.text = logText.text.Substring(0, 1024);
             }
         }
-        eventLog.text = message + "\n" + eventLog.text;
+        logText.text = message + "\n" + logText.text;
 
         // Set to bottom
         scrollbarVertical.value = 1;
@@ -157,22 +157,22 @@ public class ChatboxController : MonoBehaviour
 
     public void PostEventLogNetwork(string message)
     {
-        Text eventLog = eventListText.GetComponent<Text>();
+        Text logText = eventListText.GetComponent<Text>();
 
-        if (eventLog.text.Length > 2048)
+        if (logText.text.Length > 2048)
         {
             // Attempt to just cut color segments first
-            int colorCutSize = eventLog.text.IndexOf("<color", 1024);
+            int colorCutSize = logText.text.IndexOf("<color", 1024);
             if (colorCutSize != -1 && colorCutSize != 0)
             {
-                eventLog.text = eventLog.text.Substring(0, colorCutSize);
+                logText.text = logText.text.Substring(0, colorCutSize);
             }
             else
             {
-                eventLog.text = eventLog.text.Substring(0, 1024);
+                logText.text = logText.text.Substring(0, 1024);
             }
         }
-        eventLog.text = message + "\n" + eventLog.text;
+        logText.text = message + "\n" + logText.text;
         scrollbarVertical.value = 1;
         photonView.RPC("PostEventLog", PhotonTargets.Others, message);
     }
