@@ -16,7 +16,7 @@ public class LoadingIcon : MonoBehaviour
     {
         image = GetComponent<Image>();
         // Starts invisible until Enable is called.
-        image.color = new Color(1f, 1f, 1f, 0f);
+        image.color = clear;
     }
 
     void Update()
