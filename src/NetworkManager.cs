@@ -300,12 +300,12 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (!PlayerPrefs.HasKey("ambientAudio.txt") || (PlayerPrefs.HasKey("ambientAudio.txt") && PlayerPrefs.GetInt("ambientAudio.txt") == 1))
         {
-            GameObject[] go = GameObject.FindGameObjectsWithTag("Audio");
-            if (go != null && go.Length == 1)
+            GameObject[] audioObjects = GameObject.FindGameObjectsWithTag("Audio");
+            if (audioObjects != null && audioObjects.Length == 1)
             {
                 Debug.Log("NetworkManager : Start() - Starting main menu ambience audio.");
-                DontDestroyOnLoad(go[0]);
-                go[0].GetComponent<AudioSource>().Play();
+                DontDestroyOnLoad(audioObjects[0]);
+                audioObjects[0].GetComponent<AudioSource>().Play();
             }
         }
 
@@ -315,11 +315,11 @@ public class NetworkManager : Photon.PunBehaviour
             scrollbarVertical.value = 1.0f;
         }
 
-        loadScreen = (GameObject.Find("Load Screen"));
-        loadScreenImage = (loadScreen.GetComponent<Image>());
+        loadScreen = GameObject.Find("Load Screen");
+        loadScreenImage = loadScreen.GetComponent<Image>();
 
-        loadTextObj = (GameObject.Find("Load Text"));
-        loadText = (GameObject.Find("Load Text").GetComponent<Text>());
+        loadTextObj = GameObject.Find("Load Text");
+        loadText = GameObject.Find("Load Text").GetComponent<Text>();
 
         if (loadScreen != null)
         {
@@ -417,38 +417,38 @@ public class NetworkManager : Photon.PunBehaviour
         xpElenaButton = GameObject.Find("KassXP").GetComponent<Button>();
         xpElenaButton.onClick.AddListener(() => { ChangeXPCharacter(5); });
 
-        OB3DPerkHighlight perkingscript = null;
+        OB3DPerkHighlight perkHighlight = null;
 
         xpEquipOne = GameObject.Find("XP Equipped One").GetComponent<Button>();
         xpEquipOne.onClick.AddListener(() => { RemoveXPPerk(0); });
         xpEquipOneImage = xpEquipOne.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipOne.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 0;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipOne.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 0;
+        perkHighlight.equipped = true;
         xpEquipTwo = GameObject.Find("XP Equipped Two").GetComponent<Button>();
         xpEquipTwo.onClick.AddListener(() => { RemoveXPPerk(1); });
         xpEquipTwoImage = xpEquipTwo.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipTwo.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 1;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipTwo.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 1;
+        perkHighlight.equipped = true;
         xpEquipThree = GameObject.Find("XP Equipped Three").GetComponent<Button>();
         xpEquipThree.onClick.AddListener(() => { RemoveXPPerk(2); });
         xpEquipThreeImage = xpEquipThree.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipThree.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 2;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipThree.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 2;
+        perkHighlight.equipped = true;
         xpEquipFour = GameObject.Find("XP Equipped Four").GetComponent<Button>();
         xpEquipFour.onClick.AddListener(() => { RemoveXPPerk(3); });
         xpEquipFourImage = xpEquipFour.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipFour.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 3;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipFour.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 3;
+        perkHighlight.equipped = true;
         xpEquipFive = GameObject.Find("XP Equipped Five").GetComponent<Button>();
         xpEquipFive.onClick.AddListener(() => { RemoveXPPerk(4); });
         xpEquipFiveImage = xpEquipFive.transform.Find("Image").GetComponent<Image>();
-        perkingscript = xpEquipFive.gameObject.AddComponent<OB3DPerkHighlight>();
-        perkingscript.index = 4;
-        perkingscript.equipped = true;
+        perkHighlight = xpEquipFive.gameObject.AddComponent<OB3DPerkHighlight>();
+        perkHighlight.index = 4;
+        perkHighlight.equipped = true;
 
         for (int i = 1; i < 16; ++i)
         {
@@ -460,8 +460,8 @@ public class NetworkManager : Photon.PunBehaviour
             });
             xpPKImages[i - 1] = xpPKButtons[i - 1].transform.Find("Image").GetComponent<Image>();
 
-            perkingscript = xpPKButtons[i - 1].gameObject.AddComponent<OB3DPerkHighlight>();
-            perkingscript.index = j;
+            perkHighlight = xpPKButtons[i - 1].gameObject.AddComponent<OB3DPerkHighlight>();
+            perkHighlight.index = j;
         }
 
         xpAttributesHeader = GameObject.Find("XP Attributes Header").GetComponent<Text>();
@@ -904,7 +904,7 @@ public class NetworkManager : Photon.PunBehaviour
         {
             if (PhotonNetwork.isMasterClient && !lobbyLoadedDone)
             {
-                bool mainInputReady = true;
+                bool allPlayersInLobby = true;
                 for (int i = 0; i < PhotonNetwork.playerList.Length; ++i)
                 {
                     if (Debug.isDebugBuild)
@@ -913,12 +913,12 @@ public class NetworkManager : Photon.PunBehaviour
                     }
                     if (GetPlayerProperty(i, "lobby") != 1)
                     {
-                        mainInputReady = false;
+                        allPlayersInLobby = false;
                     }
 
                 }
 
-                if (mainInputReady)
+                if (allPlayersInLobby)
                 {
                     photonView.RPC("LobbyLoaded", PhotonTargets.All);
                 }
@@ -1097,17 +1097,17 @@ public class NetworkManager : Photon.PunBehaviour
         gameManager.xpSystem.playerTraits.CalculateTraits(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter), false);
 
         int[] perkIDList = gameManager.xpSystem.GetPerkList(character) ?? new int[0];
-        int nextLevelXP;
+        int levelStartXP;
 
-        int remainXP = 0;
+        int nextLevelXP = 0;
         int currentXP = gameManager.xpSystem.GetXP(selectedXPCharacter);
-        int currentLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter, out nextLevelXP, out remainXP);
+        int currentLevel = gameManager.xpSystem.GetLevel(selectedXPCharacter, out levelStartXP, out nextLevelXP);
         xpAttributesHeader.text = gameManager.CharacterName(character);
         xpAttributesDescription.text = "<color=yellow>等级：</color>" + currentLevel + "\n<color=yellow>经验：</color>" + currentXP + "\n";
 
         if (currentLevel < 25)
         {
-            xpAttributesDescription.text += "<color=yellow>升级所需经验：</color>" + (remainXP - currentXP) + "\n";
+            xpAttributesDescription.text += "<color=yellow>升级所需经验：</color>" + (nextLevelXP - currentXP) + "\n";
         }
 
         xpAttributesDescription.text += "\n" + gameManager.CharacterDescription(character, false) + "\n" + gameManager.xpSystem.playerTraits.ExportTraitsInfo(selectedXPCharacter, gameManager.xpSystem.GetLevel(selectedXPCharacter));
@@ -1136,7 +1136,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 1)
         {
-            xpEquipOne.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipOne.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1154,7 +1154,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 2)
         {
-            xpEquipTwo.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipTwo.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1172,7 +1172,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 3)
         {
-            xpEquipThree.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipThree.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1190,7 +1190,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 4)
         {
-            xpEquipFour.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipFour.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -1208,7 +1208,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         if (availableAttachments < 5)
         {
-            xpEquipFive.GetComponent<Image>().color = new Color(0.1f, 0.1f, 0.1f, 1);
+            xpEquipFive.GetComponent<Image>().color = darkBG;
         }
         else
         {
@@ -2236,8 +2236,7 @@ public class NetworkManager : Photon.PunBehaviour
             serverName = "Outbreak Server";
             if (serverNameField != null)
             {
-                InputField sf = serverNameField.GetComponent<InputField>();
-                sf.text = serverName;
+                serverNameField.GetComponent<InputField>().text = serverName;
             }
             PostEventLog("<color=yellow>You cannot use foul language in a server name.</color>");
         }
@@ -2251,8 +2250,7 @@ public class NetworkManager : Photon.PunBehaviour
     {
         if (serverJoinNameField != null)
         {
-            InputField jf = serverJoinNameField.GetComponent<InputField>();
-            joinServerName = jf.text;
+            joinServerName = serverJoinNameField.GetComponent<InputField>().text;
         }
     }
 
@@ -2313,7 +2311,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         for (int i = 0; i < players.Length; ++i)
         {
-            int c = GetPlayerProperty(i, "chr");
+            int character = GetPlayerProperty(i, "chr");
             string hostChar = string.Empty;
             if (players[i].isMasterClient)
             {
@@ -2335,7 +2333,7 @@ public class NetworkManager : Photon.PunBehaviour
 			string characterColor = "<color=green>";
 			
 			playerListview2.rows[i].datum.elements[2].value = playerColor + players[i].name + "</color>";
-			playerListview2.rows[i].datum.elements[3].value = characterColor + gameManager.CharacterName(c) + "</color>";
+			playerListview2.rows[i].datum.elements[3].value = characterColor + gameManager.CharacterName(character) + "</color>";
         }
     }
 
@@ -3301,7 +3299,7 @@ public class NetworkManager : Photon.PunBehaviour
 
         for (int i = 0; i < gameManager.GetSteamInventory().GetInventory().Count; ++i)
         {
-            int itemDefinition = (int)gameManager.GetSteamInventory().GetInventory()[i].item.m_iDefinition.m_SteamItemDef;
+            int itemDefinition = gameManager.GetSteamInventory().GetInventory()[i].item.m_iDefinition.m_SteamItemDef;
 
             if (!foundIDs.Contains(itemDefinition))
             {
