@@ -629,7 +629,7 @@ public class Zombie : Photon.MonoBehaviour {
                 rigidbodyForce *= 2f;
 
                 if(gameManager.GetSteamStats() != null) {
-                    gameManager.GetSteamStats().IncrementStat(21, 1, true);
+                    gameManager.GetSteamStats().IncrementStat(Stat.TOTAL_CRITICAL, 1, true);
                 }
             }
 
@@ -693,14 +693,14 @@ public class Zombie : Photon.MonoBehaviour {
 
                 if (gameManager.GetSteamStats() != null)
                 {
-                    gameManager.GetSteamStats().IncrementStat(0, 1, true);
+                    gameManager.GetSteamStats().IncrementStat(Stat.ALL_KILLS, 1, true);
                 }
 
                 if(enemy.type == 0 || enemy.type == 1 || enemy.type == 2 || enemy.type == 3 || enemy.type == 4 || enemy.type == 5)
                 {
                     if (gameManager.GetSteamStats() != null)
                     {
-                        gameManager.GetSteamStats().IncrementStat(3, 1, true);
+                        gameManager.GetSteamStats().IncrementStat(Stat.ZOMBIE_KILLS, 1, true);
                     }
                 }
             }
