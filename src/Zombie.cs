@@ -644,7 +644,7 @@ public class Zombie : Photon.MonoBehaviour {
             ApplyForce(force * rigidbodyForce);
 
             // This enemy has been hit by damage (hitSource) (Play sound effect on all ends)
-            photonView.RPC("PlaySound", PhotonTargets.All, 16);
+            photonView.RPC("PlaySound", PhotonTargets.All, Sounds.CRITICAL);
 
             // Spawn blood coming from enemy (crit blood looks slightly different)
             if(didCrit) {
@@ -675,7 +675,7 @@ public class Zombie : Photon.MonoBehaviour {
 
         if (showEffects)
         {
-            photonView.RPC("PlaySound", PhotonTargets.All, 13);
+            photonView.RPC("PlaySound", PhotonTargets.All, Sounds.ZOMBIEHIT);
         }
 
         // If this damage killed the enemy
@@ -972,8 +972,8 @@ public class Zombie : Photon.MonoBehaviour {
                 photonView.RPC("SpawnBloodStrike", PhotonTargets.All, new Vector3(hit.transform.position.x, hit.transform.position.y, transform.position.z));
 
                 // Sound FXs
-                pScript.photonView.RPC("PlaySound", PhotonTargets.All, 12);
-                photonView.RPC("PlaySound", PhotonTargets.All, 18);
+                pScript.photonView.RPC("PlaySound", PhotonTargets.All, Sounds.PLAYERHIT);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.ZOMBIEEAT);
 
                 // Vibration of controller for zombie grabbing player
                 gameManager.VibrateController(1.0f, 0.5f, 0.5f);
@@ -1017,7 +1017,7 @@ public class Zombie : Photon.MonoBehaviour {
 
                 photonView.RPC("UpdateAttackState", PhotonTargets.Others, true, 1.5f);
                 photonView.RPC("SpawnBloodStrike", PhotonTargets.All, new Vector3(hit.point.x, hit.point.y, transform.position.z));
-                photonView.RPC("PlaySound", PhotonTargets.All, 17);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.STRIKEHIT);
 
                 // Vibration of controller for zombie striking player
                 gameManager.VibrateController(1.0f, 0.5f, 0.5f);
@@ -1067,7 +1067,7 @@ public class Zombie : Photon.MonoBehaviour {
                 photonView.RPC("UpdateAttackState", PhotonTargets.Others, true, 2f);
 
                 // Sound FXs
-                photonView.RPC("PlaySound", PhotonTargets.All, 19);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.VOMIT);
 
                 return true;
             }
@@ -1143,37 +1143,37 @@ public class Zombie : Photon.MonoBehaviour {
     {
         switch(sound)
         {
-            case 12:
+            case Sounds.PLAYERHIT:
                 if(playerHitSFX != null)
                 {
                     hitSource.PlayOneShot(playerHitSFX);
                 }
                 break;
-            case 13:
+            case Sounds.ZOMBIEHIT:
                 if(zombieHitSFX != null)
                 {
                     hitSource.PlayOneShot(zombieHitSFX);
                 }
                 break;
-            case 17:
+            case Sounds.STRIKEHIT:
                 if(strikeSFX != null)
                 {
                     hitSource.PlayOneShot(strikeSFX);
                 }
                 break;
-            case 18:
+            case Sounds.ZOMBIEEAT:
                 if(eatSFX != null)
                 {
                     hitSource.PlayOneShot(eatSFX);
                 }
                 break;
-            case 19:
+            case Sounds.VOMIT:
                 if(vomitSFX != null)
                 {
                     hitSource.PlayOneShot(vomitSFX);
                 }
                 break;
-            case 16:
+            case Sounds.CRITICAL:
                 if(criticalSFX != null)
                 {
                     hitSource.PlayOneShot(criticalSFX);
