@@ -213,7 +213,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed...or the final horde is over, has to come after the pausing is checked above (do not reorder)
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 1 || gameManager.victoryController.state == 2 || gameManager.victoryController.state == 3) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.TEAMWIPE || gameManager.victoryController.state == VictoryController.EndState.VICTORY || gameManager.victoryController.state == VictoryController.EndState.BOTDEATH) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -396,7 +396,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -494,7 +494,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -524,7 +524,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -547,7 +547,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
