@@ -611,7 +611,7 @@ public class Zombie : Photon.MonoBehaviour {
 
             // Stand bonuses (melee damage, melee crit, melee force)
             switch(gameManager.gameCharacter) {
-                case 4:
+                case Character.STAN:
                     Debug.Log("Stand deals more melee damage, more knockback and better chance of a crit!");
                     damage += damage / 5;
                     rigidbodyForce += 10f;
