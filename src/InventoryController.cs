@@ -352,7 +352,7 @@ public class InventoryController : MonoBehaviour {
             }
             switch (gameManager.gameCharacter)
             {
-                case 0:
+                case Character.MASON:
                     // Characters 0 to 2 use the small logo when the inventory holds more than 4
                     // slots and the big logo otherwise. Characters 3 to 6 always use a fixed logo
                     // size.
@@ -371,7 +371,7 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1.3f, 1.3f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 1:
+                case Character.ALENDRA:
                     if (curPlayer.inventory.inventorySize > 4)
                     {
                         charLogoBig.SetActive(false);
@@ -387,7 +387,7 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 2:
+                case Character.ETHAN:
                     if (curPlayer.inventory.inventorySize > 4)
                     {
                         charLogoBig.SetActive(false);
@@ -403,25 +403,25 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 3:
+                case Character.QUIES:
                     charLogoBig.SetActive(false);
                     charLogo.SetActive(true);
                     charLogoImage.sprite = quiesLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 4:
+                case Character.STAN:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = stanLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 5:
+                case Character.KASS:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = kassLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 6:
+                case Character.NORA:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = noraLogo;
@@ -488,7 +488,7 @@ public class InventoryController : MonoBehaviour {
                 slot4ButtonButton.enabled = false;
                 // Slots 5 and 6 are drawn as real slots for character 3 or in Nightmares, and
                 // faded otherwise.
-                if (curPlayer.character == 3 || gameManager.IsNightmares())
+                if (curPlayer.character == Character.QUIES || gameManager.IsNightmares())
                 {
                     slot5ButtonImage.color = new Color32(20, 32, 80, 255);
                     slot6ButtonImage.color = new Color32(20, 32, 80, 255);
@@ -1410,7 +1410,7 @@ public class InventoryController : MonoBehaviour {
         else if (primary.name == 4 && secondary.name == 5) { // spray - herb
             // Character 3 cannot combine healing items outside Nightmares. The aid herb branch
             // below enforces the same rule but shows no message.
-            if (!gameManager.IsNightmares() && curPlayer.character == 3) {
+            if (!gameManager.IsNightmares() && curPlayer.character == Character.QUIES) {
 				ResetInventory(true, true);
 				gameManager.inspectionController.Enable("<color=yellow>Harry</color> cannot combine healing items.", 3f);
                 return;
@@ -1421,7 +1421,7 @@ public class InventoryController : MonoBehaviour {
             }
         }
         else if (primary.name == 7 && secondary.name == 6) { // aid herb - medicine
-            if (!gameManager.IsNightmares() && curPlayer.character == 3) {
+            if (!gameManager.IsNightmares() && curPlayer.character == Character.QUIES) {
                 ResetInventory(true, true);
                 return;
             }
