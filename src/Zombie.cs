@@ -826,7 +826,6 @@ public class Zombie : Photon.MonoBehaviour {
     public void JoltBackwards(float force) {
         float angleRads = transform.eulerAngles.magnitude * Mathf.Deg2Rad;
         Vector3 forwardPoint = new Vector3(0, 0, 0);
-        forwardPoint = new Vector3(0, 0, 0);
         forwardPoint.x -= Mathf.Cos(angleRads);
         forwardPoint.y -= Mathf.Sin(angleRads);
         ApplyForce(forwardPoint * force);
