@@ -825,10 +825,10 @@ public class Zombie : Photon.MonoBehaviour {
     // Pushes the zombie backwards, away from the direction it faces
     public void JoltBackwards(float force) {
         float angleRads = transform.eulerAngles.magnitude * Mathf.Deg2Rad;
-        Vector3 forwardPoint = new Vector3(0, 0, 0);
-        forwardPoint.x -= Mathf.Cos(angleRads);
-        forwardPoint.y -= Mathf.Sin(angleRads);
-        ApplyForce(forwardPoint * force);
+        Vector3 backward = new Vector3(0, 0, 0);
+        backward.x -= Mathf.Cos(angleRads);
+        backward.y -= Mathf.Sin(angleRads);
+        ApplyForce(backward * force);
     }
 
     public void ApplyForce(Vector3 force)
