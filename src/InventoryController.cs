@@ -436,7 +436,7 @@ public class InventoryController : MonoBehaviour {
             // Health is shown as a fraction of max, and poison overrides every band. For example,
             // 20/100 = 0.2 shows Danger, 40/100 shows Caution, 60/100 shows Warning, and 0.75 or
             // more is the top band.
-            float healthPerc = ((float)curPlayer.health / (float)curPlayer.maxHealth);
+            float healthPerc = (float)curPlayer.health / curPlayer.maxHealth;
 
             if (curPlayer.poisoned)
             {
