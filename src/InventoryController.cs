@@ -1127,8 +1127,7 @@ public class InventoryController : MonoBehaviour {
             if (hits != null && hits.Length > 0) {
                 for (int i = 0; i < hits.Length; i++) {
                     if (hits[i].collider.tag == "Door") {
-                        GameObject go = hits[i].collider.gameObject;
-                        Door door = go.GetComponent<Door>();
+                        Door door = hits[i].collider.gameObject.GetComponent<Door>();
                         if (door == null) {
                             return;
                         }
