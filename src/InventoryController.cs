@@ -1446,14 +1446,14 @@ public class InventoryController : MonoBehaviour {
             return false;
         }
         InventoryItem[] items = new InventoryItem[] { item1, item2 };
-        int[] name = new int[] { item1.name, item2.name };
+        int[] names = new int[] { item1.name, item2.name };
         int fpsItemIndex = 0;
         int clipIndex = 0;
         // IndexOf returns the first match, so if both items are the same weapon, the weapon counts
         // as primary at index 0. No weapon-weapon pair exists, though, so that case falls through
         // to the checks below.
-        if ((fpsItemIndex = System.Array.IndexOf(name, 1)) != -1) { // handgun
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 1)) != -1) { // handgun
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1462,8 +1462,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 28)) != -1) { // rocket launcher
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 28)) != -1) { // rocket launcher
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1472,8 +1472,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 31)) != -1) { // assault rifle
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 31)) != -1) { // assault rifle
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1482,8 +1482,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 32)) != -1) { // submachine
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 32)) != -1) { // submachine
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1492,8 +1492,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 8)) != -1) { // shotgun
-            if ((clipIndex = System.Array.IndexOf(name, 9)) != -1) { // shotgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 8)) != -1) { // shotgun
+            if ((clipIndex = System.Array.IndexOf(names, 9)) != -1) { // shotgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1502,8 +1502,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 34)) != -1) { // auto shotgun
-            if ((clipIndex = System.Array.IndexOf(name, 9)) != -1) { // shotgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 34)) != -1) { // auto shotgun
+            if ((clipIndex = System.Array.IndexOf(names, 9)) != -1) { // shotgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1512,8 +1512,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 36)) != -1) { // automatic
-            if ((clipIndex = System.Array.IndexOf(name, 38)) != -1) { // heavy ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 36)) != -1) { // automatic
+            if ((clipIndex = System.Array.IndexOf(names, 38)) != -1) { // heavy ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1522,8 +1522,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 37)) != -1) { // heavyweapon
-            if ((clipIndex = System.Array.IndexOf(name, 38)) != -1) { // heavy ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 37)) != -1) { // heavyweapon
+            if ((clipIndex = System.Array.IndexOf(names, 38)) != -1) { // heavy ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1532,8 +1532,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 11)) != -1) { // underwater handgun
-            if ((clipIndex = System.Array.IndexOf(name, 12)) != -1) { // underwater handgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 11)) != -1) { // underwater handgun
+            if ((clipIndex = System.Array.IndexOf(names, 12)) != -1) { // underwater handgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1542,8 +1542,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 15)) != -1) { // magnum
-            if ((clipIndex = System.Array.IndexOf(name, 16)) != -1) { // magnum ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 15)) != -1) { // magnum
+            if ((clipIndex = System.Array.IndexOf(names, 16)) != -1) { // magnum ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1552,8 +1552,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 35)) != -1) { // rifle
-            if ((clipIndex = System.Array.IndexOf(name, 16)) != -1) { // magnum ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 35)) != -1) { // rifle
+            if ((clipIndex = System.Array.IndexOf(names, 16)) != -1) { // magnum ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1562,8 +1562,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 4)) != -1) { // spray
-            if ((clipIndex = System.Array.IndexOf(name, 5)) != -1) { // herb
+        if ((fpsItemIndex = System.Array.IndexOf(names, 4)) != -1) { // spray
+            if ((clipIndex = System.Array.IndexOf(names, 5)) != -1) { // herb
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1572,8 +1572,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 7)) != -1) { // aid herb
-            if ((clipIndex = System.Array.IndexOf(name, 6)) != -1) { // medicine
+        if ((fpsItemIndex = System.Array.IndexOf(names, 7)) != -1) { // aid herb
+            if ((clipIndex = System.Array.IndexOf(names, 6)) != -1) { // medicine
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1584,8 +1584,8 @@ public class InventoryController : MonoBehaviour {
         }
         // Two stacks of the same ammo type are the only same-name pair accepted. Indices stay -1
         // here, so CombineAmmo looks up the slots by reference instead.
-        if (name[0] == name[1]) { // identical items, not valid except two clips
-            if (name[0] == 2 || name[0] == 9 || name[0] == 38 || name[0] == 16 || name[0] == 12) { // hand ammo, shotgun, heavy ammo, magnum, underwater
+        if (names[0] == names[1]) { // identical items, not valid except two clips
+            if (names[0] == 2 || names[0] == 9 || names[0] == 38 || names[0] == 16 || names[0] == 12) { // hand ammo, shotgun, heavy ammo, magnum, underwater
                 primary = items[0];
                 secondary = items[1];
                 displayDefaultError = true;
@@ -1597,7 +1597,7 @@ public class InventoryController : MonoBehaviour {
         // A firearm paired with an empty slot means unloading. The assault rifle (31), the auto
         // shotgun (34) and the automatic (36) are not in this list, so they cannot be unloaded
         // this way.
-        if (((fpsItemIndex = System.Array.IndexOf(name, 1)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 28)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 32)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 8)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 15)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 35)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 37)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 11)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1)) { // handgun, rocketlauncher, submachine, shotgun, magnum, rifle, heavyweapon, underwater with an empty slot
+        if (((fpsItemIndex = System.Array.IndexOf(names, 1)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 28)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 32)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 8)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 15)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 35)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 37)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 11)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1)) { // handgun, rocketlauncher, submachine, shotgun, magnum, rifle, heavyweapon, underwater with an empty slot
             // An empty weapon cannot be unloaded. Setting displayDefaultError to false makes
             // CombineItems show the "is empty" message instead of "Not a valid combination."
             if (items[fpsItemIndex].count <= 0) {
