@@ -23,8 +23,7 @@ public class DoorScript : MonoBehaviour {
             GetComponent<Collider>();
         }
         // The door always starts shut at its closed angle.
-        Quaternion r = Quaternion.Euler(0f, doorCloseAngle, 0f);
-        this.transform.localRotation = r;
+        this.transform.localRotation = Quaternion.Euler(0f, doorCloseAngle, 0f);
         open = false;
 		if (col != null) {
 			col.isTrigger = false;
