@@ -98,10 +98,10 @@ public class NoteController : MonoBehaviour
 	/// <summary>
 	/// Expects a non-empty array; an empty one throws in SyncNoteView when reading page 0.
 	/// </summary>
-	public void Enable(string[] noteContent)
+	public void Enable(string[] pages)
 	{
 		curPlayer.blockPlayerAction = true;
-		note = noteContent;
+		note = pages;
 		page = 0;
 
 		noteView.SetActive(true);
