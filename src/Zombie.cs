@@ -921,7 +921,6 @@ public class Zombie : Photon.MonoBehaviour {
         Vector3 dir = new Vector3(0, 0, 0);
         dir.x += Mathf.Cos(angleRads);
         dir.y += Mathf.Sin(angleRads);
-        Ray ray = new Ray(transform.position, dir);
 
         // Visual indicator
         Debug.DrawRay(transform.position, dir, Color.red, 0.5f);
