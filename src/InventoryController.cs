@@ -1362,22 +1362,22 @@ public class InventoryController : MonoBehaviour {
             if (secondary.name == 0) { // default
                 // The whole loaded count becomes one new ammo item. For example, a handgun holding
                 // 12 yields hand ammo (2) with count 12, and the handgun drops to 0.
-                int maxAmmo = primary.count;
+                int loadedAmmo = primary.count;
                 bool didReceive = false;
                 if (primary.name == 1 || primary.name == 28 || primary.name == 31 || primary.name == 32) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(2, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(2, loadedAmmo), false, false);
                 }
                 else if (primary.name == 8 || primary.name == 34) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(9, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(9, loadedAmmo), false, false);
                 }
                 else if (primary.name == 11) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(12, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(12, loadedAmmo), false, false);
                 }
                 else if (primary.name == 15 || primary.name == 35) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(16, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(16, loadedAmmo), false, false);
                 }
                 else if (primary.name == 36 || primary.name == 37) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(38, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(38, loadedAmmo), false, false);
                 }
                 // If AddItemToInventory finds no room, the weapon keeps its rounds and a fail is
                 // played.
