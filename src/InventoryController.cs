@@ -352,7 +352,7 @@ public class InventoryController : MonoBehaviour {
             }
             switch (gameManager.gameCharacter)
             {
-                case 0:
+                case Character.MASON:
                     // Characters 0 to 2 use the small logo when the inventory holds more than 4
                     // slots and the big logo otherwise. Characters 3 to 6 always use a fixed logo
                     // size.
@@ -371,7 +371,7 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1.3f, 1.3f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 1:
+                case Character.ALENDRA:
                     if (curPlayer.inventory.inventorySize > 4)
                     {
                         charLogoBig.SetActive(false);
@@ -387,7 +387,7 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 2:
+                case Character.ETHAN:
                     if (curPlayer.inventory.inventorySize > 4)
                     {
                         charLogoBig.SetActive(false);
@@ -403,25 +403,25 @@ public class InventoryController : MonoBehaviour {
                         charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     }
                     break;
-                case 3:
+                case Character.QUIES:
                     charLogoBig.SetActive(false);
                     charLogo.SetActive(true);
                     charLogoImage.sprite = quiesLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 4:
+                case Character.STAN:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = stanLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 5:
+                case Character.KASS:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = kassLogo;
                     charLogoBigImage.transform.localScale = new UnityEngine.Vector3(1f, 1f, charLogoBigImage.transform.localScale.z);
                     break;
-                case 6:
+                case Character.NORA:
                     charLogo.SetActive(false);
                     charLogoBig.SetActive(true);
                     charLogoBigImage.sprite = noraLogo;
@@ -436,7 +436,7 @@ public class InventoryController : MonoBehaviour {
             // Health is shown as a fraction of max, and poison overrides every band. For example,
             // 20/100 = 0.2 shows Danger, 40/100 shows Caution, 60/100 shows Warning, and 0.75 or
             // more is the top band.
-            float healthPerc = ((float)curPlayer.health / (float)curPlayer.maxHealth);
+            float healthPerc = (float)curPlayer.health / curPlayer.maxHealth;
 
             if (curPlayer.poisoned)
             {
@@ -488,7 +488,7 @@ public class InventoryController : MonoBehaviour {
                 slot4ButtonButton.enabled = false;
                 // Slots 5 and 6 are drawn as real slots for character 3 or in Nightmares, and
                 // faded otherwise.
-                if (curPlayer.character == 3 || gameManager.IsNightmares())
+                if (curPlayer.character == Character.QUIES || gameManager.IsNightmares())
                 {
                     slot5ButtonImage.color = new Color32(20, 32, 80, 255);
                     slot6ButtonImage.color = new Color32(20, 32, 80, 255);
@@ -1127,8 +1127,7 @@ public class InventoryController : MonoBehaviour {
             if (hits != null && hits.Length > 0) {
                 for (int i = 0; i < hits.Length; i++) {
                     if (hits[i].collider.tag == "Door") {
-                        GameObject go = hits[i].collider.gameObject;
-                        Door door = go.GetComponent<Door>();
+                        Door door = hits[i].collider.gameObject.GetComponent<Door>();
                         if (door == null) {
                             return;
                         }
@@ -1363,22 +1362,22 @@ public class InventoryController : MonoBehaviour {
             if (secondary.name == 0) { // default
                 // The whole loaded count becomes one new ammo item. For example, a handgun holding
                 // 12 yields hand ammo (2) with count 12, and the handgun drops to 0.
-                int maxAmmo = primary.count;
+                int loadedAmmo = primary.count;
                 bool didReceive = false;
                 if (primary.name == 1 || primary.name == 28 || primary.name == 31 || primary.name == 32) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(2, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(2, loadedAmmo), false, false);
                 }
                 else if (primary.name == 8 || primary.name == 34) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(9, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(9, loadedAmmo), false, false);
                 }
                 else if (primary.name == 11) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(12, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(12, loadedAmmo), false, false);
                 }
                 else if (primary.name == 15 || primary.name == 35) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(16, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(16, loadedAmmo), false, false);
                 }
                 else if (primary.name == 36 || primary.name == 37) {
-                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(38, maxAmmo), false, false);
+                    didReceive = curPlayerScript.AddItemToInventory(new InventoryItem(38, loadedAmmo), false, false);
                 }
                 // If AddItemToInventory finds no room, the weapon keeps its rounds and a fail is
                 // played.
@@ -1410,7 +1409,7 @@ public class InventoryController : MonoBehaviour {
         else if (primary.name == 4 && secondary.name == 5) { // spray - herb
             // Character 3 cannot combine healing items outside Nightmares. The aid herb branch
             // below enforces the same rule but shows no message.
-            if (!gameManager.IsNightmares() && curPlayer.character == 3) {
+            if (!gameManager.IsNightmares() && curPlayer.character == Character.QUIES) {
 				ResetInventory(true, true);
 				gameManager.inspectionController.Enable("<color=yellow>Harry</color> cannot combine healing items.", 3f);
                 return;
@@ -1421,7 +1420,7 @@ public class InventoryController : MonoBehaviour {
             }
         }
         else if (primary.name == 7 && secondary.name == 6) { // aid herb - medicine
-            if (!gameManager.IsNightmares() && curPlayer.character == 3) {
+            if (!gameManager.IsNightmares() && curPlayer.character == Character.QUIES) {
                 ResetInventory(true, true);
                 return;
             }
@@ -1447,14 +1446,14 @@ public class InventoryController : MonoBehaviour {
             return false;
         }
         InventoryItem[] items = new InventoryItem[] { item1, item2 };
-        int[] name = new int[] { item1.name, item2.name };
+        int[] names = new int[] { item1.name, item2.name };
         int fpsItemIndex = 0;
         int clipIndex = 0;
         // IndexOf returns the first match, so if both items are the same weapon, the weapon counts
         // as primary at index 0. No weapon-weapon pair exists, though, so that case falls through
         // to the checks below.
-        if ((fpsItemIndex = System.Array.IndexOf(name, 1)) != -1) { // handgun
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 1)) != -1) { // handgun
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1463,8 +1462,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 28)) != -1) { // rocket launcher
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 28)) != -1) { // rocket launcher
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1473,8 +1472,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 31)) != -1) { // assault rifle
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 31)) != -1) { // assault rifle
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1483,8 +1482,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 32)) != -1) { // submachine
-            if ((clipIndex = System.Array.IndexOf(name, 2)) != -1) { // hand ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 32)) != -1) { // submachine
+            if ((clipIndex = System.Array.IndexOf(names, 2)) != -1) { // hand ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1493,8 +1492,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 8)) != -1) { // shotgun
-            if ((clipIndex = System.Array.IndexOf(name, 9)) != -1) { // shotgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 8)) != -1) { // shotgun
+            if ((clipIndex = System.Array.IndexOf(names, 9)) != -1) { // shotgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1503,8 +1502,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 34)) != -1) { // auto shotgun
-            if ((clipIndex = System.Array.IndexOf(name, 9)) != -1) { // shotgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 34)) != -1) { // auto shotgun
+            if ((clipIndex = System.Array.IndexOf(names, 9)) != -1) { // shotgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1513,8 +1512,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 36)) != -1) { // automatic
-            if ((clipIndex = System.Array.IndexOf(name, 38)) != -1) { // heavy ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 36)) != -1) { // automatic
+            if ((clipIndex = System.Array.IndexOf(names, 38)) != -1) { // heavy ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1523,8 +1522,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 37)) != -1) { // heavyweapon
-            if ((clipIndex = System.Array.IndexOf(name, 38)) != -1) { // heavy ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 37)) != -1) { // heavyweapon
+            if ((clipIndex = System.Array.IndexOf(names, 38)) != -1) { // heavy ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1533,8 +1532,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 11)) != -1) { // underwater handgun
-            if ((clipIndex = System.Array.IndexOf(name, 12)) != -1) { // underwater handgun ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 11)) != -1) { // underwater handgun
+            if ((clipIndex = System.Array.IndexOf(names, 12)) != -1) { // underwater handgun ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1543,8 +1542,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 15)) != -1) { // magnum
-            if ((clipIndex = System.Array.IndexOf(name, 16)) != -1) { // magnum ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 15)) != -1) { // magnum
+            if ((clipIndex = System.Array.IndexOf(names, 16)) != -1) { // magnum ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1553,8 +1552,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 35)) != -1) { // rifle
-            if ((clipIndex = System.Array.IndexOf(name, 16)) != -1) { // magnum ammo
+        if ((fpsItemIndex = System.Array.IndexOf(names, 35)) != -1) { // rifle
+            if ((clipIndex = System.Array.IndexOf(names, 16)) != -1) { // magnum ammo
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1563,8 +1562,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 4)) != -1) { // spray
-            if ((clipIndex = System.Array.IndexOf(name, 5)) != -1) { // herb
+        if ((fpsItemIndex = System.Array.IndexOf(names, 4)) != -1) { // spray
+            if ((clipIndex = System.Array.IndexOf(names, 5)) != -1) { // herb
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1573,8 +1572,8 @@ public class InventoryController : MonoBehaviour {
                 return true;
             }
         }
-        if ((fpsItemIndex = System.Array.IndexOf(name, 7)) != -1) { // aid herb
-            if ((clipIndex = System.Array.IndexOf(name, 6)) != -1) { // medicine
+        if ((fpsItemIndex = System.Array.IndexOf(names, 7)) != -1) { // aid herb
+            if ((clipIndex = System.Array.IndexOf(names, 6)) != -1) { // medicine
                 primary = items[fpsItemIndex];
                 secondary = items[clipIndex];
                 displayDefaultError = true;
@@ -1585,8 +1584,8 @@ public class InventoryController : MonoBehaviour {
         }
         // Two stacks of the same ammo type are the only same-name pair accepted. Indices stay -1
         // here, so CombineAmmo looks up the slots by reference instead.
-        if (name[0] == name[1]) { // identical items, not valid except two clips
-            if (name[0] == 2 || name[0] == 9 || name[0] == 38 || name[0] == 16 || name[0] == 12) { // hand ammo, shotgun, heavy ammo, magnum, underwater
+        if (names[0] == names[1]) { // identical items, not valid except two clips
+            if (names[0] == 2 || names[0] == 9 || names[0] == 38 || names[0] == 16 || names[0] == 12) { // hand ammo, shotgun, heavy ammo, magnum, underwater
                 primary = items[0];
                 secondary = items[1];
                 displayDefaultError = true;
@@ -1598,7 +1597,7 @@ public class InventoryController : MonoBehaviour {
         // A firearm paired with an empty slot means unloading. The assault rifle (31), the auto
         // shotgun (34) and the automatic (36) are not in this list, so they cannot be unloaded
         // this way.
-        if (((fpsItemIndex = System.Array.IndexOf(name, 1)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 28)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 32)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 8)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 15)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 35)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 37)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(name, 11)) != -1 && (clipIndex = System.Array.IndexOf(name, 0)) != -1)) { // handgun, rocketlauncher, submachine, shotgun, magnum, rifle, heavyweapon, underwater with an empty slot
+        if (((fpsItemIndex = System.Array.IndexOf(names, 1)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 28)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 32)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 8)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 15)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 35)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 37)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1) || ((fpsItemIndex = System.Array.IndexOf(names, 11)) != -1 && (clipIndex = System.Array.IndexOf(names, 0)) != -1)) { // handgun, rocketlauncher, submachine, shotgun, magnum, rifle, heavyweapon, underwater with an empty slot
             // An empty weapon cannot be unloaded. Setting displayDefaultError to false makes
             // CombineItems show the "is empty" message instead of "Not a valid combination."
             if (items[fpsItemIndex].count <= 0) {

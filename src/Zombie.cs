@@ -213,7 +213,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed...or the final horde is over, has to come after the pausing is checked above (do not reorder)
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 1 || gameManager.victoryController.state == 2 || gameManager.victoryController.state == 3) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.TEAMWIPE || gameManager.victoryController.state == VictoryController.EndState.VICTORY || gameManager.victoryController.state == VictoryController.EndState.BOTDEATH) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -396,7 +396,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -494,7 +494,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -524,7 +524,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -547,7 +547,7 @@ public class Zombie : Photon.MonoBehaviour {
         }
 
         // If the victory screen is displayed
-        if(gameManager.victoryController == null || gameManager.victoryController.state == 2) {
+        if(gameManager.victoryController == null || gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
             if(PhotonNetwork.isMasterClient && animationState != EnemyState.IDLE) {
                 SetAnimator(EnemyState.IDLE);
                 photonView.RPC("SetAnimator", PhotonTargets.Others, EnemyState.IDLE);
@@ -611,7 +611,7 @@ public class Zombie : Photon.MonoBehaviour {
 
             // Stand bonuses (melee damage, melee crit, melee force)
             switch(gameManager.gameCharacter) {
-                case 4:
+                case Character.STAN:
                     Debug.Log("Stand deals more melee damage, more knockback and better chance of a crit!");
                     damage += damage / 5;
                     rigidbodyForce += 10f;
@@ -629,7 +629,7 @@ public class Zombie : Photon.MonoBehaviour {
                 rigidbodyForce *= 2f;
 
                 if(gameManager.GetSteamStats() != null) {
-                    gameManager.GetSteamStats().IncrementStat(21, 1, true);
+                    gameManager.GetSteamStats().IncrementStat(Stat.TOTAL_CRITICAL, 1, true);
                 }
             }
 
@@ -644,7 +644,7 @@ public class Zombie : Photon.MonoBehaviour {
             ApplyForce(force * rigidbodyForce);
 
             // This enemy has been hit by damage (hitSource) (Play sound effect on all ends)
-            photonView.RPC("PlaySound", PhotonTargets.All, 16);
+            photonView.RPC("PlaySound", PhotonTargets.All, Sounds.CRITICAL);
 
             // Spawn blood coming from enemy (crit blood looks slightly different)
             if(didCrit) {
@@ -675,7 +675,7 @@ public class Zombie : Photon.MonoBehaviour {
 
         if (showEffects)
         {
-            photonView.RPC("PlaySound", PhotonTargets.All, 13);
+            photonView.RPC("PlaySound", PhotonTargets.All, Sounds.ZOMBIEHIT);
         }
 
         // If this damage killed the enemy
@@ -693,14 +693,14 @@ public class Zombie : Photon.MonoBehaviour {
 
                 if (gameManager.GetSteamStats() != null)
                 {
-                    gameManager.GetSteamStats().IncrementStat(0, 1, true);
+                    gameManager.GetSteamStats().IncrementStat(Stat.ALL_KILLS, 1, true);
                 }
 
                 if(enemy.type == 0 || enemy.type == 1 || enemy.type == 2 || enemy.type == 3 || enemy.type == 4 || enemy.type == 5)
                 {
                     if (gameManager.GetSteamStats() != null)
                     {
-                        gameManager.GetSteamStats().IncrementStat(3, 1, true);
+                        gameManager.GetSteamStats().IncrementStat(Stat.ZOMBIE_KILLS, 1, true);
                     }
                 }
             }
@@ -825,11 +825,10 @@ public class Zombie : Photon.MonoBehaviour {
     // Pushes the zombie backwards, away from the direction it faces
     public void JoltBackwards(float force) {
         float angleRads = transform.eulerAngles.magnitude * Mathf.Deg2Rad;
-        Vector3 forwardPoint = new Vector3(0, 0, 0);
-        forwardPoint = new Vector3(0, 0, 0);
-        forwardPoint.x -= Mathf.Cos(angleRads);
-        forwardPoint.y -= Mathf.Sin(angleRads);
-        ApplyForce(forwardPoint * force);
+        Vector3 backward = new Vector3(0, 0, 0);
+        backward.x -= Mathf.Cos(angleRads);
+        backward.y -= Mathf.Sin(angleRads);
+        ApplyForce(backward * force);
     }
 
     public void ApplyForce(Vector3 force)
@@ -922,7 +921,6 @@ public class Zombie : Photon.MonoBehaviour {
         Vector3 dir = new Vector3(0, 0, 0);
         dir.x += Mathf.Cos(angleRads);
         dir.y += Mathf.Sin(angleRads);
-        Ray ray = new Ray(transform.position, dir);
 
         // Visual indicator
         Debug.DrawRay(transform.position, dir, Color.red, 0.5f);
@@ -972,8 +970,8 @@ public class Zombie : Photon.MonoBehaviour {
                 photonView.RPC("SpawnBloodStrike", PhotonTargets.All, new Vector3(hit.transform.position.x, hit.transform.position.y, transform.position.z));
 
                 // Sound FXs
-                pScript.photonView.RPC("PlaySound", PhotonTargets.All, 12);
-                photonView.RPC("PlaySound", PhotonTargets.All, 18);
+                pScript.photonView.RPC("PlaySound", PhotonTargets.All, Sounds.PLAYERHIT);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.ZOMBIEEAT);
 
                 // Vibration of controller for zombie grabbing player
                 gameManager.VibrateController(1.0f, 0.5f, 0.5f);
@@ -1017,7 +1015,7 @@ public class Zombie : Photon.MonoBehaviour {
 
                 photonView.RPC("UpdateAttackState", PhotonTargets.Others, true, 1.5f);
                 photonView.RPC("SpawnBloodStrike", PhotonTargets.All, new Vector3(hit.point.x, hit.point.y, transform.position.z));
-                photonView.RPC("PlaySound", PhotonTargets.All, 17);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.STRIKEHIT);
 
                 // Vibration of controller for zombie striking player
                 gameManager.VibrateController(1.0f, 0.5f, 0.5f);
@@ -1067,7 +1065,7 @@ public class Zombie : Photon.MonoBehaviour {
                 photonView.RPC("UpdateAttackState", PhotonTargets.Others, true, 2f);
 
                 // Sound FXs
-                photonView.RPC("PlaySound", PhotonTargets.All, 19);
+                photonView.RPC("PlaySound", PhotonTargets.All, Sounds.VOMIT);
 
                 return true;
             }
@@ -1143,37 +1141,37 @@ public class Zombie : Photon.MonoBehaviour {
     {
         switch(sound)
         {
-            case 12:
+            case Sounds.PLAYERHIT:
                 if(playerHitSFX != null)
                 {
                     hitSource.PlayOneShot(playerHitSFX);
                 }
                 break;
-            case 13:
+            case Sounds.ZOMBIEHIT:
                 if(zombieHitSFX != null)
                 {
                     hitSource.PlayOneShot(zombieHitSFX);
                 }
                 break;
-            case 17:
+            case Sounds.STRIKEHIT:
                 if(strikeSFX != null)
                 {
                     hitSource.PlayOneShot(strikeSFX);
                 }
                 break;
-            case 18:
+            case Sounds.ZOMBIEEAT:
                 if(eatSFX != null)
                 {
                     hitSource.PlayOneShot(eatSFX);
                 }
                 break;
-            case 19:
+            case Sounds.VOMIT:
                 if(vomitSFX != null)
                 {
                     hitSource.PlayOneShot(vomitSFX);
                 }
                 break;
-            case 16:
+            case Sounds.CRITICAL:
                 if(criticalSFX != null)
                 {
                     hitSource.PlayOneShot(criticalSFX);
