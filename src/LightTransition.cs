@@ -34,25 +34,25 @@ public class LightTransition : MonoBehaviour {
         }else
         {
             float LerpTime = Time.deltaTime * ColorTrans;
-            float LT_React = l.color.r;
+            float LT_Red = l.color.r;
             float LT_Green = l.color.g;
             float LT_Blue = l.color.b;
             // Each channel moves at most 0.3 per second and is clamped at the target, so black to
             // white takes about 3.3 s.
-            if (LT_React < LerpTab[looper].r)
+            if (LT_Red < LerpTab[looper].r)
             {
-                LT_React += Time.deltaTime* ColorTrans;
-                if(LT_React > LerpTab[looper].r)
+                LT_Red += Time.deltaTime* ColorTrans;
+                if(LT_Red > LerpTab[looper].r)
                 {
-                    LT_React = LerpTab[looper].r;
+                    LT_Red = LerpTab[looper].r;
                 }
             }else
-            if (LT_React > LerpTab[looper].r)
+            if (LT_Red > LerpTab[looper].r)
             {
-                LT_React -= Time.deltaTime * ColorTrans;
-                if (LT_React < LerpTab[looper].r)
+                LT_Red -= Time.deltaTime * ColorTrans;
+                if (LT_Red < LerpTab[looper].r)
                 {
-                    LT_React = LerpTab[looper].r;
+                    LT_Red = LerpTab[looper].r;
                 }
             }
             if (LT_Green < LerpTab[looper].g)
@@ -90,7 +90,7 @@ public class LightTransition : MonoBehaviour {
                 }
             }
             // Alpha is kept; only RGB fades.
-            l.color = new Color(LT_React,LT_Green,LT_Blue,l.color.a);
+            l.color = new Color(LT_Red,LT_Green,LT_Blue,l.color.a);
             if (type == 0)
             {
                 // Exact float equality holds because the clamps assign the target value itself.
