@@ -66,25 +66,25 @@ public class LineTransition : MonoBehaviour {
 			return;
 		}
         float LerpTime = Time.deltaTime * ColorTrans;
-        float LT_React = l.startColor.r;
+        float LT_Red = l.startColor.r;
         float LT_Green = l.startColor.g;
         float LT_Blue = l.startColor.b;
         // Each channel moves up to 0.3 per second, clamped at the target, so 0 to 1 takes about
         // 3.3 s.
-        if (LT_React < LerpTab[looper].r)
+        if (LT_Red < LerpTab[looper].r)
         {
-            LT_React += Time.deltaTime* ColorTrans;
-            if(LT_React > LerpTab[looper].r)
+            LT_Red += Time.deltaTime* ColorTrans;
+            if(LT_Red > LerpTab[looper].r)
             {
-                LT_React = LerpTab[looper].r;
+                LT_Red = LerpTab[looper].r;
             }
         }else
-        if (LT_React > LerpTab[looper].r)
+        if (LT_Red > LerpTab[looper].r)
         {
-            LT_React -= Time.deltaTime * ColorTrans;
-            if (LT_React < LerpTab[looper].r)
+            LT_Red -= Time.deltaTime * ColorTrans;
+            if (LT_Red < LerpTab[looper].r)
             {
-                LT_React = LerpTab[looper].r;
+                LT_Red = LerpTab[looper].r;
             }
         }
         if (LT_Green < LerpTab[looper].g)
@@ -122,7 +122,7 @@ public class LineTransition : MonoBehaviour {
             }
         }
         // Only startColor changes; the end colour stays as set on the renderer.
-        l.startColor = new Color(LT_React,LT_Green,LT_Blue,0.8f);
+        l.startColor = new Color(LT_Red,LT_Green,LT_Blue,0.8f);
 
         if (type == 0)
         {
