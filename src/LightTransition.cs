@@ -136,13 +136,13 @@ public class LightTransition : MonoBehaviour {
 						return;
 					// Poison overrides health. A ratio of 0.4 (40 of 100) gives entry 2; 0.75 and
 					// above gives entry 4.
-					int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
-					int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+					int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
+					int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
 
                     // With MaxHealth 0 the float division gives infinity or NaN instead of
                     // throwing. Every comparison then fails, so entry 4 is used.
                     float percent = (((float)health / (float)maxHealth));
-					int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+					int isP = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
 					if (isP == 1) {
 						looper = 0;
@@ -162,7 +162,7 @@ public class LightTransition : MonoBehaviour {
 					if (LerpTab.Length < 2)
 						return;
 					// A value of 1 selects entry 0; any other value selects entry 1.
-					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+					int isDC = gameManager.GetPlayerProperty<int> (pNum, "dc");
 
 
 					if (isDC == 1) {
@@ -175,7 +175,7 @@ public class LightTransition : MonoBehaviour {
 					if (LerpTab == null) return;
 					if (LerpTab.Length < 2)
 						return;
-					int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+					int LT = gameManager.GetPlayerProperty<int> (pNum, "lt");
 
 
 					if (LT == 1) {
