@@ -166,11 +166,11 @@ public class LineTransition : MonoBehaviour {
 					return;
 				// Poison overrides health; 0.4 gives entry 2. If MaxHealth is 0, the NaN or
 				// infinity result falls through to entry 4.
-				int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
-				int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+				int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
+				int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
 
                 float percent = (((float)health / (float)maxHealth));
-				int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+				int isP = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
 				if (isP == 1) {
 					looper = 0;
@@ -190,7 +190,7 @@ public class LineTransition : MonoBehaviour {
 					if (LerpTab.Length < 2)
 						return;
 					// A value of 1 selects entry 0; anything else selects entry 1.
-					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+					int isDC = gameManager.GetPlayerProperty<int> (pNum, "dc");
 
 
 					if (isDC == 1) {
@@ -203,7 +203,7 @@ public class LineTransition : MonoBehaviour {
 						if (LerpTab == null) return;
 						if (LerpTab.Length < 2)
 							return;
-						int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+						int LT = gameManager.GetPlayerProperty<int> (pNum, "lt");
 
 
 						if (LT == 1) {
