@@ -142,9 +142,9 @@ public class LightTransition : MonoBehaviour {
                     // With MaxHealth 0 the float division gives infinity or NaN instead of
                     // throwing. Every comparison then fails, so entry 4 is used.
                     float percent = (((float)health / (float)maxHealth));
-					int isP = gameManager.GetPlayerProperty<int> (pNum, "Poison");
+					int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
-					if (isP == 1) {
+					if (isPoisoned == 1) {
 						looper = 0;
 					} else if (percent < 0.3f) {
 						looper = 1;
