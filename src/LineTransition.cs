@@ -170,9 +170,9 @@ public class LineTransition : MonoBehaviour {
 				int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
 
                 float percent = (((float)health / (float)maxHealth));
-				int isP = gameManager.GetPlayerProperty<int> (pNum, "Poison");
+				int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
-				if (isP == 1) {
+				if (isPoisoned == 1) {
 					looper = 0;
 				} else if (percent < 0.3f) {
 					looper = 1;
