@@ -8,7 +8,7 @@ public class LightTransition : MonoBehaviour {
 
 	GameManager gameManager;
 	public int type;
-    private Light l;
+    private Light lightSource;
     public Color[] LerpTab;
     private int looper = 0;
 	public int photonOwner = -1;
@@ -17,8 +17,8 @@ public class LightTransition : MonoBehaviour {
 
     void Start () {
 		gameManager = FindObjectOfType<GameManager> ();
-        l = GetComponent<Light>();
-		l.intensity = 0.8f;
+        lightSource = GetComponent<Light>();
+		lightSource.intensity = 0.8f;
 	}
 	
 	
@@ -27,16 +27,16 @@ public class LightTransition : MonoBehaviour {
         // A single entry is a fixed colour, so there is no fade and no player lookup.
         if(LerpTab.Length == 1)
         {
-            if(l.color != LerpTab[0])
+            if(lightSource.color != LerpTab[0])
             {
-                l.color = LerpTab[0];
+                lightSource.color = LerpTab[0];
             }
         }else
         {
             float LerpTime = Time.deltaTime * ColorTrans;
-            float LT_Red = l.color.r;
-            float LT_Green = l.color.g;
-            float LT_Blue = l.color.b;
+            float LT_Red = lightSource.color.r;
+            float LT_Green = lightSource.color.g;
+            float LT_Blue = lightSource.color.b;
             // Each channel moves at most 0.3 per second and is clamped at the target, so black to
             // white takes about 3.3 s.
             if (LT_Red < LerpTab[looper].r)
@@ -90,12 +90,12 @@ public class LightTransition : MonoBehaviour {
                 }
             }
             // Alpha is kept; only RGB fades.
-            l.color = new Color(LT_Red,LT_Green,LT_Blue,l.color.a);
+            lightSource.color = new Color(LT_Red,LT_Green,LT_Blue,lightSource.color.a);
             if (type == 0)
             {
                 // Exact float equality holds because the clamps assign the target value itself.
                 // The index then wraps back to 0.
-                if (l.color.r == LerpTab[looper].r && l.color.b == LerpTab[looper].b && l.color.g == LerpTab[looper].g)
+                if (lightSource.color.r == LerpTab[looper].r && lightSource.color.b == LerpTab[looper].b && lightSource.color.g == LerpTab[looper].g)
                 {
                     looper++;
                     looper %= LerpTab.Length;
@@ -115,14 +115,14 @@ public class LightTransition : MonoBehaviour {
 							if (!first) break;
 
 							if (type == 1 && LerpTab.Length >= 5) {
-								l.color = LerpTab [4];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [4];
+								lightSource.intensity = 0.8f;
 							} else if (type == 2) {
-								l.color = LerpTab [1];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [1];
+								lightSource.intensity = 0.8f;
 							} else if (type == 3) {
-								l.color = LerpTab [1];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [1];
+								lightSource.intensity = 0.8f;
 							}
 							break;
 						}
