@@ -10,7 +10,7 @@ public class LineTransition : MonoBehaviour {
     public Color[] LerpTab;
 	public int type;
     private int looper = 0;
-    private LineRenderer l;
+    private LineRenderer line;
 	private GameObject laserDot;
 	private SpriteRenderer sr;
 	private Player player;
@@ -21,7 +21,7 @@ public class LineTransition : MonoBehaviour {
 
     void Start () {
 		gameManager = FindObjectOfType<GameManager> ();
-        l = GetComponent<LineRenderer>();
+        line = GetComponent<LineRenderer>();
 		laserDot = FindObject (gameObject, "LaserDot");
 		if (laserDot != null) {
 			sr = laserDot.GetComponent<SpriteRenderer> ();
@@ -47,28 +47,28 @@ public class LineTransition : MonoBehaviour {
 
     void Update () {
 		if (LerpTab == null || LerpTab.Length == 0) return;
-		if (l == null) return;
+		if (line == null) return;
         if(LerpTab.Length == 1)
         {
-            if(l.startColor != LerpTab[0])
+            if(line.startColor != LerpTab[0])
             {
                 // The entry's own alpha is ignored.
-                l.startColor = new Color(LerpTab[0].r,LerpTab[0].g,LerpTab[0].b,1);
+                line.startColor = new Color(LerpTab[0].r,LerpTab[0].g,LerpTab[0].b,1);
             }
 			return;
         }
 		// While the local main player's laser dot is active, the line copies the dot's colour and
 		// the fade pauses. looper keeps its value.
 		if (sr != null && laserDot != null && laserDot.GetActive () && player != null && player.player.mainPlayer) {
-			if (l.startColor != sr.color) {
-				l.startColor = sr.color;
+			if (line.startColor != sr.color) {
+				line.startColor = sr.color;
 			}
 			return;
 		}
         float LerpTime = Time.deltaTime * ColorTrans;
-        float LT_Red = l.startColor.r;
-        float LT_Green = l.startColor.g;
-        float LT_Blue = l.startColor.b;
+        float LT_Red = line.startColor.r;
+        float LT_Green = line.startColor.g;
+        float LT_Blue = line.startColor.b;
         // Each channel moves up to 0.3 per second, clamped at the target, so 0 to 1 takes about
         // 3.3 s.
         if (LT_Red < LerpTab[looper].r)
@@ -122,12 +122,12 @@ public class LineTransition : MonoBehaviour {
             }
         }
         // Only startColor changes; the end colour stays as set on the renderer.
-        l.startColor = new Color(LT_Red,LT_Green,LT_Blue,0.8f);
+        line.startColor = new Color(LT_Red,LT_Green,LT_Blue,0.8f);
 
         if (type == 0)
         {
             // Exact comparison works because the clamps copy the target value.
-            if (l.startColor.r == LerpTab[looper].r && l.startColor.b == LerpTab[looper].b && l.startColor.g == LerpTab[looper].g)
+            if (line.startColor.r == LerpTab[looper].r && line.startColor.b == LerpTab[looper].b && line.startColor.g == LerpTab[looper].g)
             {
                 looper++;
                 looper %= LerpTab.Length;
@@ -146,11 +146,11 @@ public class LineTransition : MonoBehaviour {
 						if (!first) break;
 
 						if (type == 1 && LerpTab.Length >= 5) {
-							l.startColor = LerpTab [4];
+							line.startColor = LerpTab [4];
 						} else if (type == 2) {
-							l.startColor = LerpTab [1];
+							line.startColor = LerpTab [1];
 						} else if (type == 3) {
-							l.startColor = LerpTab [1];
+							line.startColor = LerpTab [1];
 						}
 						break;
 					}
