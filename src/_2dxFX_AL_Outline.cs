@@ -147,57 +147,57 @@ public class _2dxFX_AL_Outline : MonoBehaviour
 				// BlendMode values outside 0–8 match no branch and leave the material's previous
 				// blend settings in place.
 				if(BlendMode == 0){
-					renderer.sharedMaterial.SetInt("_BlendOp",0);
-					renderer.sharedMaterial.SetInt("_SrcBlend",1);
-					renderer.sharedMaterial.SetInt("_DstBlend",10);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Add);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.One);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
 				}
 				
 				if(BlendMode == 1){
-					renderer.sharedMaterial.SetInt("_BlendOp",0);
-					renderer.sharedMaterial.SetInt("_SrcBlend",1);
-					renderer.sharedMaterial.SetInt("_DstBlend",1);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Add);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.One);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.One);
 				}
 
 				if(BlendMode == 2){
-					renderer.sharedMaterial.SetInt("_BlendOp",2);
-					renderer.sharedMaterial.SetInt("_SrcBlend",1);
-					renderer.sharedMaterial.SetInt("_DstBlend",2);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.ReverseSubtract);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.One);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.DstColor);
 				}
 				
 				if(BlendMode == 3){
-					renderer.sharedMaterial.SetInt("_BlendOp",4);
-					renderer.sharedMaterial.SetInt("_SrcBlend",1);
-					renderer.sharedMaterial.SetInt("_DstBlend",1);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Max);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.One);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.One);
 				}
 				
 				if(BlendMode == 4){
-					renderer.sharedMaterial.SetInt("_BlendOp",2);
-					renderer.sharedMaterial.SetInt("_SrcBlend",1);
-					renderer.sharedMaterial.SetInt("_DstBlend",1);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.ReverseSubtract);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.One);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.One);
 				}
 
 				if(BlendMode == 5){
-					renderer.sharedMaterial.SetInt("_BlendOp",4);
-					renderer.sharedMaterial.SetInt("_SrcBlend",10);
-					renderer.sharedMaterial.SetInt("_DstBlend",10);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Max);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
 				}
 
 				if(BlendMode == 6){
-					renderer.sharedMaterial.SetInt("_BlendOp",0);
-					renderer.sharedMaterial.SetInt("_SrcBlend",2);
-					renderer.sharedMaterial.SetInt("_DstBlend",10);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Add);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.DstColor);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
 				}
 
 				if(BlendMode == 7){
-					renderer.sharedMaterial.SetInt("_BlendOp",0);
-					renderer.sharedMaterial.SetInt("_SrcBlend",4);
-					renderer.sharedMaterial.SetInt("_DstBlend",1);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.Add);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.OneMinusDstColor);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.One);
 				}
 
 				if(BlendMode == 8){
-					renderer.sharedMaterial.SetInt("_BlendOp",2);
-					renderer.sharedMaterial.SetInt("_SrcBlend",7);
-					renderer.sharedMaterial.SetInt("_DstBlend",2);
+					renderer.sharedMaterial.SetInt("_BlendOp",(int)UnityEngine.Rendering.BlendOp.ReverseSubtract);
+					renderer.sharedMaterial.SetInt("_SrcBlend",(int)UnityEngine.Rendering.BlendMode.DstAlpha);
+					renderer.sharedMaterial.SetInt("_DstBlend",(int)UnityEngine.Rendering.BlendMode.DstColor);
 				}
 	
 				renderer.sharedMaterial.SetColor("_ColorX",_ColorX);
