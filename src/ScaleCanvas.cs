@@ -12,12 +12,12 @@ public class ScaleCanvas : MonoBehaviour
 
     private void Awake()
     {
-        GameObject gameObject = GameObject.Find("Main Camera");
-        if (gameObject == null)
+        GameObject cameraObject = GameObject.Find("Main Camera");
+        if (cameraObject == null)
         {
-            gameObject = GameObject.Find("Camera");
+            cameraObject = GameObject.Find("Camera");
         }
-        this.mainCamera = gameObject.GetComponent<Camera>();
+        this.mainCamera = cameraObject.GetComponent<Camera>();
         this.HandleCanvasScalers();
         if (Debug.isDebugBuild)
         {
@@ -34,8 +34,8 @@ public class ScaleCanvas : MonoBehaviour
             return;
         }
         // FindObjectsOfTypeAll also returns inactive scalers, so hidden canvases get scaled too.
-        CanvasScaler[] array = Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)) as CanvasScaler[];
-        foreach (CanvasScaler canvasScaler in array)
+        CanvasScaler[] scalers = Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)) as CanvasScaler[];
+        foreach (CanvasScaler canvasScaler in scalers)
         {
             if (!(canvasScaler.tag == "Map"))
             {
