@@ -37,11 +37,11 @@ public class ScaleCanvas : MonoBehaviour
         CanvasScaler[] scalers = Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)) as CanvasScaler[];
         foreach (CanvasScaler canvasScaler in scalers)
         {
-            if (!(canvasScaler.tag == "Map"))
+            if (canvasScaler.tag != "Map")
             {
                 // Only a direct parent named ControlMapper exempts a scaler; root canvases are
                 // scaled.
-                if (!(canvasScaler.transform.parent != null) || !(canvasScaler.transform.parent.name == "ControlMapper"))
+                if (canvasScaler.transform.parent == null || canvasScaler.transform.parent.name != "ControlMapper")
                 {
                     // Widest first, first match wins: 21:9 (about 2.33) gives 1600x900, 16:9
                     // (about 1.78) gives 1280x720.
