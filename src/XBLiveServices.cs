@@ -239,61 +239,61 @@ public class XBLiveServices : MonoBehaviour
         int value = 0;
         switch (id)
         {
-            case 0:
+            case Stats.STAT_ALL_KILLS:
                 value = m_nAllKills;
                 break;
-            case 1:
+            case Stats.STAT_SCENARIOS_CLEARED:
                 value = m_nScenariosCleared;
                 break;
-            case 2:
+            case Stats.STAT_SCENARIOS_FAILED:
                 value = m_nScenariosFailed;
                 break;
-            case 3:
+            case Stats.STAT_ZOMBIE_KILLS:
                 value = m_nZombieKills;
                 break;
-            case 4:
+            case Stats.STAT_BRUTE_KILLS:
                 value = m_nBruteKills;
                 break;
-            case 7:
+            case Stats.STAT_TOTAL_FIRE:
                 value = m_nTotalFire;
                 break;
-            case 8:
+            case Stats.STAT_TOTAL_FIRE_HIT:
                 value = m_nTotalFireHit;
                 break;
-            case 9:
+            case Stats.STAT_TOTAL_FIRE_MISS:
                 value = m_nTotalFireMiss;
                 break;
-            case 10:
+            case Stats.STAT_HEAL_USED:
                 value = m_nHealUsed;
                 break;
-            case 11:
+            case Stats.STAT_PUZZLE_USED:
                 value = m_nPuzzleUsed;
                 break;
-            case 12:
+            case Stats.STAT_TOTAL_DEATHS:
                 value = m_nTotalDeaths;
                 break;
-            case 13:
+            case Stats.STAT_TUTORIAL_CLEAR:
                 value = m_nTutorialClear;
                 break;
-            case 14:
+            case Stats.STAT_OUTBREAK_CLEAR:
                 value = m_nOutbreakClear;
                 break;
-            case 16:
+            case Stats.STAT_NORMAL_CLEARS:
                 value = m_nNormalClears;
                 break;
-            case 17:
+            case Stats.STAT_HARD_CLEARS:
                 value = m_nHardClears;
                 break;
-            case 29:
+            case Stats.STAT_NIGHTMARE_CLEARS:
                 value = m_nNightmareClears;
                 break;
-            case 18:
+            case Stats.STAT_BIOHAZARD_CLEARS:
                 value = m_nBiohazardClears;
                 break;
-            case 21:
+            case Stats.STAT_TOTAL_CRITICAL:
                 value = m_nTotalCritical;
                 break;
-            case 24:
+            case Stats.STAT_MAX_WAVE:
                 value = m_nMaxWave;
                 break;
             default:
