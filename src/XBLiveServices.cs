@@ -124,25 +124,25 @@ public class XBLiveServices : MonoBehaviour
     /// Entries are listed in display order, not by id.
     /// </summary>
     public Stat_t[] m_Stats = new Stat_t[] {
-        new Stat_t(1, "已通关场景", "通关的非教程场景。"),
-        new Stat_t(2, "失败场景", "非教程场景的失败数。"),
-        new Stat_t(12, "死亡", "玩家死亡次数。"),
-        new Stat_t(0, "总击杀", "击杀敌人的总数量。"),
-        new Stat_t(3, "击杀丧尸", "击杀普通丧尸的数量。"),
-        new Stat_t(4, "残暴丧尸击杀", "击杀残暴种的数量。"),
-        new Stat_t(7, "总攻击", "近战和远战的攻击。"),
-        new Stat_t(8, "命中数", "攻击命中敌人的总数。"),
-        new Stat_t(9, "未命中", "攻击未命中敌人的总数。"),
-        new Stat_t(21, "暴击", "对敌人造成的暴击。"),
-        new Stat_t(10, "治疗", "使用的治疗物品。"),
-        new Stat_t(11, "解开谜题", "任意类别谜题的解开数量。"),
-        new Stat_t(13, "教程通关", "教程场景的通关。"),
-        new Stat_t(14, "爆发通关", "爆发场景的通关。"),
-        new Stat_t(16, "普通通关", "普通难度通关非教程场景。"),
-        new Stat_t(17, "困难通关", "困难难度通关非教程场景。"),
-        new Stat_t(18, "生化危机通关", "生化危机难度通关非教程场景。"),
-        new Stat_t(29, "梦魇通关", "梦魇难度通关非教程场景。"),
-        new Stat_t(24, "屠杀最多波数", "屠杀中任意地图撑过的最多敌人波数。")
+        new Stat_t(Stats.STAT_SCENARIOS_CLEARED, "已通关场景", "通关的非教程场景。"),
+        new Stat_t(Stats.STAT_SCENARIOS_FAILED, "失败场景", "非教程场景的失败数。"),
+        new Stat_t(Stats.STAT_TOTAL_DEATHS, "死亡", "玩家死亡次数。"),
+        new Stat_t(Stats.STAT_ALL_KILLS, "总击杀", "击杀敌人的总数量。"),
+        new Stat_t(Stats.STAT_ZOMBIE_KILLS, "击杀丧尸", "击杀普通丧尸的数量。"),
+        new Stat_t(Stats.STAT_BRUTE_KILLS, "残暴丧尸击杀", "击杀残暴种的数量。"),
+        new Stat_t(Stats.STAT_TOTAL_FIRE, "总攻击", "近战和远战的攻击。"),
+        new Stat_t(Stats.STAT_TOTAL_FIRE_HIT, "命中数", "攻击命中敌人的总数。"),
+        new Stat_t(Stats.STAT_TOTAL_FIRE_MISS, "未命中", "攻击未命中敌人的总数。"),
+        new Stat_t(Stats.STAT_TOTAL_CRITICAL, "暴击", "对敌人造成的暴击。"),
+        new Stat_t(Stats.STAT_HEAL_USED, "治疗", "使用的治疗物品。"),
+        new Stat_t(Stats.STAT_PUZZLE_USED, "解开谜题", "任意类别谜题的解开数量。"),
+        new Stat_t(Stats.STAT_TUTORIAL_CLEAR, "教程通关", "教程场景的通关。"),
+        new Stat_t(Stats.STAT_OUTBREAK_CLEAR, "爆发通关", "爆发场景的通关。"),
+        new Stat_t(Stats.STAT_NORMAL_CLEARS, "普通通关", "普通难度通关非教程场景。"),
+        new Stat_t(Stats.STAT_HARD_CLEARS, "困难通关", "困难难度通关非教程场景。"),
+        new Stat_t(Stats.STAT_BIOHAZARD_CLEARS, "生化危机通关", "生化危机难度通关非教程场景。"),
+        new Stat_t(Stats.STAT_NIGHTMARE_CLEARS, "梦魇通关", "梦魇难度通关非教程场景。"),
+        new Stat_t(Stats.STAT_MAX_WAVE, "屠杀最多波数", "屠杀中任意地图撑过的最多敌人波数。")
     };
 
     /// <summary>
