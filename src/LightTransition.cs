@@ -8,7 +8,7 @@ public class LightTransition : MonoBehaviour {
 
 	GameManager gameManager;
 	public int type;
-    private Light l;
+    private Light lightSource;
     public Color[] LerpTab;
     private int looper = 0;
 	public int photonOwner = -1;
@@ -17,8 +17,8 @@ public class LightTransition : MonoBehaviour {
 
     void Start () {
 		gameManager = FindObjectOfType<GameManager> ();
-        l = GetComponent<Light>();
-		l.intensity = 0.8f;
+        lightSource = GetComponent<Light>();
+		lightSource.intensity = 0.8f;
 	}
 	
 	
@@ -27,32 +27,32 @@ public class LightTransition : MonoBehaviour {
         // A single entry is a fixed colour, so there is no fade and no player lookup.
         if(LerpTab.Length == 1)
         {
-            if(l.color != LerpTab[0])
+            if(lightSource.color != LerpTab[0])
             {
-                l.color = LerpTab[0];
+                lightSource.color = LerpTab[0];
             }
         }else
         {
             float LerpTime = Time.deltaTime * ColorTrans;
-            float LT_React = l.color.r;
-            float LT_Green = l.color.g;
-            float LT_Blue = l.color.b;
+            float LT_Red = lightSource.color.r;
+            float LT_Green = lightSource.color.g;
+            float LT_Blue = lightSource.color.b;
             // Each channel moves at most 0.3 per second and is clamped at the target, so black to
             // white takes about 3.3 s.
-            if (LT_React < LerpTab[looper].r)
+            if (LT_Red < LerpTab[looper].r)
             {
-                LT_React += Time.deltaTime* ColorTrans;
-                if(LT_React > LerpTab[looper].r)
+                LT_Red += Time.deltaTime* ColorTrans;
+                if(LT_Red > LerpTab[looper].r)
                 {
-                    LT_React = LerpTab[looper].r;
+                    LT_Red = LerpTab[looper].r;
                 }
             }else
-            if (LT_React > LerpTab[looper].r)
+            if (LT_Red > LerpTab[looper].r)
             {
-                LT_React -= Time.deltaTime * ColorTrans;
-                if (LT_React < LerpTab[looper].r)
+                LT_Red -= Time.deltaTime * ColorTrans;
+                if (LT_Red < LerpTab[looper].r)
                 {
-                    LT_React = LerpTab[looper].r;
+                    LT_Red = LerpTab[looper].r;
                 }
             }
             if (LT_Green < LerpTab[looper].g)
@@ -90,12 +90,12 @@ public class LightTransition : MonoBehaviour {
                 }
             }
             // Alpha is kept; only RGB fades.
-            l.color = new Color(LT_React,LT_Green,LT_Blue,l.color.a);
+            lightSource.color = new Color(LT_Red,LT_Green,LT_Blue,lightSource.color.a);
             if (type == 0)
             {
                 // Exact float equality holds because the clamps assign the target value itself.
                 // The index then wraps back to 0.
-                if (l.color.r == LerpTab[looper].r && l.color.b == LerpTab[looper].b && l.color.g == LerpTab[looper].g)
+                if (lightSource.color.r == LerpTab[looper].r && lightSource.color.b == LerpTab[looper].b && lightSource.color.g == LerpTab[looper].g)
                 {
                     looper++;
                     looper %= LerpTab.Length;
@@ -115,14 +115,14 @@ public class LightTransition : MonoBehaviour {
 							if (!first) break;
 
 							if (type == 1 && LerpTab.Length >= 5) {
-								l.color = LerpTab [4];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [4];
+								lightSource.intensity = 0.8f;
 							} else if (type == 2) {
-								l.color = LerpTab [1];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [1];
+								lightSource.intensity = 0.8f;
 							} else if (type == 3) {
-								l.color = LerpTab [1];
-								l.intensity = 0.8f;
+								lightSource.color = LerpTab [1];
+								lightSource.intensity = 0.8f;
 							}
 							break;
 						}
@@ -136,15 +136,15 @@ public class LightTransition : MonoBehaviour {
 						return;
 					// Poison overrides health. A ratio of 0.4 (40 of 100) gives entry 2; 0.75 and
 					// above gives entry 4.
-					int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
-					int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+					int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
+					int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
 
                     // With MaxHealth 0 the float division gives infinity or NaN instead of
                     // throwing. Every comparison then fails, so entry 4 is used.
                     float percent = (((float)health / (float)maxHealth));
-					int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+					int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
-					if (isP == 1) {
+					if (isPoisoned == 1) {
 						looper = 0;
 					} else if (percent < 0.3f) {
 						looper = 1;
@@ -162,7 +162,7 @@ public class LightTransition : MonoBehaviour {
 					if (LerpTab.Length < 2)
 						return;
 					// A value of 1 selects entry 0; any other value selects entry 1.
-					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+					int isDC = gameManager.GetPlayerProperty<int> (pNum, "dc");
 
 
 					if (isDC == 1) {
@@ -175,7 +175,7 @@ public class LightTransition : MonoBehaviour {
 					if (LerpTab == null) return;
 					if (LerpTab.Length < 2)
 						return;
-					int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+					int LT = gameManager.GetPlayerProperty<int> (pNum, "lt");
 
 
 					if (LT == 1) {

@@ -10,7 +10,7 @@ public class LineTransition : MonoBehaviour {
     public Color[] LerpTab;
 	public int type;
     private int looper = 0;
-    private LineRenderer l;
+    private LineRenderer line;
 	private GameObject laserDot;
 	private SpriteRenderer sr;
 	private Player player;
@@ -21,7 +21,7 @@ public class LineTransition : MonoBehaviour {
 
     void Start () {
 		gameManager = FindObjectOfType<GameManager> ();
-        l = GetComponent<LineRenderer>();
+        line = GetComponent<LineRenderer>();
 		laserDot = FindObject (gameObject, "LaserDot");
 		if (laserDot != null) {
 			sr = laserDot.GetComponent<SpriteRenderer> ();
@@ -47,44 +47,44 @@ public class LineTransition : MonoBehaviour {
 
     void Update () {
 		if (LerpTab == null || LerpTab.Length == 0) return;
-		if (l == null) return;
+		if (line == null) return;
         if(LerpTab.Length == 1)
         {
-            if(l.startColor != LerpTab[0])
+            if(line.startColor != LerpTab[0])
             {
                 // The entry's own alpha is ignored.
-                l.startColor = new Color(LerpTab[0].r,LerpTab[0].g,LerpTab[0].b,1);
+                line.startColor = new Color(LerpTab[0].r,LerpTab[0].g,LerpTab[0].b,1);
             }
 			return;
         }
 		// While the local main player's laser dot is active, the line copies the dot's colour and
 		// the fade pauses. looper keeps its value.
 		if (sr != null && laserDot != null && laserDot.GetActive () && player != null && player.player.mainPlayer) {
-			if (l.startColor != sr.color) {
-				l.startColor = sr.color;
+			if (line.startColor != sr.color) {
+				line.startColor = sr.color;
 			}
 			return;
 		}
         float LerpTime = Time.deltaTime * ColorTrans;
-        float LT_React = l.startColor.r;
-        float LT_Green = l.startColor.g;
-        float LT_Blue = l.startColor.b;
+        float LT_Red = line.startColor.r;
+        float LT_Green = line.startColor.g;
+        float LT_Blue = line.startColor.b;
         // Each channel moves up to 0.3 per second, clamped at the target, so 0 to 1 takes about
         // 3.3 s.
-        if (LT_React < LerpTab[looper].r)
+        if (LT_Red < LerpTab[looper].r)
         {
-            LT_React += Time.deltaTime* ColorTrans;
-            if(LT_React > LerpTab[looper].r)
+            LT_Red += Time.deltaTime* ColorTrans;
+            if(LT_Red > LerpTab[looper].r)
             {
-                LT_React = LerpTab[looper].r;
+                LT_Red = LerpTab[looper].r;
             }
         }else
-        if (LT_React > LerpTab[looper].r)
+        if (LT_Red > LerpTab[looper].r)
         {
-            LT_React -= Time.deltaTime * ColorTrans;
-            if (LT_React < LerpTab[looper].r)
+            LT_Red -= Time.deltaTime * ColorTrans;
+            if (LT_Red < LerpTab[looper].r)
             {
-                LT_React = LerpTab[looper].r;
+                LT_Red = LerpTab[looper].r;
             }
         }
         if (LT_Green < LerpTab[looper].g)
@@ -122,12 +122,12 @@ public class LineTransition : MonoBehaviour {
             }
         }
         // Only startColor changes; the end colour stays as set on the renderer.
-        l.startColor = new Color(LT_React,LT_Green,LT_Blue,0.8f);
+        line.startColor = new Color(LT_Red,LT_Green,LT_Blue,0.8f);
 
         if (type == 0)
         {
             // Exact comparison works because the clamps copy the target value.
-            if (l.startColor.r == LerpTab[looper].r && l.startColor.b == LerpTab[looper].b && l.startColor.g == LerpTab[looper].g)
+            if (line.startColor.r == LerpTab[looper].r && line.startColor.b == LerpTab[looper].b && line.startColor.g == LerpTab[looper].g)
             {
                 looper++;
                 looper %= LerpTab.Length;
@@ -146,11 +146,11 @@ public class LineTransition : MonoBehaviour {
 						if (!first) break;
 
 						if (type == 1 && LerpTab.Length >= 5) {
-							l.startColor = LerpTab [4];
+							line.startColor = LerpTab [4];
 						} else if (type == 2) {
-							l.startColor = LerpTab [1];
+							line.startColor = LerpTab [1];
 						} else if (type == 3) {
-							l.startColor = LerpTab [1];
+							line.startColor = LerpTab [1];
 						}
 						break;
 					}
@@ -166,13 +166,13 @@ public class LineTransition : MonoBehaviour {
 					return;
 				// Poison overrides health; 0.4 gives entry 2. If MaxHealth is 0, the NaN or
 				// infinity result falls through to entry 4.
-				int health = (int)gameManager.GetPlayerProperty<int> (pNum, "Health");
-				int maxHealth = (int)gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+				int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
+				int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
 
                 float percent = (((float)health / (float)maxHealth));
-				int isP = (int)gameManager.GetPlayerProperty<int> (pNum, "Poison");
+				int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
 
-				if (isP == 1) {
+				if (isPoisoned == 1) {
 					looper = 0;
 				} else if (percent < 0.3f) {
 					looper = 1;
@@ -190,7 +190,7 @@ public class LineTransition : MonoBehaviour {
 					if (LerpTab.Length < 2)
 						return;
 					// A value of 1 selects entry 0; anything else selects entry 1.
-					int isDC = (int)gameManager.GetPlayerProperty<int> (pNum, "dc");
+					int isDC = gameManager.GetPlayerProperty<int> (pNum, "dc");
 
 
 					if (isDC == 1) {
@@ -203,7 +203,7 @@ public class LineTransition : MonoBehaviour {
 						if (LerpTab == null) return;
 						if (LerpTab.Length < 2)
 							return;
-						int LT = (int)gameManager.GetPlayerProperty<int> (pNum, "lt");
+						int LT = gameManager.GetPlayerProperty<int> (pNum, "lt");
 
 
 						if (LT == 1) {

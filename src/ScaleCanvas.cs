@@ -12,12 +12,12 @@ public class ScaleCanvas : MonoBehaviour
 
     private void Awake()
     {
-        GameObject gameObject = GameObject.Find("Main Camera");
-        if (gameObject == null)
+        GameObject cameraObject = GameObject.Find("Main Camera");
+        if (cameraObject == null)
         {
-            gameObject = GameObject.Find("Camera");
+            cameraObject = GameObject.Find("Camera");
         }
-        this.mainCamera = gameObject.GetComponent<Camera>();
+        this.mainCamera = cameraObject.GetComponent<Camera>();
         this.HandleCanvasScalers();
         if (Debug.isDebugBuild)
         {
@@ -34,14 +34,14 @@ public class ScaleCanvas : MonoBehaviour
             return;
         }
         // FindObjectsOfTypeAll also returns inactive scalers, so hidden canvases get scaled too.
-        CanvasScaler[] array = Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)) as CanvasScaler[];
-        foreach (CanvasScaler canvasScaler in array)
+        CanvasScaler[] scalers = Resources.FindObjectsOfTypeAll(typeof(CanvasScaler)) as CanvasScaler[];
+        foreach (CanvasScaler canvasScaler in scalers)
         {
-            if (!(canvasScaler.tag == "Map"))
+            if (canvasScaler.tag != "Map")
             {
                 // Only a direct parent named ControlMapper exempts a scaler; root canvases are
                 // scaled.
-                if (!(canvasScaler.transform.parent != null) || !(canvasScaler.transform.parent.name == "ControlMapper"))
+                if (canvasScaler.transform.parent == null || canvasScaler.transform.parent.name != "ControlMapper")
                 {
                     // Widest first, first match wins: 21:9 (about 2.33) gives 1600x900, 16:9
                     // (about 1.78) gives 1280x720.
