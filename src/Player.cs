@@ -216,9 +216,9 @@ public class Player : Photon.MonoBehaviour
             {
                 heartbeatSource.mute = true;
             }
-            if (player.inventory.multiplayerState == 4 || player.inventory.multiplayerState == 3)
+            if (player.inventory.multiplayerState == SpriteState.WALKING || player.inventory.multiplayerState == SpriteState.RUNNING)
             {
-                SetLocalPlayerSprite(0);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             if (muzzleflashLight.enabled = true)
             {
