@@ -680,7 +680,7 @@ public class Player : Photon.MonoBehaviour
                                 botTargetEnemy = hits[i].gameObject;
                                 botState = BotState.BOT_ATTACK;
                                 // Sprite update
-                                SetLocalPlayerSprite((int)SpriteState.AIMING);
+                                SetLocalPlayerSprite(SpriteState.AIMING);
                                 // Set the lasersight to on
                                 ToggleLasersight(true);
                                 foundThreat = true;
@@ -692,7 +692,7 @@ public class Player : Photon.MonoBehaviour
                     {
                         botState = BotState.BOT_IDLE;
                         // Sprite update
-                        SetLocalPlayerSprite((int)SpriteState.IDLE);
+                        SetLocalPlayerSprite(SpriteState.IDLE);
                         // Set the lasersight to off
                         ToggleLasersight(false);
                     }
@@ -898,19 +898,19 @@ public class Player : Photon.MonoBehaviour
                 if (runBot)
                 {
                     trueForce += moveForce * 25000f * Time.deltaTime;
-                    SetLocalPlayerSprite((int)SpriteState.RUNNING);
+                    SetLocalPlayerSprite(SpriteState.RUNNING);
                     ToggleLasersight(false);
                 }
                 else
                 {
                     trueForce += moveForce * 22000f * Time.deltaTime;
-                    SetLocalPlayerSprite((int)SpriteState.WALKING);
+                    SetLocalPlayerSprite(SpriteState.WALKING);
                     ToggleLasersight(false);
                 }
             }
             else if (botState == BotState.BOT_FOLLOW && botCloseToPlayer)
             {
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
                 ToggleLasersight(false);
             }
         }
@@ -2284,7 +2284,7 @@ public class Player : Photon.MonoBehaviour
             aiming = true;
             if (muzzleFlashCooldown <= 0f)
             {
-                SetLocalPlayerSprite((int)SpriteState.AIMING);
+                SetLocalPlayerSprite(SpriteState.AIMING);
             }
             if (player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7 &&
                 !IsItAMeleeWeapon(player.inventory.items[player.inventory.equippedItem].name))
@@ -2323,7 +2323,7 @@ public class Player : Photon.MonoBehaviour
                 }
                 aimingLocation.eulerAngles = Vector3.zero;
                 SetAHAIcon(true);
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             aiming = false;
             aimLine.enabled = false;
@@ -2386,7 +2386,7 @@ public class Player : Photon.MonoBehaviour
         // Fire (with charging stuff)
         item.count--;
         SetPlayerProperty("Slot" + player.inventory.equippedItem + "Count", item.count);
-        SetLocalPlayerSprite((int)SpriteState.AIMING);
+        SetLocalPlayerSprite(SpriteState.AIMING);
         int damage = 0, clip = 1;
         float knockback = 3.25f;
         int difficulty = 0;
@@ -2968,7 +2968,7 @@ public class Player : Photon.MonoBehaviour
                 player.inventory.equippedItem = -1;
                 inventoryController.RemoveInventorySpace();
                 // sprites are iffy
-                SetLocalPlayerSprite((int)SpriteState.AIMING, true);
+                SetLocalPlayerSprite(SpriteState.AIMING, true);
             }
             else
             {
@@ -3150,7 +3150,7 @@ public class Player : Photon.MonoBehaviour
             if (playerWalkObject.GetActive() || playerRunObject.GetActive())
             {
                 // end the animation(s)
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             return;
         }
@@ -3990,7 +3990,7 @@ public class Player : Photon.MonoBehaviour
         }
         int character = player.character;
         int weapon = -1;
-        if (state != (int)SpriteState.WALKING && state != (int)SpriteState.RUNNING && state != (int)SpriteState.IDLE)
+        if (state != SpriteState.WALKING && state != SpriteState.RUNNING && state != SpriteState.IDLE)
         {
             if (isBot)
             {
@@ -4007,7 +4007,7 @@ public class Player : Photon.MonoBehaviour
             {
                 weapon = player.inventory.items[player.inventory.equippedItem].name;
             }
-            else if (state == (int)SpriteState.AIMING || state == (int)SpriteState.FIRING)
+            else if (state == SpriteState.AIMING || state == SpriteState.FIRING)
             {
                 weapon = 33; // "Bare" hands (can't aim though)
             }
@@ -4020,8 +4020,8 @@ public class Player : Photon.MonoBehaviour
     void SetPlayerSprite(int character, int weapon, int state)
     {
         // rely on networking because other players will use the same local player for playeranimationswapper
-        if (weapon == player.inventory.multiplayerWeapon && state != (int)SpriteState.WALKING && 
-            state != (int)SpriteState.RUNNING && state != (int)SpriteState.IDLE)
+        if (weapon == player.inventory.multiplayerWeapon && state != SpriteState.WALKING && 
+            state != SpriteState.RUNNING && state != SpriteState.IDLE)
         {
             return;
         }
@@ -4029,14 +4029,14 @@ public class Player : Photon.MonoBehaviour
         player.inventory.multiplayerWeapon = weapon;
 
         // if the player is running or walking, skip the rest of the conditional
-        if (state == (int)SpriteState.WALKING)
+        if (state == SpriteState.WALKING)
         {
             playerWalkObject.SetActive(true);
             playerRunObject.SetActive(false);
             playerSpriteObject.SetActive(false);
             return; // skip rest of function
         }
-        else if (state == (int)SpriteState.RUNNING)
+        else if (state == SpriteState.RUNNING)
         {
             playerRunObject.SetActive(true);
             playerWalkObject.SetActive(false);
