@@ -197,9 +197,9 @@ public class Player : Photon.MonoBehaviour
     float botFireCooldown = 0.55f;
     int botClip = 15;
     int botMaxClip = 15;
-    int botReloadSFX = 7;
+    int botReloadSFX = (int)SOUND.RELOADHANDGUN;
     float botWeaponKnockback = 3.25f;
-    int botWeaponFireSFX = 2;
+    int botWeaponFireSFX = (int)SOUND.HANDGUN;
 
     // Mischellaneous
     private int meleeAttacks = 2;
@@ -413,122 +413,122 @@ public class Player : Photon.MonoBehaviour
             case 1:
                 botMaxClip = 15;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 7;
+                botReloadSFX = (int)SOUND.RELOADHANDGUN;
                 botClip = 15;
                 botDamage = 15;
                 botFireCooldown = 0.55f;
                 botWeaponKnockback = 26.0f;
-                botWeaponFireSFX = 2;
+                botWeaponFireSFX = (int)SOUND.HANDGUN;
                 break;
             // high-capacity pistol
             case 28:
                 botMaxClip = 9;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 9;
                 botDamage = 20;
                 botFireCooldown = 0.7f;
                 botWeaponKnockback = 28.0f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // smg
             case 31:
                 botMaxClip = 23;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 23;
                 botDamage = 8;
                 botFireCooldown = 0.2f;
                 botWeaponKnockback = 19.6f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // burst pistol
             case 32:
                 botMaxClip = 13;
                 botReloadCooldown = 3.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 13;
                 botDamage = 40;
                 botFireCooldown = 1.5f;
                 botWeaponKnockback = 42.0f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // shotgun
             case 8:
                 botMaxClip = 8;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 10;
+                botReloadSFX = (int)SOUND.RELOADSHOTGUN;
                 botClip = 8;
                 botDamage = 15;
                 botFireCooldown = 1f;
                 botWeaponKnockback = 190f;
-                botWeaponFireSFX = 5;
+                botWeaponFireSFX = (int)SOUND.SHOTGUN;
                 break;
             // tactical shotgun
             case 34:
                 botMaxClip = 5;
                 botReloadCooldown = 2f;
-                botReloadSFX = 10;
+                botReloadSFX = (int)SOUND.RELOADSHOTGUN;
                 botClip = 5;
                 botDamage = 20;
                 botFireCooldown = 1.1f;
                 botWeaponKnockback = 52.5f;
-                botWeaponFireSFX = 5;
+                botWeaponFireSFX = (int)SOUND.SHOTGUN;
                 break;
             // magnum
             case 11:
                 botMaxClip = 6;
                 botReloadCooldown = 3f;
-                botReloadSFX = 9;
+                botReloadSFX = (int)SOUND.RELOADMAGNUM;
                 botClip = 6;
                 botDamage = 50;
                 botFireCooldown = 1.3f;
                 botWeaponKnockback = 32.0f;
-                botWeaponFireSFX = 4;
+                botWeaponFireSFX = (int)SOUND.MAGNUM;
                 break;
             // assault rifle
             case 15:
                 botMaxClip = 20;
                 botReloadCooldown = 3f;
-                botReloadSFX = 11;
+                botReloadSFX = (int)SOUND.RELOADAR;
                 botClip = 20;
                 botDamage = 5;
                 botFireCooldown = 0.1f;
                 botWeaponKnockback = 3.9f;
-                botWeaponFireSFX = 6;
+                botWeaponFireSFX = (int)SOUND.AR;
                 break;
             // smoothbore rifle
             case 35:
                 botMaxClip = 7;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 11;
+                botReloadSFX = (int)SOUND.RELOADAR;
                 botClip = 7;
                 botDamage = 20;
                 botFireCooldown = 0.5f;
                 botWeaponKnockback = 24f;
-                botWeaponFireSFX = 6;
+                botWeaponFireSFX = (int)SOUND.AR;
                 break;
             // frag grenades
             case 36:
                 botMaxClip = 6;
                 botReloadCooldown = 3f;
-                botReloadSFX = 21;
+                botReloadSFX = (int)SOUND.RELOADGRENADE;
                 botClip = 6;
                 botDamage = 100;
                 botFireCooldown = 1f;
                 botWeaponKnockback = 4f;
-                botWeaponFireSFX = 20;
+                botWeaponFireSFX = (int)SOUND.GRENADEFIRE;
                 break;
             // sticky grenades
             case 37:
                 botMaxClip = 6;
                 botReloadCooldown = 4f;
-                botReloadSFX = 21;
+                botReloadSFX = (int)SOUND.RELOADGRENADE;
                 botClip = 6;
                 botDamage = 120;
                 botFireCooldown = 1.5f;
                 botWeaponKnockback = 4f;
-                botWeaponFireSFX = 20;
+                botWeaponFireSFX = (int)SOUND.GRENADEFIRE;
                 break;
             default:
                 break;
