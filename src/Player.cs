@@ -2912,7 +2912,7 @@ public class Player : Photon.MonoBehaviour
         }
 
         // melee weapon handle
-        bool hasEquipment = player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7 ? true : false;
+        bool hasEquipment = player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7;
         InventoryItem equipped = null;
         float cooldown = 1.2f;
         int sfx = (int)SOUND.PUNCH;
