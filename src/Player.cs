@@ -1936,7 +1936,7 @@ public class Player : Photon.MonoBehaviour
 
         // Apply damage
         CharacterHealth health = hit.GetComponent<CharacterHealth>();
-        health.Damage((float)damage, point, transform.forward * (150f + knockbackBoost), 0f,
+        health.Damage(damage, point, transform.forward * (150f + knockbackBoost), 0f,
                                                           this.gameObject, hit.gameObject, (rbcc.outbreakAim == 2));
         OB3DHitReaction hitBody = hit.GetComponentInChildren<OB3DHitReaction>();
         if (hitBody != null && damage > 0)
@@ -3734,7 +3734,7 @@ public class Player : Photon.MonoBehaviour
         poisonResistanceBonus += gameManager.xpSystem.playerTraits.poisonResistanceBonus[gameManager.gameCharacter];
         if (damageResistanceBonus != 0)
         {
-            damage -= (int)(damageResistanceBonus * (float)damage);
+            damage -= (int)(damageResistanceBonus * damage);
         }
 
         // Offline easy game damage is halved
