@@ -2254,12 +2254,12 @@ public class Player : Photon.MonoBehaviour
                 spinTimer = 0f;
 
                 // Auto-aim at the closest visible enemy
-                Vector3 randomHit = GetClosestEnemy();
-                if (randomHit != Vector3.zero)
+                Vector3 closestEnemy = GetClosestEnemy();
+                if (closestEnemy != Vector3.zero)
                 {
                     if (!gameManager.rwPlayer.GetButtonDown("ManAim"))
                     {
-                        Vector3 dir = randomHit - this.transform.position;
+                        Vector3 dir = closestEnemy - this.transform.position;
                         float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
                         aimingLocation = Quaternion.AngleAxis(angle, Vector3.forward);
                     }
