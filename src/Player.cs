@@ -1595,13 +1595,13 @@ public class Player : Photon.MonoBehaviour
         Collider[] hits = Physics.OverlapSphere(localStart, 2f, overlapLayers);
         if (hits != null)
         {
-            List<Collider> trumpHits = new List<Collider>(hits);
-            trumpHits = trumpHits
+            List<Collider> closeRangeHits = new List<Collider>(hits);
+            closeRangeHits = closeRangeHits
             .OrderBy(x => Vector3.Distance(transform.position, x.transform.position))
             .ToList();
             for (int i = 0; i < 2; i++) // 2 passes, first one for blockable layers, second one for enemies
             {
-                for (int j = 0; j < trumpHits.Count(); j++)
+                for (int j = 0; j < closeRangeHits.Count(); j++)
                 {
                     if (enemyCounter >= clip) // we hit the target cap
                     {
@@ -1611,32 +1611,32 @@ public class Player : Photon.MonoBehaviour
                     {
                         break;
                     }
-                    if ((i == 1 && trumpHits[j].tag != "Zombie")  // this is a zombie/enemy layer pass so check that
-                        || (i == 0 && trumpHits[j].tag != "嘣")) // this is a blockable layer pass so check that
+                    if ((i == 1 && closeRangeHits[j].tag != "Zombie")  // this is a zombie/enemy layer pass so check that
+                        || (i == 0 && closeRangeHits[j].tag != "嘣")) // this is a blockable layer pass so check that
                     {
                         continue;
                     }
                     if (rbcc.outbreakAim == 0)
                     {
-                        if (!pointBlankShot.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShot.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
                     }
                     else if (rbcc.outbreakAim == 1)
                     {
-                        if (trumpHits[j].gameObject.name.Contains("Reptile"))
+                        if (closeRangeHits[j].gameObject.name.Contains("Reptile"))
                         {
                             continue;
                         }
-                        if (!pointBlankShotUp.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShotUp.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
                     }
                     else if (rbcc.outbreakAim == 2)
                     {
-                        if (!pointBlankShotDown.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShotDown.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
@@ -1646,24 +1646,24 @@ public class Player : Photon.MonoBehaviour
                         continue;
                     }
 
-                    int enemyPhotonID = trumpHits[j].gameObject.GetPhotonView().viewID;
+                    int enemyPhotonID = closeRangeHits[j].gameObject.GetPhotonView().viewID;
                     if (playerHitList.Contains(enemyPhotonID))
                     {
                         continue;
                     }
-                    if (Physics.Linecast(localStart, trumpHits[j].gameObject.transform.position + new Vector3(0f, 1f, 0f), wallLayer))
+                    if (Physics.Linecast(localStart, closeRangeHits[j].gameObject.transform.position + new Vector3(0f, 1f, 0f), wallLayer))
                     {
                         continue;
                     }
-                    if (i == 0 && trumpHits[j].gameObject.tag == "嘣") // blockable layer (for zombies to block shots)
+                    if (i == 0 && closeRangeHits[j].gameObject.tag == "嘣") // blockable layer (for zombies to block shots)
                     {
-                        ProcessExplosiveBarrel(trumpHits[j]);
+                        ProcessExplosiveBarrel(closeRangeHits[j]);
                         playerHitList.Add(enemyPhotonID);
                         blockableCounter++; // only drop the hits once
                     }
-                    else if (i == 1 && trumpHits[j].gameObject.tag == "Zombie") // or enemy
+                    else if (i == 1 && closeRangeHits[j].gameObject.tag == "Zombie") // or enemy
                     {
-                        impact = FireWeaponLogicHit(impact, trumpHits[j].gameObject, Vector3.zero, damage,
+                        impact = FireWeaponLogicHit(impact, closeRangeHits[j].gameObject, Vector3.zero, damage,
                                                     chance <= difficulty + critRoll, true);
                         playerHitList.Add(enemyPhotonID);
                         enemyCounter++;
