@@ -1701,8 +1701,7 @@ public class Player : Photon.MonoBehaviour
                     {
                         continue;
                     }
-                    Bounds animationBounds = longRangeShot.bounds;
-                    if (!animationBounds.Intersects(specificHits[j].collider.bounds))
+                    if (!longRangeShot.bounds.Intersects(specificHits[j].collider.bounds))
                     {
                         continue;
                     }
