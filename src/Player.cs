@@ -1480,83 +1480,83 @@ public class Player : Photon.MonoBehaviour
         }
 
         // Set firearm stats
-        int damage = 0, clip = 1, difficulty = 0;
+        int damage = 0, clip = 1, criticalChance = 0;
         if (item.name == 1)
         {
             damage = 100;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 50;
+            criticalChance = 50;
         }
         else if (item.name == 28)
         {
             damage = 135;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 31)
         {
             damage = 65;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 32)
         {
             damage = 110;
             damage += (int)(damage * handgunDmgBonus);
             clip = 2;
-            difficulty = 10;
+            criticalChance = 10;
         }
         else if (item.name == 8)
         {
             damage = 400;
             damage += (int)(damage * shotgunDmgBonus);
             clip = 2;
-            difficulty = 30;
+            criticalChance = 30;
         }
         else if (item.name == 34)
         {
             damage = 60;
             damage += (int)(damage * shotgunDmgBonus);
             clip = 3;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 11)
         {
             damage = 500;
             damage += (int)(damage * magnumDmgBonus);
             clip = 3;
-            difficulty = 1000;
+            criticalChance = 1000;
         }
         else if (item.name == 15)
         {
             damage = 150;
             damage += (int)(damage * assaultRifleDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 35)
         {
             damage = 200;
             damage += (int)(damage * assaultRifleDmgBonus);
             clip = 2;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 36)
         {
             damage = 325;
             damage += (int)(damage * grenadeLauncherDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 37)
         {
             damage = 600;
             damage += (int)(damage * grenadeLauncherDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         damage += (int)(damage * firearmDmgBonus);
         if (gameManager.gameDifficulty == 3)
@@ -1565,7 +1565,7 @@ public class Player : Photon.MonoBehaviour
         }
         int critRoll = (int)(criticalHitBonus * 1000);
         int chance = UnityEngine.Random.Range(0, 1000);
-        if (chance <= difficulty + critRoll)
+        if (chance <= criticalChance + critRoll)
         {
             damage *= 2;
         }
@@ -1664,7 +1664,7 @@ public class Player : Photon.MonoBehaviour
                     else if (i == 1 && closeRangeHits[j].gameObject.tag == "Zombie") // or enemy
                     {
                         impact = FireWeaponLogicHit(impact, closeRangeHits[j].gameObject, Vector3.zero, damage,
-                                                    chance <= difficulty + critRoll, true);
+                                                    chance <= criticalChance + critRoll, true);
                         playerHitList.Add(enemyPhotonID);
                         enemyCounter++;
                     }
@@ -1729,7 +1729,7 @@ public class Player : Photon.MonoBehaviour
                         if (specificHits[j].collider.gameObject.tag == "Zombie")
                         {
                             impact = FireWeaponLogicHit(impact, specificHits[j].collider.gameObject, specificHits[j].point, damage,
-                                                        chance <= difficulty + critRoll, false);
+                                                        chance <= criticalChance + critRoll, false);
                             playerHitList.Add(enemyPhotonID);
                             enemyCounter++;
                         }
@@ -2388,14 +2388,14 @@ public class Player : Photon.MonoBehaviour
         SetLocalPlayerSprite(SpriteState.AIMING);
         int damage = 0, clip = 1;
         float knockback = 3.25f;
-        int difficulty = 0;
+        int criticalChance = 0;
         if (item.name == 1)
         {
             damage = 100;
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.HANDGUN });
             fireCooldown = 0.55f;
             clip = 1;
-            difficulty = 50;
+            criticalChance = 50;
         }
         else if (item.name == 28)
         {
@@ -2403,7 +2403,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 0.7f;
             clip = 1;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 31)
         {
@@ -2411,7 +2411,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 0.2f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 32)
         {
@@ -2419,7 +2419,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 1.5f;
             clip = 2;
-            difficulty = 10;
+            criticalChance = 10;
         }
         else if (item.name == 8)
         {
@@ -2428,7 +2428,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1f;
             knockback = 19f;
             clip = 2;
-            difficulty = 30;
+            criticalChance = 30;
         }
         else if (item.name == 34)
         {
@@ -2437,7 +2437,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.1f;
             knockback = 5.25f;
             clip = 3;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 11)
         {
@@ -2446,7 +2446,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.3f;
             knockback = 8f;
             clip = 3;
-            difficulty = 1000;
+            criticalChance = 1000;
         }
         else if (item.name == 15)
         {
@@ -2455,7 +2455,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 0.1f;
             knockback = 1.3f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 35)
         {
@@ -2464,7 +2464,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 0.5f;
             knockback = 4f;
             clip = 2;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 36)
         {
@@ -2474,7 +2474,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1f;
             knockback = 4f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 37)
         {
@@ -2484,7 +2484,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.5f;
             knockback = 4f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         knockback *= 30f;
 
@@ -2549,7 +2549,7 @@ public class Player : Photon.MonoBehaviour
                     int hitDamage = damage;
                     float hitKnockback = knockback;
                     bool critical = false;
-                    if (critical = DidCritical(difficulty))
+                    if (critical = DidCritical(criticalChance))
                     {
                         Debug.Log("Critical Hit!");
                         hitDamage *= 2;
