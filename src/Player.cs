@@ -1563,9 +1563,9 @@ public class Player : Photon.MonoBehaviour
         {
             damage += damage / 5; // a 20% damage boost is better than point saving
         }
-        int critRoll = (int)(criticalHitBonus * 1000);
-        int chance = UnityEngine.Random.Range(0, 1000);
-        if (chance <= criticalChance + critRoll)
+        int criticalBonus = (int)(criticalHitBonus * 1000);
+        int criticalRoll = UnityEngine.Random.Range(0, 1000);
+        if (criticalRoll <= criticalChance + criticalBonus)
         {
             damage *= 2;
         }
@@ -1664,7 +1664,7 @@ public class Player : Photon.MonoBehaviour
                     else if (i == 1 && closeRangeHits[j].gameObject.tag == "Zombie") // or enemy
                     {
                         impact = FireWeaponLogicHit(impact, closeRangeHits[j].gameObject, Vector3.zero, damage,
-                                                    chance <= criticalChance + critRoll, true);
+                                                    criticalRoll <= criticalChance + criticalBonus, true);
                         playerHitList.Add(enemyPhotonID);
                         enemyCounter++;
                     }
@@ -1729,7 +1729,7 @@ public class Player : Photon.MonoBehaviour
                         if (specificHits[j].collider.gameObject.tag == "Zombie")
                         {
                             impact = FireWeaponLogicHit(impact, specificHits[j].collider.gameObject, specificHits[j].point, damage,
-                                                        chance <= criticalChance + critRoll, false);
+                                                        criticalRoll <= criticalChance + criticalBonus, false);
                             playerHitList.Add(enemyPhotonID);
                             enemyCounter++;
                         }
