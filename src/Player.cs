@@ -1809,8 +1809,8 @@ public class Player : Photon.MonoBehaviour
             Debug.Log("<color=red>HIT! - </color>" + gameObject.name);
         }
 
-        Vector3 ownr = transform.position + new Vector3(0f, 1.3f, 0f);
-        Vector3 hit3 = hit.transform.position + new Vector3(0f, 1.3f, 0f);
+        Vector3 shooterPosition = transform.position + new Vector3(0f, 1.3f, 0f);
+        Vector3 targetPosition = hit.transform.position + new Vector3(0f, 1.3f, 0f);
         InventoryItem item = player.inventory.items[player.inventory.equippedItem];
 
         // Shotgun damage and knockback fall off with distance, and it spawns two blood effects
@@ -1818,7 +1818,7 @@ public class Player : Photon.MonoBehaviour
         int hitResult = 1;
         if (item.name == 8)
         {
-            float distanceToBadGuy = Vector3.Distance(ownr, hit3);
+            float distanceToBadGuy = Vector3.Distance(shooterPosition, targetPosition);
             if (distanceToBadGuy > 4f)
             {
                 damage = 0;
