@@ -1815,7 +1815,7 @@ public class Player : Photon.MonoBehaviour
 
         // Shotgun damage and knockback fall off with distance, and it spawns two blood effects
         float knockbackBoost = 0f; // for crit
-        int hitResult = 1;
+        int bloodEffectCount = 1;
         if (item.name == 8)
         {
             float distanceToBadGuy = Vector3.Distance(shooterPosition, targetPosition);
@@ -1828,24 +1828,24 @@ public class Player : Photon.MonoBehaviour
             {
                 damage -= (damage / 2);
                 knockbackBoost = 50f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else if (distanceToBadGuy > 2f)
             {
                 damage -= (damage / 3);
                 knockbackBoost = 150f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else if (distanceToBadGuy > 1.2f)
             {
                 damage -= (damage / 4);
                 knockbackBoost = 300f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else
             {
                 knockbackBoost = 500f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
 
             if (rbcc.outbreakAim == 1)
@@ -1883,7 +1883,7 @@ public class Player : Photon.MonoBehaviour
         }
 
         // spawn the blood effects (twice for the shotgun)
-        for (int j = 0; j < hitResult; j++)
+        for (int j = 0; j < bloodEffectCount; j++)
         {
             // small random offset for the effect
             float localCorrectionx = UnityEngine.Random.Range(-0.2f, 0.2f);
