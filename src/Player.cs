@@ -2819,8 +2819,7 @@ public class Player : Photon.MonoBehaviour
         }
         else
         {
-            RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2)transform.position, (Vector2)force, range, layerMask);
-            return hits;
+            return Physics2D.RaycastAll((Vector2)transform.position, (Vector2)force, range, layerMask);
         }
     }
 
