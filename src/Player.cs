@@ -3361,18 +3361,18 @@ public class Player : Photon.MonoBehaviour
                 newItem.count += UnityEngine.Random.Range(0, 3);
             }
             int maxAmmo = gameManager.GetMaxCombinedAmmo(newItem.name);
-            int hasAmmo = 0;
+            int ammoSlot = 0;
             foreach (InventoryItem inventoryItem in player.inventory.items)
             {
                 if (inventoryItem.name == newItem.name && inventoryItem.count < maxAmmo)
                 {
                     break;
                 }
-                hasAmmo++;
+                ammoSlot++;
             }
 
             // Initial placement
-            if (hasAmmo >= player.inventory.inventorySize)
+            if (ammoSlot >= player.inventory.inventorySize)
             {
                 if (end >= player.inventory.inventorySize) // make sure this one wont overflow
                 {
@@ -3382,7 +3382,7 @@ public class Player : Photon.MonoBehaviour
             else
             {
                 int remaining = 0;
-                CombineAmmo(player.inventory.items[hasAmmo], hasAmmo, newItem, out remaining);
+                CombineAmmo(player.inventory.items[ammoSlot], ammoSlot, newItem, out remaining);
                 if (end < player.inventory.inventorySize && remaining > 0) // still use up rest of actual slot
                 {
                     player.inventory.items[end] = new InventoryItem(newItem.name, remaining);
