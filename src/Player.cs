@@ -3597,23 +3597,23 @@ public class Player : Photon.MonoBehaviour
         else
         {
             Debug.Log("<color=purple>Healing online and giving a boost based on players!</color>");
-            int offlineHack = 10;
+            int boostDivisor = 10;
             if (PhotonNetwork.playerList.Length == 2)
             {
-				offlineHack = 3;
+				boostDivisor = 3;
             }
             else if (PhotonNetwork.playerList.Length == 3)
             {
-                offlineHack = 5;
+                boostDivisor = 5;
             }
             if (gameManager.gameDifficulty == 0)
             {
-                health += health / offlineHack;
+                health += health / boostDivisor;
             }
             else if (gameManager.gameDifficulty == 1)
             {
-                offlineHack++;
-                health += health / offlineHack;
+                boostDivisor++;
+                health += health / boostDivisor;
             }
         }
 
