@@ -3886,12 +3886,12 @@ public class Player : Photon.MonoBehaviour
 
         for (int i = 0; i <= 8; i++)
         {
-            string key = "Slot" + i.ToString() + "Name";
-            string key2 = "Slot" + i.ToString() + "Count";
-            if (saved.ContainsKey(key) && saved.ContainsKey(key2))
+            string nameKey = "Slot" + i.ToString() + "Name";
+            string countKey = "Slot" + i.ToString() + "Count";
+            if (saved.ContainsKey(nameKey) && saved.ContainsKey(countKey))
             {
-                int item = (int)saved[key];
-                int amount = (int)saved[key2];
+                int item = (int)saved[nameKey];
+                int amount = (int)saved[countKey];
                 if (item == 0)
                 {
                     continue;
