@@ -4123,7 +4123,7 @@ public class Player : Photon.MonoBehaviour
         {
             while (true)
             {
-                float speedModifier = 0.8f;
+                float scanInterval = 0.8f;
                 int layerMask = 1 << LayerMask.NameToLayer("Objects");
                 Collider[] hits = Physics.OverlapSphere(this.transform.position, 1.0f, layerMask, QueryTriggerInteraction.Collide);
                 if (hits != null && hits.Length > 0)
@@ -4142,7 +4142,7 @@ public class Player : Photon.MonoBehaviour
                         }
                     }
                 }
-                yield return new WaitForSeconds(speedModifier);
+                yield return new WaitForSeconds(scanInterval);
             }
         }
     }
