@@ -154,7 +154,7 @@ public class Player : Photon.MonoBehaviour
         public const int BOT_FOLLOW = 1;
         public const int BOT_ATTACK = 2;
     }
-    public int botState = 0;
+    public int botState = BotState.BOT_IDLE;
     public float botWaypointTimer = 0;
     Vector2[] botWaypoints; // this are the bot's next waypoints until it reaches the player logic destination
     bool botWaypointLock = false;
