@@ -154,7 +154,7 @@ public class Player : Photon.MonoBehaviour
         public const int BOT_FOLLOW = 1;
         public const int BOT_ATTACK = 2;
     }
-    public int botState = 0;
+    public int botState = BotState.BOT_IDLE;
     public float botWaypointTimer = 0;
     Vector2[] botWaypoints; // this are the bot's next waypoints until it reaches the player logic destination
     bool botWaypointLock = false;
@@ -197,9 +197,9 @@ public class Player : Photon.MonoBehaviour
     float botFireCooldown = 0.55f;
     int botClip = 15;
     int botMaxClip = 15;
-    int botReloadSFX = 7;
+    int botReloadSFX = (int)SOUND.RELOADHANDGUN;
     float botWeaponKnockback = 3.25f;
-    int botWeaponFireSFX = 2;
+    int botWeaponFireSFX = (int)SOUND.HANDGUN;
 
     // Mischellaneous
     private int meleeAttacks = 2;
@@ -216,9 +216,9 @@ public class Player : Photon.MonoBehaviour
             {
                 heartbeatSource.mute = true;
             }
-            if (player.inventory.multiplayerState == 4 || player.inventory.multiplayerState == 3)
+            if (player.inventory.multiplayerState == SpriteState.WALKING || player.inventory.multiplayerState == SpriteState.RUNNING)
             {
-                SetLocalPlayerSprite(0);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             if (muzzleflashLight.enabled = true)
             {
@@ -413,122 +413,122 @@ public class Player : Photon.MonoBehaviour
             case 1:
                 botMaxClip = 15;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 7;
+                botReloadSFX = (int)SOUND.RELOADHANDGUN;
                 botClip = 15;
                 botDamage = 15;
                 botFireCooldown = 0.55f;
                 botWeaponKnockback = 26.0f;
-                botWeaponFireSFX = 2;
+                botWeaponFireSFX = (int)SOUND.HANDGUN;
                 break;
             // high-capacity pistol
             case 28:
                 botMaxClip = 9;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 9;
                 botDamage = 20;
                 botFireCooldown = 0.7f;
                 botWeaponKnockback = 28.0f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // smg
             case 31:
                 botMaxClip = 23;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 23;
                 botDamage = 8;
                 botFireCooldown = 0.2f;
                 botWeaponKnockback = 19.6f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // burst pistol
             case 32:
                 botMaxClip = 13;
                 botReloadCooldown = 3.5f;
-                botReloadSFX = 8;
+                botReloadSFX = (int)SOUND.RELOADPISTOL;
                 botClip = 13;
                 botDamage = 40;
                 botFireCooldown = 1.5f;
                 botWeaponKnockback = 42.0f;
-                botWeaponFireSFX = 3;
+                botWeaponFireSFX = (int)SOUND.PISTOL;
                 break;
             // shotgun
             case 8:
                 botMaxClip = 8;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 10;
+                botReloadSFX = (int)SOUND.RELOADSHOTGUN;
                 botClip = 8;
                 botDamage = 15;
                 botFireCooldown = 1f;
                 botWeaponKnockback = 190f;
-                botWeaponFireSFX = 5;
+                botWeaponFireSFX = (int)SOUND.SHOTGUN;
                 break;
             // tactical shotgun
             case 34:
                 botMaxClip = 5;
                 botReloadCooldown = 2f;
-                botReloadSFX = 10;
+                botReloadSFX = (int)SOUND.RELOADSHOTGUN;
                 botClip = 5;
                 botDamage = 20;
                 botFireCooldown = 1.1f;
                 botWeaponKnockback = 52.5f;
-                botWeaponFireSFX = 5;
+                botWeaponFireSFX = (int)SOUND.SHOTGUN;
                 break;
             // magnum
             case 11:
                 botMaxClip = 6;
                 botReloadCooldown = 3f;
-                botReloadSFX = 9;
+                botReloadSFX = (int)SOUND.RELOADMAGNUM;
                 botClip = 6;
                 botDamage = 50;
                 botFireCooldown = 1.3f;
                 botWeaponKnockback = 32.0f;
-                botWeaponFireSFX = 4;
+                botWeaponFireSFX = (int)SOUND.MAGNUM;
                 break;
             // assault rifle
             case 15:
                 botMaxClip = 20;
                 botReloadCooldown = 3f;
-                botReloadSFX = 11;
+                botReloadSFX = (int)SOUND.RELOADAR;
                 botClip = 20;
                 botDamage = 5;
                 botFireCooldown = 0.1f;
                 botWeaponKnockback = 3.9f;
-                botWeaponFireSFX = 6;
+                botWeaponFireSFX = (int)SOUND.AR;
                 break;
             // smoothbore rifle
             case 35:
                 botMaxClip = 7;
                 botReloadCooldown = 2.5f;
-                botReloadSFX = 11;
+                botReloadSFX = (int)SOUND.RELOADAR;
                 botClip = 7;
                 botDamage = 20;
                 botFireCooldown = 0.5f;
                 botWeaponKnockback = 24f;
-                botWeaponFireSFX = 6;
+                botWeaponFireSFX = (int)SOUND.AR;
                 break;
             // frag grenades
             case 36:
                 botMaxClip = 6;
                 botReloadCooldown = 3f;
-                botReloadSFX = 21;
+                botReloadSFX = (int)SOUND.RELOADGRENADE;
                 botClip = 6;
                 botDamage = 100;
                 botFireCooldown = 1f;
                 botWeaponKnockback = 4f;
-                botWeaponFireSFX = 20;
+                botWeaponFireSFX = (int)SOUND.GRENADEFIRE;
                 break;
             // sticky grenades
             case 37:
                 botMaxClip = 6;
                 botReloadCooldown = 4f;
-                botReloadSFX = 21;
+                botReloadSFX = (int)SOUND.RELOADGRENADE;
                 botClip = 6;
                 botDamage = 120;
                 botFireCooldown = 1.5f;
                 botWeaponKnockback = 4f;
-                botWeaponFireSFX = 20;
+                botWeaponFireSFX = (int)SOUND.GRENADEFIRE;
                 break;
             default:
                 break;
@@ -680,7 +680,7 @@ public class Player : Photon.MonoBehaviour
                                 botTargetEnemy = hits[i].gameObject;
                                 botState = BotState.BOT_ATTACK;
                                 // Sprite update
-                                SetLocalPlayerSprite((int)SpriteState.AIMING);
+                                SetLocalPlayerSprite(SpriteState.AIMING);
                                 // Set the lasersight to on
                                 ToggleLasersight(true);
                                 foundThreat = true;
@@ -692,7 +692,7 @@ public class Player : Photon.MonoBehaviour
                     {
                         botState = BotState.BOT_IDLE;
                         // Sprite update
-                        SetLocalPlayerSprite((int)SpriteState.IDLE);
+                        SetLocalPlayerSprite(SpriteState.IDLE);
                         // Set the lasersight to off
                         ToggleLasersight(false);
                     }
@@ -898,19 +898,19 @@ public class Player : Photon.MonoBehaviour
                 if (runBot)
                 {
                     trueForce += moveForce * 25000f * Time.deltaTime;
-                    SetLocalPlayerSprite((int)SpriteState.RUNNING);
+                    SetLocalPlayerSprite(SpriteState.RUNNING);
                     ToggleLasersight(false);
                 }
                 else
                 {
                     trueForce += moveForce * 22000f * Time.deltaTime;
-                    SetLocalPlayerSprite((int)SpriteState.WALKING);
+                    SetLocalPlayerSprite(SpriteState.WALKING);
                     ToggleLasersight(false);
                 }
             }
             else if (botState == BotState.BOT_FOLLOW && botCloseToPlayer)
             {
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
                 ToggleLasersight(false);
             }
         }
@@ -1480,92 +1480,92 @@ public class Player : Photon.MonoBehaviour
         }
 
         // Set firearm stats
-        int damage = 0, clip = 1, difficulty = 0;
+        int damage = 0, clip = 1, criticalChance = 0;
         if (item.name == 1)
         {
             damage = 100;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 50;
+            criticalChance = 50;
         }
         else if (item.name == 28)
         {
             damage = 135;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 31)
         {
             damage = 65;
             damage += (int)(damage * handgunDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 32)
         {
             damage = 110;
             damage += (int)(damage * handgunDmgBonus);
             clip = 2;
-            difficulty = 10;
+            criticalChance = 10;
         }
         else if (item.name == 8)
         {
             damage = 400;
             damage += (int)(damage * shotgunDmgBonus);
             clip = 2;
-            difficulty = 30;
+            criticalChance = 30;
         }
         else if (item.name == 34)
         {
             damage = 60;
             damage += (int)(damage * shotgunDmgBonus);
             clip = 3;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 11)
         {
             damage = 500;
             damage += (int)(damage * magnumDmgBonus);
             clip = 3;
-            difficulty = 1000;
+            criticalChance = 1000;
         }
         else if (item.name == 15)
         {
             damage = 150;
             damage += (int)(damage * assaultRifleDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 35)
         {
             damage = 200;
             damage += (int)(damage * assaultRifleDmgBonus);
             clip = 2;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 36)
         {
             damage = 325;
             damage += (int)(damage * grenadeLauncherDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 37)
         {
             damage = 600;
             damage += (int)(damage * grenadeLauncherDmgBonus);
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         damage += (int)(damage * firearmDmgBonus);
         if (gameManager.gameDifficulty == 3)
         {
             damage += damage / 5; // a 20% damage boost is better than point saving
         }
-        int critRoll = (int)(criticalHitBonus * 1000);
-        int chance = UnityEngine.Random.Range(0, 1000);
-        if (chance <= difficulty + critRoll)
+        int criticalBonus = (int)(criticalHitBonus * 1000);
+        int criticalRoll = UnityEngine.Random.Range(0, 1000);
+        if (criticalRoll <= criticalChance + criticalBonus)
         {
             damage *= 2;
         }
@@ -1595,13 +1595,13 @@ public class Player : Photon.MonoBehaviour
         Collider[] hits = Physics.OverlapSphere(localStart, 2f, overlapLayers);
         if (hits != null)
         {
-            List<Collider> trumpHits = new List<Collider>(hits);
-            trumpHits = trumpHits
+            List<Collider> closeRangeHits = new List<Collider>(hits);
+            closeRangeHits = closeRangeHits
             .OrderBy(x => Vector3.Distance(transform.position, x.transform.position))
             .ToList();
             for (int i = 0; i < 2; i++) // 2 passes, first one for blockable layers, second one for enemies
             {
-                for (int j = 0; j < trumpHits.Count(); j++)
+                for (int j = 0; j < closeRangeHits.Count(); j++)
                 {
                     if (enemyCounter >= clip) // we hit the target cap
                     {
@@ -1611,32 +1611,32 @@ public class Player : Photon.MonoBehaviour
                     {
                         break;
                     }
-                    if ((i == 1 && trumpHits[j].tag != "Zombie")  // this is a zombie/enemy layer pass so check that
-                        || (i == 0 && trumpHits[j].tag != "嘣")) // this is a blockable layer pass so check that
+                    if ((i == 1 && closeRangeHits[j].tag != "Zombie")  // this is a zombie/enemy layer pass so check that
+                        || (i == 0 && closeRangeHits[j].tag != "嘣")) // this is a blockable layer pass so check that
                     {
                         continue;
                     }
                     if (rbcc.outbreakAim == 0)
                     {
-                        if (!pointBlankShot.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShot.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
                     }
                     else if (rbcc.outbreakAim == 1)
                     {
-                        if (trumpHits[j].gameObject.name.Contains("Reptile"))
+                        if (closeRangeHits[j].gameObject.name.Contains("Reptile"))
                         {
                             continue;
                         }
-                        if (!pointBlankShotUp.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShotUp.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
                     }
                     else if (rbcc.outbreakAim == 2)
                     {
-                        if (!pointBlankShotDown.bounds.Intersects(trumpHits[j].bounds))
+                        if (!pointBlankShotDown.bounds.Intersects(closeRangeHits[j].bounds))
                         {
                             continue;
                         }
@@ -1646,25 +1646,25 @@ public class Player : Photon.MonoBehaviour
                         continue;
                     }
 
-                    int enemyPhotonID = trumpHits[j].gameObject.GetPhotonView().viewID;
+                    int enemyPhotonID = closeRangeHits[j].gameObject.GetPhotonView().viewID;
                     if (playerHitList.Contains(enemyPhotonID))
                     {
                         continue;
                     }
-                    if (Physics.Linecast(localStart, trumpHits[j].gameObject.transform.position + new Vector3(0f, 1f, 0f), wallLayer))
+                    if (Physics.Linecast(localStart, closeRangeHits[j].gameObject.transform.position + new Vector3(0f, 1f, 0f), wallLayer))
                     {
                         continue;
                     }
-                    if (i == 0 && trumpHits[j].gameObject.tag == "嘣") // blockable layer (for zombies to block shots)
+                    if (i == 0 && closeRangeHits[j].gameObject.tag == "嘣") // blockable layer (for zombies to block shots)
                     {
-                        ProcessExplosiveBarrel(trumpHits[j]);
+                        ProcessExplosiveBarrel(closeRangeHits[j]);
                         playerHitList.Add(enemyPhotonID);
                         blockableCounter++; // only drop the hits once
                     }
-                    else if (i == 1 && trumpHits[j].gameObject.tag == "Zombie") // or enemy
+                    else if (i == 1 && closeRangeHits[j].gameObject.tag == "Zombie") // or enemy
                     {
-                        impact = FireWeaponLogicHit(impact, trumpHits[j].gameObject, Vector3.zero, damage,
-                                                    chance <= difficulty + critRoll, true);
+                        impact = FireWeaponLogicHit(impact, closeRangeHits[j].gameObject, Vector3.zero, damage,
+                                                    criticalRoll <= criticalChance + criticalBonus, true);
                         playerHitList.Add(enemyPhotonID);
                         enemyCounter++;
                     }
@@ -1701,8 +1701,7 @@ public class Player : Photon.MonoBehaviour
                     {
                         continue;
                     }
-                    Bounds animationBounds = longRangeShot.bounds;
-                    if (!animationBounds.Intersects(specificHits[j].collider.bounds))
+                    if (!longRangeShot.bounds.Intersects(specificHits[j].collider.bounds))
                     {
                         continue;
                     }
@@ -1730,7 +1729,7 @@ public class Player : Photon.MonoBehaviour
                         if (specificHits[j].collider.gameObject.tag == "Zombie")
                         {
                             impact = FireWeaponLogicHit(impact, specificHits[j].collider.gameObject, specificHits[j].point, damage,
-                                                        chance <= difficulty + critRoll, false);
+                                                        criticalRoll <= criticalChance + criticalBonus, false);
                             playerHitList.Add(enemyPhotonID);
                             enemyCounter++;
                         }
@@ -1810,16 +1809,16 @@ public class Player : Photon.MonoBehaviour
             Debug.Log("<color=red>HIT! - </color>" + gameObject.name);
         }
 
-        Vector3 ownr = transform.position + new Vector3(0f, 1.3f, 0f);
-        Vector3 hit3 = hit.transform.position + new Vector3(0f, 1.3f, 0f);
+        Vector3 shooterPosition = transform.position + new Vector3(0f, 1.3f, 0f);
+        Vector3 targetPosition = hit.transform.position + new Vector3(0f, 1.3f, 0f);
         InventoryItem item = player.inventory.items[player.inventory.equippedItem];
 
         // Shotgun damage and knockback fall off with distance, and it spawns two blood effects
         float knockbackBoost = 0f; // for crit
-        int hitResult = 1;
+        int bloodEffectCount = 1;
         if (item.name == 8)
         {
-            float distanceToBadGuy = Vector3.Distance(ownr, hit3);
+            float distanceToBadGuy = Vector3.Distance(shooterPosition, targetPosition);
             if (distanceToBadGuy > 4f)
             {
                 damage = 0;
@@ -1829,24 +1828,24 @@ public class Player : Photon.MonoBehaviour
             {
                 damage -= (damage / 2);
                 knockbackBoost = 50f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else if (distanceToBadGuy > 2f)
             {
                 damage -= (damage / 3);
                 knockbackBoost = 150f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else if (distanceToBadGuy > 1.2f)
             {
                 damage -= (damage / 4);
                 knockbackBoost = 300f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
             else
             {
                 knockbackBoost = 500f;
-                hitResult = 2;
+                bloodEffectCount = 2;
             }
 
             if (rbcc.outbreakAim == 1)
@@ -1884,7 +1883,7 @@ public class Player : Photon.MonoBehaviour
         }
 
         // spawn the blood effects (twice for the shotgun)
-        for (int j = 0; j < hitResult; j++)
+        for (int j = 0; j < bloodEffectCount; j++)
         {
             // small random offset for the effect
             float localCorrectionx = UnityEngine.Random.Range(-0.2f, 0.2f);
@@ -1936,7 +1935,7 @@ public class Player : Photon.MonoBehaviour
 
         // Apply damage
         CharacterHealth health = hit.GetComponent<CharacterHealth>();
-        health.Damage((float)damage, point, transform.forward * (150f + knockbackBoost), 0f,
+        health.Damage(damage, point, transform.forward * (150f + knockbackBoost), 0f,
                                                           this.gameObject, hit.gameObject, (rbcc.outbreakAim == 2));
         OB3DHitReaction hitBody = hit.GetComponentInChildren<OB3DHitReaction>();
         if (hitBody != null && damage > 0)
@@ -2254,12 +2253,12 @@ public class Player : Photon.MonoBehaviour
                 spinTimer = 0f;
 
                 // Auto-aim at the closest visible enemy
-                Vector3 randomHit = GetClosestEnemy();
-                if (randomHit != Vector3.zero)
+                Vector3 closestEnemy = GetClosestEnemy();
+                if (closestEnemy != Vector3.zero)
                 {
                     if (!gameManager.rwPlayer.GetButtonDown("ManAim"))
                     {
-                        Vector3 dir = randomHit - this.transform.position;
+                        Vector3 dir = closestEnemy - this.transform.position;
                         float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
                         aimingLocation = Quaternion.AngleAxis(angle, Vector3.forward);
                     }
@@ -2284,7 +2283,7 @@ public class Player : Photon.MonoBehaviour
             aiming = true;
             if (muzzleFlashCooldown <= 0f)
             {
-                SetLocalPlayerSprite((int)SpriteState.AIMING);
+                SetLocalPlayerSprite(SpriteState.AIMING);
             }
             if (player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7 &&
                 !IsItAMeleeWeapon(player.inventory.items[player.inventory.equippedItem].name))
@@ -2323,7 +2322,7 @@ public class Player : Photon.MonoBehaviour
                 }
                 aimingLocation.eulerAngles = Vector3.zero;
                 SetAHAIcon(true);
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             aiming = false;
             aimLine.enabled = false;
@@ -2386,17 +2385,17 @@ public class Player : Photon.MonoBehaviour
         // Fire (with charging stuff)
         item.count--;
         SetPlayerProperty("Slot" + player.inventory.equippedItem + "Count", item.count);
-        SetLocalPlayerSprite((int)SpriteState.AIMING);
+        SetLocalPlayerSprite(SpriteState.AIMING);
         int damage = 0, clip = 1;
         float knockback = 3.25f;
-        int difficulty = 0;
+        int criticalChance = 0;
         if (item.name == 1)
         {
             damage = 100;
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.HANDGUN });
             fireCooldown = 0.55f;
             clip = 1;
-            difficulty = 50;
+            criticalChance = 50;
         }
         else if (item.name == 28)
         {
@@ -2404,7 +2403,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 0.7f;
             clip = 1;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 31)
         {
@@ -2412,7 +2411,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 0.2f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 32)
         {
@@ -2420,7 +2419,7 @@ public class Player : Photon.MonoBehaviour
             photonView.RPC("PlaySound", PhotonTargets.All, new object[] { (int)SOUND.PISTOL });
             fireCooldown = 1.5f;
             clip = 2;
-            difficulty = 10;
+            criticalChance = 10;
         }
         else if (item.name == 8)
         {
@@ -2429,7 +2428,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1f;
             knockback = 19f;
             clip = 2;
-            difficulty = 30;
+            criticalChance = 30;
         }
         else if (item.name == 34)
         {
@@ -2438,7 +2437,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.1f;
             knockback = 5.25f;
             clip = 3;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 11)
         {
@@ -2447,7 +2446,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.3f;
             knockback = 8f;
             clip = 3;
-            difficulty = 1000;
+            criticalChance = 1000;
         }
         else if (item.name == 15)
         {
@@ -2456,7 +2455,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 0.1f;
             knockback = 1.3f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 35)
         {
@@ -2465,7 +2464,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 0.5f;
             knockback = 4f;
             clip = 2;
-            difficulty = 40;
+            criticalChance = 40;
         }
         else if (item.name == 36)
         {
@@ -2475,7 +2474,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1f;
             knockback = 4f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         else if (item.name == 37)
         {
@@ -2485,7 +2484,7 @@ public class Player : Photon.MonoBehaviour
             fireCooldown = 1.5f;
             knockback = 4f;
             clip = 1;
-            difficulty = 20;
+            criticalChance = 20;
         }
         knockback *= 30f;
 
@@ -2550,7 +2549,7 @@ public class Player : Photon.MonoBehaviour
                     int hitDamage = damage;
                     float hitKnockback = knockback;
                     bool critical = false;
-                    if (critical = DidCritical(difficulty))
+                    if (critical = DidCritical(criticalChance))
                     {
                         Debug.Log("Critical Hit!");
                         hitDamage *= 2;
@@ -2820,8 +2819,7 @@ public class Player : Photon.MonoBehaviour
         }
         else
         {
-            RaycastHit2D[] hits = Physics2D.RaycastAll((Vector2)transform.position, (Vector2)force, range, layerMask);
-            return hits;
+            return Physics2D.RaycastAll((Vector2)transform.position, (Vector2)force, range, layerMask);
         }
     }
 
@@ -2912,7 +2910,7 @@ public class Player : Photon.MonoBehaviour
         }
 
         // melee weapon handle
-        bool hasEquipment = player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7 ? true : false;
+        bool hasEquipment = player.inventory.equippedItem >= 0 && player.inventory.equippedItem <= 7;
         InventoryItem equipped = null;
         float cooldown = 1.2f;
         int sfx = (int)SOUND.PUNCH;
@@ -2968,7 +2966,7 @@ public class Player : Photon.MonoBehaviour
                 player.inventory.equippedItem = -1;
                 inventoryController.RemoveInventorySpace();
                 // sprites are iffy
-                SetLocalPlayerSprite((int)SpriteState.AIMING, true);
+                SetLocalPlayerSprite(SpriteState.AIMING, true);
             }
             else
             {
@@ -3150,7 +3148,7 @@ public class Player : Photon.MonoBehaviour
             if (playerWalkObject.GetActive() || playerRunObject.GetActive())
             {
                 // end the animation(s)
-                SetLocalPlayerSprite((int)SpriteState.IDLE);
+                SetLocalPlayerSprite(SpriteState.IDLE);
             }
             return;
         }
@@ -3363,18 +3361,18 @@ public class Player : Photon.MonoBehaviour
                 newItem.count += UnityEngine.Random.Range(0, 3);
             }
             int maxAmmo = gameManager.GetMaxCombinedAmmo(newItem.name);
-            int hasAmmo = 0;
+            int ammoSlot = 0;
             foreach (InventoryItem inventoryItem in player.inventory.items)
             {
                 if (inventoryItem.name == newItem.name && inventoryItem.count < maxAmmo)
                 {
                     break;
                 }
-                hasAmmo++;
+                ammoSlot++;
             }
 
             // Initial placement
-            if (hasAmmo >= player.inventory.inventorySize)
+            if (ammoSlot >= player.inventory.inventorySize)
             {
                 if (end >= player.inventory.inventorySize) // make sure this one wont overflow
                 {
@@ -3384,7 +3382,7 @@ public class Player : Photon.MonoBehaviour
             else
             {
                 int remaining = 0;
-                CombineAmmo(player.inventory.items[hasAmmo], hasAmmo, newItem, out remaining);
+                CombineAmmo(player.inventory.items[ammoSlot], ammoSlot, newItem, out remaining);
                 if (end < player.inventory.inventorySize && remaining > 0) // still use up rest of actual slot
                 {
                     player.inventory.items[end] = new InventoryItem(newItem.name, remaining);
@@ -3599,23 +3597,23 @@ public class Player : Photon.MonoBehaviour
         else
         {
             Debug.Log("<color=purple>Healing online and giving a boost based on players!</color>");
-            int offlineHack = 10;
+            int boostDivisor = 10;
             if (PhotonNetwork.playerList.Length == 2)
             {
-				offlineHack = 3;
+				boostDivisor = 3;
             }
             else if (PhotonNetwork.playerList.Length == 3)
             {
-                offlineHack = 5;
+                boostDivisor = 5;
             }
             if (gameManager.gameDifficulty == 0)
             {
-                health += health / offlineHack;
+                health += health / boostDivisor;
             }
             else if (gameManager.gameDifficulty == 1)
             {
-                offlineHack++;
-                health += health / offlineHack;
+                boostDivisor++;
+                health += health / boostDivisor;
             }
         }
 
@@ -3734,7 +3732,7 @@ public class Player : Photon.MonoBehaviour
         poisonResistanceBonus += gameManager.xpSystem.playerTraits.poisonResistanceBonus[gameManager.gameCharacter];
         if (damageResistanceBonus != 0)
         {
-            damage -= (int)(damageResistanceBonus * (float)damage);
+            damage -= (int)(damageResistanceBonus * damage);
         }
 
         // Offline easy game damage is halved
@@ -3888,12 +3886,12 @@ public class Player : Photon.MonoBehaviour
 
         for (int i = 0; i <= 8; i++)
         {
-            string key = "Slot" + i.ToString() + "Name";
-            string key2 = "Slot" + i.ToString() + "Count";
-            if (saved.ContainsKey(key) && saved.ContainsKey(key2))
+            string nameKey = "Slot" + i.ToString() + "Name";
+            string countKey = "Slot" + i.ToString() + "Count";
+            if (saved.ContainsKey(nameKey) && saved.ContainsKey(countKey))
             {
-                int item = (int)saved[key];
-                int amount = (int)saved[key2];
+                int item = (int)saved[nameKey];
+                int amount = (int)saved[countKey];
                 if (item == 0)
                 {
                     continue;
@@ -3990,7 +3988,7 @@ public class Player : Photon.MonoBehaviour
         }
         int character = player.character;
         int weapon = -1;
-        if (state != (int)SpriteState.WALKING && state != (int)SpriteState.RUNNING && state != (int)SpriteState.IDLE)
+        if (state != SpriteState.WALKING && state != SpriteState.RUNNING && state != SpriteState.IDLE)
         {
             if (isBot)
             {
@@ -4007,7 +4005,7 @@ public class Player : Photon.MonoBehaviour
             {
                 weapon = player.inventory.items[player.inventory.equippedItem].name;
             }
-            else if (state == (int)SpriteState.AIMING || state == (int)SpriteState.FIRING)
+            else if (state == SpriteState.AIMING || state == SpriteState.FIRING)
             {
                 weapon = 33; // "Bare" hands (can't aim though)
             }
@@ -4020,8 +4018,8 @@ public class Player : Photon.MonoBehaviour
     void SetPlayerSprite(int character, int weapon, int state)
     {
         // rely on networking because other players will use the same local player for playeranimationswapper
-        if (weapon == player.inventory.multiplayerWeapon && state != (int)SpriteState.WALKING && 
-            state != (int)SpriteState.RUNNING && state != (int)SpriteState.IDLE)
+        if (weapon == player.inventory.multiplayerWeapon && state != SpriteState.WALKING && 
+            state != SpriteState.RUNNING && state != SpriteState.IDLE)
         {
             return;
         }
@@ -4029,14 +4027,14 @@ public class Player : Photon.MonoBehaviour
         player.inventory.multiplayerWeapon = weapon;
 
         // if the player is running or walking, skip the rest of the conditional
-        if (state == (int)SpriteState.WALKING)
+        if (state == SpriteState.WALKING)
         {
             playerWalkObject.SetActive(true);
             playerRunObject.SetActive(false);
             playerSpriteObject.SetActive(false);
             return; // skip rest of function
         }
-        else if (state == (int)SpriteState.RUNNING)
+        else if (state == SpriteState.RUNNING)
         {
             playerRunObject.SetActive(true);
             playerWalkObject.SetActive(false);
@@ -4125,7 +4123,7 @@ public class Player : Photon.MonoBehaviour
         {
             while (true)
             {
-                float speedModifier = 0.8f;
+                float scanInterval = 0.8f;
                 int layerMask = 1 << LayerMask.NameToLayer("Objects");
                 Collider[] hits = Physics.OverlapSphere(this.transform.position, 1.0f, layerMask, QueryTriggerInteraction.Collide);
                 if (hits != null && hits.Length > 0)
@@ -4144,7 +4142,7 @@ public class Player : Photon.MonoBehaviour
                         }
                     }
                 }
-                yield return new WaitForSeconds(speedModifier);
+                yield return new WaitForSeconds(scanInterval);
             }
         }
     }
