@@ -110,7 +110,7 @@ public class Blocker : MonoBehaviour
         // Difficulty 0 and unknown values use 3 seconds, same as HIT_TIMEOUT_NORMAL.
         if (gameManager.gameDifficulty == 0)
         {
-            damageTimeout = 3f;
+            damageTimeout = HIT_TIMEOUT_NORMAL;
         }
         else if(gameManager.gameDifficulty == 1)
         {
@@ -122,7 +122,7 @@ public class Blocker : MonoBehaviour
         }
         else
         {
-            damageTimeout = 3f;
+            damageTimeout = HIT_TIMEOUT_NORMAL;
         }
 
         // Sent to all clients so every player sees the smoke.
