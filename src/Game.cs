@@ -205,7 +205,7 @@ public class Weapon
     public const float PICK_FIRE_COOLDOWN = 1.7f;
     public const int PICK_DAMAGE = 150;
     public const float PICK_KNOCKBACK = 45f;
-    public const int PICk_DURABILITY = 10;
+    public const int PICK_DURABILITY = 10;
     public const int PICK_CRITICAL = 20;
     public const int PISTOL_MAX_CLIP = 9;
     public const float PISTOL_FIRE_COOLDOWN = 0.7f;
