@@ -453,7 +453,7 @@ public class MonsterSpawn : MonoBehaviour {
 			}
 		}
 
-		if (gameManager != null && gameManager.victoryController != null && gameManager.victoryController.state == 2) {
+		if (gameManager != null && gameManager.victoryController != null && gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
 			enabled = false;
 			return;
 		}
