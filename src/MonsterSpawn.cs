@@ -743,10 +743,10 @@ public class MonsterSpawn : MonoBehaviour {
 		if (gameManager.GetSteamStats () != null) {
 			// Stat 24 stores the best wave reached and is raised by one only when the new wave
 			// passes it.
-			int maxWaveSur = gameManager.GetSteamStats ().GetStatValue (24);
+			int maxWaveSur = gameManager.GetSteamStats ().GetStatValue (Stats.STAT_MAX_WAVE);
 
 			if (newWave > maxWaveSur) {
-				gameManager.GetSteamStats ().IncrementStat (24, 1, true);
+				gameManager.GetSteamStats ().IncrementStat (Stats.STAT_MAX_WAVE, 1, true);
 			}
 		}
 
