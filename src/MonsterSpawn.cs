@@ -109,7 +109,7 @@ public class MonsterSpawn : MonoBehaviour {
 	private AmbientRain ambientRain;
 	private int spawnsThisWave;
 	private float syncIntTimerTimer;
-	private bool syncIntTImerTimerDone;
+	private bool intermissionTimerSynced;
 	private GameManager gameManager;
 	private Player[] playersComp;
 	private GameObject[] weaponSpawn;
@@ -219,7 +219,7 @@ public class MonsterSpawn : MonoBehaviour {
 			intermissionTimer = 60;
 
 			if (PhotonNetwork.isMasterClient) {
-				syncIntTImerTimerDone = true;
+				intermissionTimerSynced = true;
 			}
 
 			if (ambientRain != null) {
@@ -460,7 +460,7 @@ public class MonsterSpawn : MonoBehaviour {
 
 		// Non-master clients copy the master's intermission countdown once, so every HUD shows the
 		// same timer before the first wave.
-		if (!PhotonNetwork.offlineMode && !PhotonNetwork.isMasterClient && !syncIntTImerTimerDone) {
+		if (!PhotonNetwork.offlineMode && !PhotonNetwork.isMasterClient && !intermissionTimerSynced) {
 			// Online, not master client, and we haven't got the warmup time done yet.
 			float syncedTimer = gameManager.GetRoomProperty<float> ("mri");
 
@@ -468,7 +468,7 @@ public class MonsterSpawn : MonoBehaviour {
 			// keeps the local 45-second default until a nonzero value arrives.
 			if (syncedTimer != 0.0f && syncedTimer != 0) {
 				intermissionTimer = syncedTimer;
-				syncIntTImerTimerDone = true;
+				intermissionTimerSynced = true;
 			} else {
 				intermissionTimer = INTERMISSION_TIME;
 			}
