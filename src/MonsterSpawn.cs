@@ -1108,7 +1108,7 @@ public class MonsterSpawn : MonoBehaviour {
 
 		if (spawnLocations != null && spawnLocations.Count > 0) {
 			for (int i = 0; i < spawnLocations.Count; i++) {
-				bool move = true;
+				bool spotClear = true;
 
 				spawnPoint = spawnLocations [i].transform.position;
 
@@ -1122,7 +1122,7 @@ public class MonsterSpawn : MonoBehaviour {
 
 				for (int c = 0; c < colliders.Length; c++) {
 					if (colliders [c].gameObject.tag == "Player" || colliders [c].gameObject.tag == "Zombie") {
-						move = false;
+						spotClear = false;
 
 						if (Debug.isDebugBuild) {
 							Debug.Log ("Player within spawn radius. Can't use this one.");
@@ -1132,7 +1132,7 @@ public class MonsterSpawn : MonoBehaviour {
 					}
 				}
 
-				if (move) {
+				if (spotClear) {
 					break;
 				}
 
