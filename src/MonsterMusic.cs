@@ -80,9 +80,9 @@ public class MonsterMusic : MonoBehaviour
         // blocks the music.
         if (PlayerPrefs.HasKey("ambientAudio.txt"))
         {
-            bool check;
-            check = PlayerPrefs.GetInt("ambientAudio.txt") == 1 ? true : false;
-            if (!check)
+            bool ambientAudioOn;
+            ambientAudioOn = PlayerPrefs.GetInt("ambientAudio.txt") == 1;
+            if (!ambientAudioOn)
             {
                 return;
             }
