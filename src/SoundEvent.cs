@@ -21,7 +21,7 @@ public class SoundEvent : MonoBehaviour {
     /// Set on the first qualifying entry and never cleared, so the clip plays at most once per
     /// instance.
     /// </summary>
-    private bool active;
+    private bool played;
 
 	// Use this for initialization
 	void Start () {
@@ -55,7 +55,7 @@ public class SoundEvent : MonoBehaviour {
             return;
         }
 
-        if (active == true)
+        if (played == true)
         {
             return;
         }
@@ -73,7 +73,7 @@ public class SoundEvent : MonoBehaviour {
             return;
         }
 
-        active = true;
+        played = true;
         audioSource.PlayOneShot(audioClip);
 
 
