@@ -238,25 +238,25 @@ public class VictoryController : Photon.PunBehaviour
 
         if (whoSpectate >= 0 && whoSpectate < players.Length && players[whoSpectate] != null && players[whoSpectate].photonView != null)
         {
-            int p = -1;
+            int playerIndex = -1;
             for (int c = 0; c < PhotonNetwork.playerList.Length; ++c)
             {
                 if (PhotonNetwork.playerList[c].ID == players[whoSpectate].photonView.ownerId)
                 {
-                    p = c;
+                    playerIndex = c;
                 }
             }
 
-            if (p == -1) return;
+            if (playerIndex == -1) return;
 
-            string s = gameManager.GetPlayerProperty<string>(p, "cpos");
+            string cameraPosName = gameManager.GetPlayerProperty<string>(playerIndex, "cpos");
 
-            if (s != null && (s != fixedCamera.locationObj.name || fixedCamera.faceObj != players[whoSpectate].gameObject))
+            if (cameraPosName != null && (cameraPosName != fixedCamera.locationObj.name || fixedCamera.faceObj != players[whoSpectate].gameObject))
             {
-                GameObject f;
-                if ((f = GameObject.Find(s)) != null)
+                GameObject cameraPos;
+                if ((cameraPos = GameObject.Find(cameraPosName)) != null)
                 {
-                    fixedCamera.locationObj = f;
+                    fixedCamera.locationObj = cameraPos;
                     fixedCamera.faceObj = players[whoSpectate].gameObject;
                 }
             }
