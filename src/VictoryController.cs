@@ -729,10 +729,10 @@ public class VictoryController : Photon.PunBehaviour
             if (sfire == -1 || sfire == 0)
                 sfire = 1;
 
-            float accuracy = (float)svalid / (float)sfire;
+            float accuracy = (float)svalid / sfire;
             accuracy *= 100.0f;
 
-            float healthpct = (float)health / (float)maxHealth;
+            float healthpct = (float)health / maxHealth;
             if (healthpct <= 0.0f)
             {
                 healthString = "<color=white>Dead</color>";
