@@ -143,7 +143,7 @@ public class OB3DEnemyProjectile : MonoBehaviour {
             return;
         }
 
-        bool searched = false;
+        bool alreadyHit = false;
 
         if (hit != null && hit.gameObject.tag == "Player") {
             PhotonView pv = hit.gameObject.GetComponent<Player>().photonView;
@@ -163,13 +163,13 @@ public class OB3DEnemyProjectile : MonoBehaviour {
                     }
                 }
             } else {
-                searched = true;
+                alreadyHit = true;
             }
         }
 
         // The one-second timer limits effects, but a first hit on a player or a destroying burst
         // always spawns one.
-        if (((explosionTimer <= 0f || (hit != null && hit.gameObject.tag == "Player")) && !searched) || destroy) {
+        if (((explosionTimer <= 0f || (hit != null && hit.gameObject.tag == "Player")) && !alreadyHit) || destroy) {
             explosionTimer = 1.0f;
             gameManager.photonView.RPC("InstantiatePrefabLocal", PhotonTargets.All, "AcidExplosionEffect", this.transform.position, Quaternion.identity);
         }
