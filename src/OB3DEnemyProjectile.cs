@@ -101,10 +101,9 @@ public class OB3DEnemyProjectile : MonoBehaviour {
         int objects = (1 << LayerMask.NameToLayer("Objects"));
 
         int totalLayerMask = wall | blocker | floor | players | worldCreator | objects;
-        LayerMask layerMaskObj = (LayerMask)totalLayerMask;
 
         // Hit radius is 0.5 units around the projectile centre.
-        Collider[] hitColliders = Physics.OverlapSphere(this.transform.position, 0.5f, layerMaskObj);
+        Collider[] hitColliders = Physics.OverlapSphere(this.transform.position, 0.5f, totalLayerMask);
         if (hitColliders != null) {
             for (int i = 0; i < hitColliders.Length; i++) {
                 if (hitColliders[i]) {
@@ -153,8 +152,7 @@ public class OB3DEnemyProjectile : MonoBehaviour {
                 // Damage is applied locally offline or when the player is owned here. Otherwise
                 // only the master client sends it to the player's owner.
                 if (PhotonNetwork.offlineMode || (pv != null && pv.isMine)) {
-                    var plyr = hit.gameObject.GetComponent<Player>();
-                    plyr.TakeDamage(damage, poison);
+                    hit.gameObject.GetComponent<Player>().TakeDamage(damage, poison);
                 } else {
                     if (PhotonNetwork.isMasterClient) {
                         if (pv != null) {
