@@ -463,12 +463,12 @@ public class OB3DXPSystem : MonoBehaviour
 		/// <summary>
 		/// The third argument is the level requirement, and the fourth is the skill-point cost.
 		/// </summary>
-		public Perk(string n, string d, int l, int c)
+		public Perk(string name, string description, int level, int cost)
 		{
-			name = n;
-			description = d;
-			level = l;
-			cost = c;
+			this.name = name;
+			this.description = description;
+			this.level = level;
+			this.cost = cost;
 		}
 	}
 	
