@@ -379,7 +379,7 @@ public class OB3DXPSystem : MonoBehaviour
 					// 10 * 100 can show as 5 or as a long fractional number, depending on float
 					// rounding.
 					info = info + name + ": <color=green>+" + (value * 100f) + "%</color>"
-						+ " <color=yellow>(" + ((value / (float)level) * 100f) + "%/level)</color>\n";
+						+ " <color=yellow>(" + ((value / level) * 100f) + "%/level)</color>\n";
 				}
 				else if(value < 0)
 				{
