@@ -884,15 +884,14 @@ return -1;
 int xp = 0;
 switch(character)
 {
-// The stat index is offset by maxLevel, so per-character XP stats sit after the first 25 indices.
-// Characters 4 and 5 use offsets +5 and +6, skipping +4, and the same mapping must be used in
-// AwardXP.
-case(0): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel); break;
-case(1): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel + 1); break;
-case(2): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel + 2); break;
-case(3): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel + 3); break;
-case(4): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel + 5); break;
-case(5): xp = steamStats.GetStatValue(Perks.GUNNER + maxLevel + 6); break;
+// Each character's XP is its own stat, from 25 up; characters 4 and 5 skip 29, the Nightmare clears
+// stat, and the same mapping must be used in AwardXP.
+case(0): xp = steamStats.GetStatValue(Stats.STAT_XP_LYDIA); break;
+case(1): xp = steamStats.GetStatValue(Stats.STAT_XP_KANE); break;
+case(2): xp = steamStats.GetStatValue(Stats.STAT_XP_IVY); break;
+case(3): xp = steamStats.GetStatValue(Stats.STAT_XP_HARRY); break;
+case(4): xp = steamStats.GetStatValue(Stats.STAT_XP_HANK); break;
+case(5): xp = steamStats.GetStatValue(Stats.STAT_XP_ELENA); break;
 }
 
 return xp;
@@ -919,14 +918,14 @@ if(GetXP(character) > xpReqForLevel[xpReqForLevel.Length - 1]) return;
 
 switch(character)
 {
-// These offsets must match GetXP exactly, or awarded XP would land in a stat that GetXP never
+// These stats must match GetXP exactly, or awarded XP would land in a stat that GetXP never
 // reads.
-case(0): steamStats.IncrementStat((Perks.GUNNER + maxLevel), award, true); break;
-case(1): steamStats.IncrementStat((Perks.GUNNER + maxLevel + 1), award, true); break;
-case(2): steamStats.IncrementStat((Perks.GUNNER + maxLevel + 2), award, true); break;
-case(3): steamStats.IncrementStat((Perks.GUNNER + maxLevel + 3), award, true); break;
-case(4): steamStats.IncrementStat((Perks.GUNNER + maxLevel + 5), award, true); break;
-case(5): steamStats.IncrementStat((Perks.GUNNER + maxLevel + 6), award, true); break;
+case(0): steamStats.IncrementStat(Stats.STAT_XP_LYDIA, award, true); break;
+case(1): steamStats.IncrementStat(Stats.STAT_XP_KANE, award, true); break;
+case(2): steamStats.IncrementStat(Stats.STAT_XP_IVY, award, true); break;
+case(3): steamStats.IncrementStat(Stats.STAT_XP_HARRY, award, true); break;
+case(4): steamStats.IncrementStat(Stats.STAT_XP_HANK, award, true); break;
+case(5): steamStats.IncrementStat(Stats.STAT_XP_ELENA, award, true); break;
 }
 
 if(Debug.isDebugBuild) Debug.Log("Awarded " + award + " XP to character " + character);
