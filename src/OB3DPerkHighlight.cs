@@ -52,47 +52,47 @@ public class OB3DPerkHighlight : MonoBehaviour, ISelectHandler, IPointerEnterHan
         // The single-player manager wins when both are present.
         if(sp != null)
         {
-            int[] perk = xpSystem.playerStats.GetEquippedPerks(sp.selectedXPCharacter);
-            int[] xPerk = xpSystem.GetPerkList(sp.selectedXPCharacter);
+            int[] equippedPerks = xpSystem.playerStats.GetEquippedPerks(sp.selectedXPCharacter);
+            int[] perkList = xpSystem.GetPerkList(sp.selectedXPCharacter);
 
-            if (description == null || xpSystem == null || perk == null || xPerk == null) return;
+            if (description == null || xpSystem == null || equippedPerks == null || perkList == null) return;
 
             if (equipped)
             {
                 // -1 marks an empty equipped slot, and the labels then stay blank.
-                if (perk[index] == -1 || xpSystem.perk[perk[index]] == null) return;
+                if (equippedPerks[index] == -1 || xpSystem.perk[equippedPerks[index]] == null) return;
 
-                header.text = xpSystem.perk[perk[index]].name;
-                description.text = xpSystem.perk[perk[index]].description;
+                header.text = xpSystem.perk[equippedPerks[index]].name;
+                description.text = xpSystem.perk[equippedPerks[index]].description;
             }
             else
             {
                 // Unequipped slots index the character's full perk list and also show cost and
                 // required level.
-                header.text = "<color=orange>" + xpSystem.perk[xPerk[index]].name + "</color>";
-                description.text = xpSystem.perk[xPerk[index]].description;
-                description.text += "\n<color=yellow>Cost:</color> " + xpSystem.perk[xPerk[index]].cost + " <color=yellow>Required Level:</color> " + xpSystem.perk[xPerk[index]].level;
+                header.text = "<color=orange>" + xpSystem.perk[perkList[index]].name + "</color>";
+                description.text = xpSystem.perk[perkList[index]].description;
+                description.text += "\n<color=yellow>Cost:</color> " + xpSystem.perk[perkList[index]].cost + " <color=yellow>Required Level:</color> " + xpSystem.perk[perkList[index]].level;
             }
         }
         else if(nm != null)
         {
-            int[] perk = xpSystem.playerStats.GetEquippedPerks(nm.selectedXPCharacter);
-            int[] xPerk = xpSystem.GetPerkList(nm.selectedXPCharacter);
+            int[] equippedPerks = xpSystem.playerStats.GetEquippedPerks(nm.selectedXPCharacter);
+            int[] perkList = xpSystem.GetPerkList(nm.selectedXPCharacter);
 
-            if (description == null || xpSystem == null || perk == null || xPerk == null) return;
+            if (description == null || xpSystem == null || equippedPerks == null || perkList == null) return;
 
             if (equipped)
             {
-                if (perk[index] == -1 || xpSystem.perk[perk[index]] == null) return;
+                if (equippedPerks[index] == -1 || xpSystem.perk[equippedPerks[index]] == null) return;
 
-                header.text = xpSystem.perk[perk[index]].name;
-                description.text = xpSystem.perk[perk[index]].description;
+                header.text = xpSystem.perk[equippedPerks[index]].name;
+                description.text = xpSystem.perk[equippedPerks[index]].description;
             }
             else
             {
-                header.text = "<color=orange>" + xpSystem.perk[xPerk[index]].name + "</color>";
-                description.text = xpSystem.perk[xPerk[index]].description;
-                description.text += "\n<color=yellow>Cost:</color> " + xpSystem.perk[xPerk[index]].cost + " <color=yellow>Required Level:</color> " + xpSystem.perk[xPerk[index]].level;
+                header.text = "<color=orange>" + xpSystem.perk[perkList[index]].name + "</color>";
+                description.text = xpSystem.perk[perkList[index]].description;
+                description.text += "\n<color=yellow>Cost:</color> " + xpSystem.perk[perkList[index]].cost + " <color=yellow>Required Level:</color> " + xpSystem.perk[perkList[index]].level;
             }
         }
     }
