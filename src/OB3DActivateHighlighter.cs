@@ -7,11 +7,11 @@ using HighlightingSystem;
  /// </summary>
  public class OB3DActivateHighlighter : MonoBehaviour {
      void Awake() {
-        Highlighter[] objs = GetComponentsInChildren<Highlighter>();
-        if(objs != null) {
-            for(int i = 0; i < objs.Length; ++ i) {
-                objs[i].FlashingOn(new Color(0,0,0,0), Color.magenta, 0.2f);
-                objs[i].seeThrough = false;            
+        Highlighter[] highlighters = GetComponentsInChildren<Highlighter>();
+        if(highlighters != null) {
+            for(int i = 0; i < highlighters.Length; ++ i) {
+                highlighters[i].FlashingOn(new Color(0,0,0,0), Color.magenta, 0.2f);
+                highlighters[i].seeThrough = false;            
             }
         }
      }
