@@ -2,11 +2,11 @@ using UnityEngine;
 using System.Collections;
 
 public class OB3DUpdateReflectionProbe : MonoBehaviour {
-	ReflectionProbe[] rp;
+	ReflectionProbe[] probes;
 	public float timeToUpdate = 0.5f;
 	// Use this for initialization
 	void Start () {
-		rp = FindObjectsOfType<ReflectionProbe> ();
+		probes = FindObjectsOfType<ReflectionProbe> ();
 		// Probes are collected once here, so probes created later are not rendered.
 		StartCoroutine (UpdateProb (timeToUpdate)); 
 	}
@@ -14,8 +14,8 @@ public class OB3DUpdateReflectionProbe : MonoBehaviour {
 	IEnumerator UpdateProb(float time) {
 		yield return new WaitForSeconds (time);
 		// Each probe renders once after the delay, and the coroutine then ends.
-		for (int i = 0; i < rp.Length; i++) {
-			rp [i].RenderProbe();
+		for (int i = 0; i < probes.Length; i++) {
+			probes [i].RenderProbe();
 		}
 		yield return null;
 	}
