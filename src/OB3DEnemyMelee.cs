@@ -6,7 +6,7 @@ public class OB3DEnemyMelee : MonoBehaviour
 	/// <summary>
 	/// Per-player cooldown in seconds, keyed by PhotonView viewID.
 	/// </summary>
-	private Dictionary<int, float> pIdSet = new Dictionary<int, float>();
+	private Dictionary<int, float> hitCooldowns = new Dictionary<int, float>();
 
 	void Start ()
 	{
@@ -16,17 +16,17 @@ public class OB3DEnemyMelee : MonoBehaviour
     void Update ()
 	{
 		// The keys are copied so values can be changed during the loop.
-		foreach(int key in new List<int>(pIdSet.Keys))
+		foreach(int key in new List<int>(hitCooldowns.Keys))
 		{
-			if(pIdSet[key] > 0 )
-				{ pIdSet[key] -= Time.deltaTime; }
+			if(hitCooldowns[key] > 0 )
+				{ hitCooldowns[key] -= Time.deltaTime; }
 		}
 	}
 
 	void OnEnable()
 	{
 		// Re-enabling clears all cooldowns.
-		pIdSet = new Dictionary<int, float>();
+		hitCooldowns = new Dictionary<int, float>();
 	}
 
 	void OnDisable()
@@ -42,15 +42,15 @@ public class OB3DEnemyMelee : MonoBehaviour
             // Anything tagged "Player" must have a PhotonView and a Player component.
             int pId = collision.gameObject.GetPhotonView().viewID;
 
-			if(pIdSet.ContainsKey(pId))
+			if(hitCooldowns.ContainsKey(pId))
 			{
                 // Each player takes at most one 25-damage hit per second.
-                if (pIdSet[pId] > 0) { return; }
-                pIdSet[pId] = 1;
+                if (hitCooldowns[pId] > 0) { return; }
+                hitCooldowns[pId] = 1;
             }
 			else
 			{
-                pIdSet.Add(pId, 1);
+                hitCooldowns.Add(pId, 1);
             }
 			
 			collision.gameObject.GetComponent<Player>().TakeDamage(25, false);
