@@ -585,7 +585,7 @@ return false;
 }
 
 // get perks unlocked so far
-int slotsUnlocked = Mathf.FloorToInt((float)(currentLevel / 5));
+int slotsUnlocked = Mathf.FloorToInt(currentLevel / 5);
 for(int j=0; j < slotsUnlocked; j++)
 {
 if(equipped[j] == -1)
