@@ -109,7 +109,7 @@ public class MonsterSpawn : MonoBehaviour {
 	private AmbientRain ambientRain;
 	private int spawnsThisWave;
 	private float syncIntTimerTimer;
-	private bool syncIntTImerTimerDone;
+	private bool intermissionTimerSynced;
 	private GameManager gameManager;
 	private Player[] playersComp;
 	private GameObject[] weaponSpawn;
@@ -219,7 +219,7 @@ public class MonsterSpawn : MonoBehaviour {
 			intermissionTimer = 60;
 
 			if (PhotonNetwork.isMasterClient) {
-				syncIntTImerTimerDone = true;
+				intermissionTimerSynced = true;
 			}
 
 			if (ambientRain != null) {
@@ -453,14 +453,14 @@ public class MonsterSpawn : MonoBehaviour {
 			}
 		}
 
-		if (gameManager != null && gameManager.victoryController != null && gameManager.victoryController.state == 2) {
+		if (gameManager != null && gameManager.victoryController != null && gameManager.victoryController.state == VictoryController.EndState.VICTORY) {
 			enabled = false;
 			return;
 		}
 
 		// Non-master clients copy the master's intermission countdown once, so every HUD shows the
 		// same timer before the first wave.
-		if (!PhotonNetwork.offlineMode && !PhotonNetwork.isMasterClient && !syncIntTImerTimerDone) {
+		if (!PhotonNetwork.offlineMode && !PhotonNetwork.isMasterClient && !intermissionTimerSynced) {
 			// Online, not master client, and we haven't got the warmup time done yet.
 			float syncedTimer = gameManager.GetRoomProperty<float> ("mri");
 
@@ -468,7 +468,7 @@ public class MonsterSpawn : MonoBehaviour {
 			// keeps the local 45-second default until a nonzero value arrives.
 			if (syncedTimer != 0.0f && syncedTimer != 0) {
 				intermissionTimer = syncedTimer;
-				syncIntTImerTimerDone = true;
+				intermissionTimerSynced = true;
 			} else {
 				intermissionTimer = INTERMISSION_TIME;
 			}
@@ -743,10 +743,10 @@ public class MonsterSpawn : MonoBehaviour {
 		if (gameManager.GetSteamStats () != null) {
 			// Stat 24 stores the best wave reached and is raised by one only when the new wave
 			// passes it.
-			int maxWaveSur = gameManager.GetSteamStats ().GetStatValue (24);
+			int maxWaveSur = gameManager.GetSteamStats ().GetStatValue (Stats.STAT_MAX_WAVE);
 
 			if (newWave > maxWaveSur) {
-				gameManager.GetSteamStats ().IncrementStat (24, 1, true);
+				gameManager.GetSteamStats ().IncrementStat (Stats.STAT_MAX_WAVE, 1, true);
 			}
 		}
 
@@ -1108,7 +1108,7 @@ public class MonsterSpawn : MonoBehaviour {
 
 		if (spawnLocations != null && spawnLocations.Count > 0) {
 			for (int i = 0; i < spawnLocations.Count; i++) {
-				bool move = true;
+				bool spotClear = true;
 
 				spawnPoint = spawnLocations [i].transform.position;
 
@@ -1122,7 +1122,7 @@ public class MonsterSpawn : MonoBehaviour {
 
 				for (int c = 0; c < colliders.Length; c++) {
 					if (colliders [c].gameObject.tag == "Player" || colliders [c].gameObject.tag == "Zombie") {
-						move = false;
+						spotClear = false;
 
 						if (Debug.isDebugBuild) {
 							Debug.Log ("Player within spawn radius. Can't use this one.");
@@ -1132,7 +1132,7 @@ public class MonsterSpawn : MonoBehaviour {
 					}
 				}
 
-				if (move) {
+				if (spotClear) {
 					break;
 				}
 
