@@ -560,7 +560,7 @@ private Text gameInformationText;
 
         // Input is only unblocked when the victory screen is neither in use nor in state 2.
         // Otherwise the block set by Enable remains after closing.
-        if (!gameManager.victoryController.inUse&&gameManager.victoryController.state!=2)
+        if (!gameManager.victoryController.inUse&&gameManager.victoryController.state!=VictoryController.EndState.VICTORY)
         {
             curPlayer.blockPlayerAction = false;
         }

@@ -236,7 +236,7 @@ public class OptionsController : MonoBehaviour {
 	public void ExitButton() {
 		// Player input stays blocked when the victory screen is in use or its state is 2, so
 		// closing options does not unblock play under it.
-		if (!gameManager.victoryController.inUse && gameManager.victoryController.state != 2) {
+		if (!gameManager.victoryController.inUse && gameManager.victoryController.state != VictoryController.EndState.VICTORY) {
 			curPlayer.blockPlayerAction = false;
 		}
 		inUse = false;
