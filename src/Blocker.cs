@@ -31,7 +31,7 @@ public class Blocker : MonoBehaviour
 
         // Non-zero difficulty lowers health to 75 unless gameCharacter is 6: at 25 per hit, three
         // hits break it instead of four.
-        if(gameManager.gameDifficulty != 0 && gameManager.gameCharacter != 6)
+        if(gameManager.gameDifficulty != Difficulty.NORMAL && gameManager.gameCharacter != 6)
         {
             health = 75;
         }
@@ -108,15 +108,15 @@ public class Blocker : MonoBehaviour
 
         health -= 25;
         // Difficulty 0 and unknown values use 3 seconds, same as HIT_TIMEOUT_NORMAL.
-        if (gameManager.gameDifficulty == 0)
+        if (gameManager.gameDifficulty == Difficulty.NORMAL)
         {
             damageTimeout = HIT_TIMEOUT_NORMAL;
         }
-        else if(gameManager.gameDifficulty == 1)
+        else if(gameManager.gameDifficulty == Difficulty.HARD)
         {
             damageTimeout = HIT_TIMEOUT_HARD;
         }
-        else if(gameManager.gameDifficulty == 2)
+        else if(gameManager.gameDifficulty == Difficulty.BIOHAZARD)
         {
             damageTimeout = HIT_TIMEOUT_BIOHAZARD;
         }

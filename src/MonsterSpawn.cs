@@ -193,11 +193,11 @@ public class MonsterSpawn : MonoBehaviour {
 
 		// Each difficulty level above 0 adds scalePerDifficulty once, so difficulty 2 or higher
 		// adds it twice. 99 adds nothing.
-		if (gameManager.gameDifficulty != 99 && gameManager.gameDifficulty > 0) {
+		if (gameManager.gameDifficulty != Difficulty.INVALID && gameManager.gameDifficulty > Difficulty.NORMAL) {
 			monstersToSpawn += scalePerDifficulty;
 		}
 
-		if (gameManager.gameDifficulty != 99 && gameManager.gameDifficulty > 1) {
+		if (gameManager.gameDifficulty != Difficulty.INVALID && gameManager.gameDifficulty > Difficulty.HARD) {
 			monstersToSpawn += scalePerDifficulty;
 		}
 
@@ -229,11 +229,11 @@ public class MonsterSpawn : MonoBehaviour {
 		} else {
 			if (isHorde) {
 				if (SceneManager.GetActiveScene ().name == "Enkindle") {
-					if (gameManager.gameDifficulty == 1) {
+					if (gameManager.gameDifficulty == Difficulty.HARD) {
 						// maxSpawns defaults to -1 (unlimited), so adding to it here only gives a
 						// real limit when the scene set one.
 						maxSpawns += 3;
-					} else if (gameManager.gameDifficulty == 2 || gameManager.gameDifficulty == 3) {
+					} else if (gameManager.gameDifficulty == Difficulty.BIOHAZARD || gameManager.gameDifficulty == Difficulty.NIGHTMARE) {
 						maxSpawns += 6;
 					}
 				}
@@ -592,12 +592,12 @@ public class MonsterSpawn : MonoBehaviour {
 			if (!IsOnslaught () && !isHorde) {
 
 				// There should be a better dynamic difficulty scoring method for multiplayer, but take the path of least resistance for now and give some free time.
-				if (gameManager.gameDifficulty == 0) {
+				if (gameManager.gameDifficulty == Difficulty.NORMAL) {
 					if (Debug.isDebugBuild) {
 						Debug.Log ("We're on normal. Adding a lot of bonus time.");
 					}
 					bonusTime = 10.0f;
-				} else if (gameManager.gameDifficulty == 1) {
+				} else if (gameManager.gameDifficulty == Difficulty.HARD) {
 					if (Debug.isDebugBuild) {
 						Debug.Log ("Were on hard. Adding a little bit of bonus time.");
 					}

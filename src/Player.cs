@@ -587,11 +587,11 @@ public class Player : Photon.MonoBehaviour
         if (botHealTimer <= 0f)
         {
             int repairAmount = 2;
-            if (gameManager.gameDifficulty == 1)
+            if (gameManager.gameDifficulty == Difficulty.HARD)
             {
                 repairAmount = 1;
             }
-            else if (gameManager.gameDifficulty == 2)
+            else if (gameManager.gameDifficulty == Difficulty.BIOHAZARD)
             {
                 repairAmount = 1;
             }
@@ -751,11 +751,11 @@ public class Player : Photon.MonoBehaviour
                                     break;
                                 }
                                 int useDamage = botDamage;
-                                if (gameManager.gameDifficulty == 1)
+                                if (gameManager.gameDifficulty == Difficulty.HARD)
                                 {
                                     useDamage = botDamage - (botDamage / 4);
                                 }
-                                else if (gameManager.gameDifficulty == 2)
+                                else if (gameManager.gameDifficulty == Difficulty.BIOHAZARD)
                                 {
                                     useDamage = botDamage - (botDamage / 3);
                                 }
@@ -1466,7 +1466,7 @@ public class Player : Photon.MonoBehaviour
                 custom[3] = 2;
             }
             int difficultyBoost = 0;
-            if (gameManager.gameDifficulty == 3)
+            if (gameManager.gameDifficulty == Difficulty.NIGHTMARE)
             {
                 difficultyBoost = ((600 + (int)(600f * grenadeLauncherDmgBonus)) / 5); // a 20% damage boost is better than point saving (and easier to calc)
             }
@@ -1559,7 +1559,7 @@ public class Player : Photon.MonoBehaviour
             criticalChance = 20;
         }
         damage += (int)(damage * firearmDmgBonus);
-        if (gameManager.gameDifficulty == 3)
+        if (gameManager.gameDifficulty == Difficulty.NIGHTMARE)
         {
             damage += damage / 5; // a 20% damage boost is better than point saving
         }
@@ -3585,11 +3585,11 @@ public class Player : Photon.MonoBehaviour
         if (PhotonNetwork.offlineMode)
         {
             Debug.Log("<color=purple>Healing offline and giving a boost!</color>");
-            if (gameManager.gameDifficulty == 0)
+            if (gameManager.gameDifficulty == Difficulty.NORMAL)
             {
                 health *= 2;
             }
-            else if (gameManager.gameDifficulty == 1)
+            else if (gameManager.gameDifficulty == Difficulty.HARD)
             {
                 health += health / 2;
             }
@@ -3606,11 +3606,11 @@ public class Player : Photon.MonoBehaviour
             {
                 boostDivisor = 5;
             }
-            if (gameManager.gameDifficulty == 0)
+            if (gameManager.gameDifficulty == Difficulty.NORMAL)
             {
                 health += health / boostDivisor;
             }
-            else if (gameManager.gameDifficulty == 1)
+            else if (gameManager.gameDifficulty == Difficulty.HARD)
             {
                 boostDivisor++;
                 health += health / boostDivisor;
@@ -3736,7 +3736,7 @@ public class Player : Photon.MonoBehaviour
         }
 
         // Offline easy game damage is halved
-        if (PhotonNetwork.offlineMode && gameManager.gameDifficulty == 0)
+        if (PhotonNetwork.offlineMode && gameManager.gameDifficulty == Difficulty.NORMAL)
         {
             damage /= 2;
         }

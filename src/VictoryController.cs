@@ -522,28 +522,28 @@ public class VictoryController : Photon.PunBehaviour
 
             if (SceneManager.GetActiveScene().name != "Tutorial")
             {
-                if (gameManager.gameDifficulty == 0)
+                if (gameManager.gameDifficulty == Difficulty.NORMAL)
                 {
                     if (!teamVictoryRegistered && gameManager.GetSteamStats() != null)
                     {
                         gameManager.GetSteamStats().IncrementStat(Stat.CLEAR_EASY, 1, true);
                     }
                 }
-                else if (gameManager.gameDifficulty == 1)
+                else if (gameManager.gameDifficulty == Difficulty.HARD)
                 {
                     if (!teamVictoryRegistered && gameManager.GetSteamStats() != null)
                     {
                         gameManager.GetSteamStats().IncrementStat(Stat.CLEAR_NORMAL, 1, true);
                     }
                 }
-                else if (gameManager.gameDifficulty == 2)
+                else if (gameManager.gameDifficulty == Difficulty.BIOHAZARD)
                 {
                     if (!teamVictoryRegistered && gameManager.GetSteamStats() != null)
                     {
                         gameManager.GetSteamStats().IncrementStat(Stat.CLEAR_HARD, 1, true);
                     }
                 }
-                else if (gameManager.gameDifficulty == 3)
+                else if (gameManager.gameDifficulty == Difficulty.NIGHTMARE)
                 {
                     if (!teamVictoryRegistered && gameManager.GetSteamStats() != null)
                     {
