@@ -134,27 +134,7 @@ public class LightTransition : MonoBehaviour {
 					if (LerpTab == null) return;
 					if (LerpTab.Length < 5)
 						return;
-					// Poison overrides health. A ratio of 0.4 (40 of 100) gives entry 2; 0.75 and
-					// above gives entry 4.
-					int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
-					int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
-
-                    // With MaxHealth 0 the float division gives infinity or NaN instead of
-                    // throwing. Every comparison then fails, so entry 4 is used.
-                    float percent = (((float)health / (float)maxHealth));
-					int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
-
-					if (isPoisoned == 1) {
-						looper = 0;
-					} else if (percent < 0.3f) {
-						looper = 1;
-					} else if (percent < 0.5f) {
-						looper = 2;
-					} else if (percent < 0.75f) {
-						looper = 3;
-					} else {
-						looper = 4;
-					}
+					looper = HealthEntry (gameManager, pNum);
 
                 }else
 					if (type == 2) {
@@ -186,5 +166,26 @@ public class LightTransition : MonoBehaviour {
                 }
             }
         }
+	}
+
+	// The entry a type 1 table shows for the player at pNum: poison overrides health with entry 0;
+	// otherwise a ratio of 0.4 (40 of 100) gives entry 2, and 0.75 and above gives entry 4.
+	// LineTransition and SpriteTransition pick their type 1 entry here too.
+	public static int HealthEntry (GameManager gameManager, int pNum) {
+		int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
+		int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
+		// With MaxHealth 0 the float division gives infinity or NaN instead of
+		// throwing. Every comparison then fails, so entry 4 is used.
+		float percent = (float)health / maxHealth;
+		if (gameManager.GetPlayerProperty<int> (pNum, "Poison") == 1) {
+			return 0;
+		} else if (percent < 0.3f) {
+			return 1;
+		} else if (percent < 0.5f) {
+			return 2;
+		} else if (percent < 0.75f) {
+			return 3;
+		}
+		return 4;
 	}
 }

@@ -164,25 +164,7 @@ public class LineTransition : MonoBehaviour {
 				if (LerpTab == null) return;
 				if (LerpTab.Length < 5)
 					return;
-				// Poison overrides health; 0.4 gives entry 2. If MaxHealth is 0, the NaN or
-				// infinity result falls through to entry 4.
-				int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
-				int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
-
-                float percent = (((float)health / (float)maxHealth));
-				int isPoisoned = gameManager.GetPlayerProperty<int> (pNum, "Poison");
-
-				if (isPoisoned == 1) {
-					looper = 0;
-				} else if (percent < 0.3f) {
-					looper = 1;
-				} else if (percent < 0.5f) {
-					looper = 2;
-				} else if (percent < 0.75f) {
-					looper = 3;
-				} else {
-					looper = 4;
-				}
+				looper = LightTransition.HealthEntry (gameManager, pNum);
 
             }else
 				if (type == 2) {

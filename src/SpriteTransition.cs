@@ -62,20 +62,7 @@ public class SpriteTransition : MonoBehaviour {
 		}
 		if (type == 1) {
 			if (LerpTab.Length < 5) return;
-			int health = gameManager.GetPlayerProperty<int> (pNum, "Health");
-			int maxHealth = gameManager.GetPlayerProperty<int> (pNum, "MaxHealth");
-			float percent = (float)health / (float)maxHealth;
-			if (gameManager.GetPlayerProperty<int> (pNum, "Poison") == 1) {
-				looper = 0;
-			} else if (percent < 0.3f) {
-				looper = 1;
-			} else if (percent < 0.5f) {
-				looper = 2;
-			} else if (percent < 0.75f) {
-				looper = 3;
-			} else {
-				looper = 4;
-			}
+			looper = LightTransition.HealthEntry (gameManager, pNum);
 		} else if (type == 2) {
 			looper = gameManager.GetPlayerProperty<int> (pNum, "dc") == 1 ? 0 : 1;
 		} else if (type == 3) {
